@@ -1,0 +1,98 @@
+using System;
+using UnityEngine;
+using System.Collections;
+using System.IO;
+using System.Collections.Generic;
+using LitJson;
+
+class GarbageCtrl
+{
+	private static Dictionary<string ,bool> keyIsOn = new Dictionary<string ,bool>();
+	public static bool IsOn(string keyName)
+	{
+		if(keyIsOn.ContainsKey(keyName))
+			return keyIsOn[keyName] ;
+		return false ;
+	}
+	
+	private static void _LoadDefault()
+	{
+		TextAsset jsontext = Resources.Load<TextAsset>("Data/DefaultGarbage") ;
+		JsonData ret = JsonMapper.ToObject(jsontext.text);
+		if(ret.IsArray)
+		{
+			keyIsOn.Clear();
+			for(int i=0;i<ret.Count;++i)
+			{
+				JsonData data = ret[i] ;
+				keyIsOn.Add((string)data["key"],(int)data["pop"] != 0) ;
+			}
+		}
+	}
+	private static bool _ReadJson(string json)
+	{
+		try
+		{
+			JsonData ret = JsonMapper.ToObject(json);
+			if(ret.IsArray)
+			{
+				keyIsOn.Clear();
+				for(int i=0;i<ret.Count;++i)
+				{
+					JsonData data = ret[i] ;
+					keyIsOn.Add((string)data["key"],(int)data["pop"] != 0) ;
+					
+				}
+				
+				return true;
+			}
+		}
+		catch(Exception e)
+		{
+			AlralioDebug.Log("json file is invalid: " + e.Message);
+		}
+		return false;
+	} 
+	private static void _Save(string text)
+	{
+		FileStream  fle = new FileStream(Application.persistentDataPath + "/gctrl.txt", FileMode.Create, FileAccess.Write) ;
+		using (fle)
+		{
+			StreamWriter stm = new StreamWriter(fle) ;
+			stm.Write(text) ;
+			stm.Flush();
+			stm.Close();
+
+			fle.Close();
+		}
+	}
+	
+	public static IEnumerator Init()
+	{
+		_LoadDefault();
+		string filename = 
+#if UNITY_IPHONE
+			AlralioAppTool.cfg.chlName + ".txt";
+#else
+			AlralioAppTool.cfg.chlName + "_and.txt";
+#endif
+		string http = "http://download.example/gameconf/brain2split/" + filename;
+		AlralioDebug.Log("Http Get " + http);
+		WWW ret = new WWW(http);
+		yield return ret;
+		if(ret.error != null)
+		{
+			AlralioDebug.Log("Http Get Fail");
+			yield break ;
+		}
+		if(string.IsNullOrEmpty(ret.text))
+		{
+			AlralioDebug.Log("Http Get Fail");
+			yield break ;
+		}
+		AlralioDebug.Log("Http Get OK :");
+		if(_ReadJson(ret.text))
+		{
+		}
+	}
+}

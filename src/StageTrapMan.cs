@@ -1,0 +1,244 @@
+using UnityEngine;
+
+/// <summary>
+/// Runner stage: blocks rise from below the bottom border, alternating between the left and right
+/// walls. The top border kills on contact.
+/// </summary>
+public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
+  bool leftOrRight;
+  [HideInInspector]
+  public Camera stageCamera;
+  public GameObject manType;
+  public GameObject[] blocksSet;
+  public Texture topTrapTexture;
+  public PhysicsMaterial2D phyMat;
+
+  TrapMan man;
+  GameStageBorder stageBorder = new GameStageBorder();
+  TrapBlock newBlock;
+  float genDis;
+  bool isOver;
+  int diffcult;
+  UnityEngine.UI.Text topText, bottomText;
+  float speed;
+  GameTimer gameTimer;
+  int curType;
+
+  [HideInInspector]
+  public bool isStartGame;
+  
+  public float top { get { return stageBorder.top; } }
+  public float left { get { return stageBorder.left; } }
+  public float right { get { return stageBorder.right; } }
+  public float bottom { get { return stageBorder.bottom; } }
+
+  public bool IsOver() {
+    return isOver;
+  }
+  /// <summary>
+  /// Stops the timer at once. IsOver turns true 0.5 s later.
+  /// </summary>
+  public void SetLose() {
+    gameTimer.Stop();
+    GameMain.inst.CancalSlowDown();
+    Invoke("_SetLoseLater", 0.5f);
+  }
+
+  void _SetLoseLater() {
+    isOver = true;
+  }
+
+  public bool IsStart() {
+    return isStartGame;
+  }
+  
+  public GameTimer GetTimer() {
+    return this.gameTimer;
+  }
+
+  public InputCtrlMode GetInputCtrlMode() {
+    InputCtrlMode mode = new InputCtrlMode();
+    mode.type = InputCtrlType.TwoButton;
+    mode.button0ImageIdx = 0;
+    mode.button1ImageIdx = 1;
+    return mode;
+  }
+  
+  /// <summary>
+  /// Capped at 10 like the ship stage. Speed = 20 + 1.2d, so it runs from 20 to 32.
+  /// </summary>
+  void UpgradeDiffcult(int diffcultAdd) {
+    diffcult += diffcultAdd;
+    if (diffcult > 10) {
+      diffcult = 10; 
+    }
+    float oldSpeed = speed;
+    speed = 20 + diffcult * 1.2f;
+    BroadcastMessage("MB_UpgradeDiffcult", speed, SendMessageOptions.DontRequireReceiver);
+  }
+
+  public IStage Init(bool leftOrRight, UnityEngine.Camera ca, UnityEngine.UI.Text topText, UnityEngine.UI.Text bottomText, int diffcult, GameTimer timer) {
+    this.stageCamera = ca;
+    this.leftOrRight = leftOrRight;
+    this.topText = topText;
+    this.bottomText = bottomText;
+
+    this.bottomText.text = StageUtils.LoadCtrlDesc(this, leftOrRight);
+
+    stageBorder.Init(transform, StageUtils.GetLayerUntouch(leftOrRight), ca.backgroundColor);
+    // The bottom collider is off so blocks can rise in from below. The top is tagged Trap, which
+    // is the tag TrapMan dies on.
+    stageBorder.bottomBorder.tag = "Wall";
+    stageBorder.bottomBorder.GetComponent<BoxCollider2D>().enabled = false;
+
+    stageBorder.topBorder.tag = "Trap";
+    stageBorder.leftBorder.tag = "Wall";
+    stageBorder.rightBorder.tag = "Wall";
+
+    GameStageBorder.SetCameraSize(ca);
+
+    this.gameTimer = timer;
+
+    UpgradeDiffcult(diffcult);
+    timer.onUpgrade = this.UpgradeDiffcult;
+
+    genDis = 0;
+    curType = 0;
+    bottomText.text = string.Empty;
+    return this;
+  }
+  /// <summary>
+  /// _FirstCreate reads the borders and speed that Init sets.
+  /// </summary>
+  void Start () {
+    GameObject token = GameObject.Instantiate(manType) as GameObject;
+    StageUtils.SetLayerUntouch(leftOrRight, token);
+    token.transform.parent = this.transform;
+    token.transform.position = _FirstCreate();
+    man = token.GetComponent<TrapMan>();
+    man.Init(this, leftOrRight);
+  }
+
+  public void StartGame() {
+    this.isStartGame = true;
+  }
+
+  public void StopGame() {
+    this.isStartGame = false;
+  }
+
+  /// <summary>
+  /// Stacks three blocksSet[0] blocks upward from the bottom, alternating sides; right-side blocks
+  /// are mirrored. curType keeps toggling so _CreateBlock continues the alternation. Returns the
+  /// man's spawn point: 70 above the bottom and 20 in from the wall of the third block.
+  /// </summary>
+  Vector2 _FirstCreate() {
+    float start = bottom;
+
+    float retY = 0;
+    float retX = 0;
+    int n = 0;
+    GameObject go = GameObject.Instantiate(blocksSet[n]) as GameObject;
+    go.name = "TrapBlock";
+    go.transform.parent = this.transform;
+    go.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
+
+    if(curType == 0) {
+      go.transform.position = new Vector3(left, start, 0);
+    } else {
+      go.transform.position = new Vector3(right, start, 0);
+      go.transform.localScale = new Vector3(-1, 1, 1);
+    }
+    curType = 1 - curType;
+    retY = start + 70;
+    start += go.GetComponent<TrapBlock>().height;
+
+    newBlock = go.GetComponent<TrapBlock>();
+
+    int n2 = 0;
+    GameObject go2 = GameObject.Instantiate(blocksSet[n2]) as GameObject;
+    go2.name = "TrapBlock";
+    go2.transform.parent = this.transform;
+    go2.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
+
+    if(curType == 0) {
+      go2.transform.position = new Vector3(left, start, 0);
+    } else {
+      go2.transform.position = new Vector3(right, start, 0);
+      go2.transform.localScale = new Vector3(-1, 1, 1);
+    }
+    curType = 1 - curType;
+    
+    start += go2.GetComponent<TrapBlock>().height;
+
+    int n3 = 0;
+    GameObject go3 = GameObject.Instantiate(blocksSet[n3]) as GameObject;
+    go3.name = "TrapBlock";
+    go3.transform.parent = this.transform;
+    go3.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
+
+    if(curType == 0) {
+      go3.transform.position = new Vector3(left, start, 0);
+      retX = left + 20;
+    } else {
+      go3.transform.position = new Vector3(right, start, 0);
+      go3.transform.localScale = new Vector3(-1, 1, 1);
+      retX = right - 20;
+    }
+    curType = 1 - curType;
+
+    return new Vector2(retX, retY);
+  }
+
+  /// <summary>
+  /// Places a random block just below the bottom, on the side set by curType. Returns its height so
+  /// the next block waits until this one has risen fully.
+  /// </summary>
+  float _CreateBlock() {
+    int n = Random.Range(0, blocksSet.Length);
+    GameObject go = GameObject.Instantiate(blocksSet[n]) as GameObject;
+    go.name = "TrapBlock";
+    go.transform.parent = this.transform;
+    go.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
+    if(curType == 0) {
+      go.transform.position = new Vector3(left, bottom - go.GetComponent<TrapBlock>().height, 0);
+    } else {
+      go.transform.position = new Vector3(right, bottom - go.GetComponent<TrapBlock>().height, 0);
+      go.transform.localScale = new Vector3(-1, 1, 1);
+    }
+    curType = 1 - curType;
+    newBlock = go.GetComponent<TrapBlock>();
+    StageUtils.SetLayer(leftOrRight, go);
+    return go.GetComponent<TrapBlock>().height;
+  }
+
+  /// <summary>
+  /// A new block spawns each time the previous one has risen its own height, so the blocks sit edge
+  /// to edge.
+  /// </summary>
+  void Update () {
+    if (StageUtils.IsStageStop(this)) {
+      return;
+    }
+
+    genDis -= speed * Time.deltaTime;
+    if (genDis < 0) {
+      genDis += _CreateBlock();
+    }
+  }
+  
+  /// <summary>
+  /// newBlock is the latest and lowest block. curType was toggled after placing it, so curType 0
+  /// means it sits on the right. The man reappears 100 above it, 20 in from that wall.
+  /// </summary>
+  public void Respawn() {
+    this.isOver = false;
+    CancelInvoke();
+    gameTimer.Resume();
+    if(curType == 0) {
+      man.Respawn(new Vector3(right - 20, this.newBlock.transform.position.y + 100));
+    } else {
+      man.Respawn(new Vector3(left + 20, this.newBlock.transform.position.y + 100));
+    }
+  }
+}
