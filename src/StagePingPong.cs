@@ -50,7 +50,7 @@ public class StagePingPong : MonoBehaviour, IStage
 		if (useButton)
 			ret.type = InputCtrlType.TwoButton;
 		else
-			ret.type = InputCtrlType.TouchMoveLR;
+			ret.type = InputCtrlType.TouchMoveRL;
 		ret.onTouchMoveRL = _OnTouchMove;
 		ret.button0ImageIdx = 0;
 		ret.button1ImageIdx = 1;

@@ -265,7 +265,7 @@ public class StageSpace : MonoBehaviour, IStage {
     if (useButton) {
       mode.type = InputCtrlType.TwoButton;
     } else {
-      mode.type = InputCtrlType.TouchMoveLR;
+      mode.type = InputCtrlType.TouchMoveRL;
     }
     mode.onTouchMoveRL = _OnTouchMove;
     mode.button0ImageIdx = 0;

@@ -1,0 +1,1 @@
+public delegate void AdsVideoRewarded(string type, int amount);

@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.AndroidJavaClass and AndroidJavaObject: there is no Java here, so calls do nothing and return defaults (no store ever confirms a purchase through them).
+namespace UnityEngine
+{
+    public class AndroidJavaObject
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+
+        public void Call(string method, params object[] args) { }
+        public T Call<T>(string method, params object[] args) { return default(T); }
+        public void CallStatic(string method, params object[] args) { }
+        public T CallStatic<T>(string method, params object[] args) { return default(T); }
+        public T GetStatic<T>(string field) { return default(T); }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine.Resources: text files under Resources/ beside the program, blank prefabs by behaviour class name, blank assets.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        /// <summary>The folder that holds the data files (Resources/ beside the program).</summary>
+        public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static Object Load(string path, Type type)
+        {
+            path = path.Replace('\\', '/');
+            string name = Path.GetFileName(path);
+            if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                string file = FindFile(path);
+                if (file != null)
+                    return new TextAsset(File.ReadAllBytes(file)) { name = name };
+                if (type == typeof(TextAsset))
+                    return null;
+            }
+            if (type == typeof(GameObject) || type == typeof(Object))
+            {
+                Type behaviour = Prefabs.FindType(name);
+                return behaviour == null ? null : Prefabs.Blank(behaviour);
+            }
+            Object asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
+        }
+
+        static string FindFile(string path)
+        {
+            string dir = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
+            if (!Directory.Exists(dir))
+                return null;
+            foreach (string f in Directory.GetFiles(dir))
+                if (Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path))
+                    return f;
+            return null;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Base of every test: a fresh engine, a fresh save folder and cleared static game state, as a fresh start of the program.
+    /// </summary>
+    public abstract class Fresh : IDisposable
+    {
+        protected readonly string dataPath;
+
+        protected Fresh()
+        {
+            Engine.Reset();
+            dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = dataPath;
+            Debug.errorCount = 0;
+            AlralioAppTool.FreeAll();
+            AlralioAppTool.cfg = new AlralioChlCfg();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            try { Directory.Delete(dataPath, true); } catch (IOException) { }
+        }
+    }
+}
