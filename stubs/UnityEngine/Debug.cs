@@ -11,7 +11,12 @@ namespace UnityEngine
         public static void Log(object message) { Write(message, LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
-        public static void LogException(Exception e) { Write(e.GetType().Name + ": " + e.Message, LogType.Exception, e.StackTrace); }
+        public static void LogException(Exception e)
+        {
+            string stack = e.StackTrace ?? "";
+            int end = stack.IndexOf('\n');
+            Write(e.GetType().Name + ": " + e.Message + " " + (end < 0 ? stack : stack.Substring(0, end)).Trim(), LogType.Exception, stack);
+        }
 
         static void Write(object message, LogType type, string stack = "")
         {

@@ -53,6 +53,15 @@ namespace UnityEngine
 
         internal static void RequestScene(string name) { pendingScene = name; }
 
+        /// <summary>Sends OnCollisionEnter2D to both objects' behaviours, as the physics engine would on contact.</summary>
+        public static void Collide(GameObject a, GameObject b)
+        {
+            foreach (var pair in new[] { (a, b), (b, a) })
+                foreach (Component c in pair.Item1.components.ToArray())
+                    if (c is MonoBehaviour mb && mb.isActiveAndEnabled)
+                        Messages.Send(mb, "OnCollisionEnter2D", new Collision2D(pair.Item2));
+        }
+
         /// <summary>Runs one frame of dt seconds (before timeScale).</summary>
         public static void Step(float dt)
         {

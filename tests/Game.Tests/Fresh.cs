@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,9 @@ namespace Game.Tests
             Debug.errorCount = 0;
             AlralioAppTool.FreeAll();
             AlralioAppTool.cfg = new AlralioChlCfg();
+            // The save files that the game keeps open in statics are read again, as after a restart.
+            foreach (Type t in new[] { typeof(Achivement), typeof(Stat), typeof(FreeLevelRecord) })
+                t.GetField("doc", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
 
         public void Dispose()
