@@ -103,7 +103,7 @@ public class InputCtrl
 	public void Init()
 	{
 		stageCamera[0] = GameMain.inst.leftCamera;
-		stageCamera[1] = GameMain.inst.leftCamera;
+		stageCamera[1] = GameMain.inst.rightCamera;
 		fingerId[0] = fingerId[1] = -1; 
 	}
 
