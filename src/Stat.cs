@@ -67,6 +67,8 @@ public class Stat {
 	/// </summary>
 	public static int GetLevelMostFail()
 	{
+		if(doc == null)
+			Load();
 		int n = 0;
 
 		string path = "/Root";

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -38,6 +39,28 @@ namespace Game.Tests
 
             float worldDx = main.rightCamera.ScreenToWorldPoint(to).x - main.rightCamera.ScreenToWorldPoint(from).x;
             Assert.Equal(worldDx * 1.25f, right.GetComponentInChildren<DodgeBallBat>().transform.position.x, 2);
+        }
+
+        [Fact]
+        public void SameFailCheckAfterAStartReadsTheSavedStats()
+        {
+            ForgetLoadedFiles();
+            for (int i = 0; i < 30; i++)
+                Stat.LevelStat("L1", false, 5f);
+            // With Fail unlocked, its Stat.GetTotal check is skipped, so SameFail makes the first Stat read.
+            Achivement.Unlock(AchivementType.Fail);
+            ForgetLoadedFiles();
+
+            Achivement.GetAchivementFromStat();
+
+            Assert.True(Achivement.IsUnlock("SameFail"));
+        }
+
+        /// <summary>As a restart of the program: Stat and Achivement read their files again.</summary>
+        static void ForgetLoadedFiles()
+        {
+            typeof(Stat).GetField("doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(Achivement).GetField("doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 }
