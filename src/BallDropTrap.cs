@@ -63,7 +63,7 @@ public class BallDropTrap : MonoBehaviour {
             transform.position -= new Vector3(Time.deltaTime * speed, 0, 0);
         }
 
-        if ((toRightOrLeft && transform.position.x < -500f) || (!toRightOrLeft && transform.position.x > 500f))
+        if ((toRightOrLeft && transform.position.x > 500f) || (!toRightOrLeft && transform.position.x < -500f))
         {
             DestroyObject(gameObject);
         }

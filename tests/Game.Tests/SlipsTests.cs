@@ -62,5 +62,25 @@ namespace Game.Tests
             typeof(Stat).GetField("doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(Achivement).GetField("doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
+
+        [Fact]
+        public void TrapsThatLeftTheStageAreDestroyed()
+        {
+            GameObject cam = new GameObject("Camera");
+            StageBallDropTrap stage = Stage<StageBallDropTrap>("StageBallDropTrap");
+            stage.Init(true, cam.AddComponent<Camera>(), new GameObject().AddComponent<Text>(), new GameObject().AddComponent<Text>(), 0, new GameTimer(100));
+            stage.StartGame();
+
+            Engine.Run(18f);
+
+            int traps = 0;
+            foreach (Transform t in stage.transform)
+                if (t.name == "Trap")
+                {
+                    traps++;
+                    Assert.True(t.position.x > -500f);
+                }
+            Assert.Equal(4, traps);
+        }
     }
 }
