@@ -43,7 +43,7 @@ namespace UnityEngine
                 return;
             }
             foreach (GameObject go in scene.ToArray())
-                if (go.transform.parent == null && !go.destroyed)
+                if (go.transform.parent == null && !go.destroyed && !go.keepOnLoad)
                     DestroyNow(go);
             toDestroy.Clear();
             sceneName = name;

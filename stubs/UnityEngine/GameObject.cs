@@ -10,6 +10,7 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool isAsset;        // a prefab from Resources: not in the scene, runs no messages
         internal bool placeholder;    // stands where a missing prefab or scene object would be
+        internal bool keepOnLoad;     // DontDestroyOnLoad: a scene load leaves it
         string goName;
 
         public string tag = "Untagged";

@@ -48,7 +48,13 @@ namespace UnityEngine
             if (obj)
                 Engine.DestroyNow(obj);
         }
-        public static void DontDestroyOnLoad(Object obj) { }
+        /// <summary>Keeps the object's root through scene loads.</summary>
+        public static void DontDestroyOnLoad(Object obj)
+        {
+            GameObject go = obj is Component c ? c.gameObject : obj as GameObject;
+            if (go)
+                go.transform.root.gameObject.keepOnLoad = true;
+        }
 
         public static Object[] FindObjectsOfType(Type type)
         {
