@@ -37,4 +37,8 @@ public class GameMain : MonoBehaviour
     public void CancalSlowDown()
     {
     }
+
+    public void OnVideoRewarded(string type, int amount)
+    {
+    }
 }

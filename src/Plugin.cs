@@ -585,7 +585,7 @@ public class AlralioAppTool
     public static IAlralioShare share = null;
     public static IAlralioSystemUtils systemUtils = null;
 
-    public static string defaultNoAdsPrefName = "NoAds";
+    public static string defaultNoAdsPrefName = "NoAd";
 
 
     //----------------------------------------------
