@@ -399,8 +399,4 @@ public class GameMain : MonoBehaviour
         t.gameObject.SetActive(false);
         descLeft[leftOrRight ? 0 : 1] = 0;
     }
-
-    public void OnVideoRewarded(string type, int amount)
-    {
-    }
 }

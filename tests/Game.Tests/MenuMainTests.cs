@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     public class MenuMainTests : Fresh
     {
-        const string NoAd = "com.ixsarel.brainsplit.noad";
+        static readonly string NoAd = Config.items[0];
 
         static MenuMain StartMenu()
         {
@@ -103,7 +103,7 @@ namespace Game.Tests
         [InlineData("moneyrespawn", 0, 1)]
         public void ConsumableIsGrantedWhenTheStoreConfirmsItsConsumption(string product, int slowDown, int respawn)
         {
-            string id = "com.ixsarel.brainsplit." + product;
+            string id = System.Array.Find(Config.items, i => i.EndsWith("." + product));
             StartMenu();
 
             Store().PurchaseSucc(id);
