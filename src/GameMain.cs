@@ -306,15 +306,6 @@ public class GameMain : MonoBehaviour
         AlralioAppTool.iap.Purchase(id);
     }
 
-    /// <summary>The store's answer to a purchase made from the game, shown in the gift window.</summary>
-    public void OnPurchaseResult(string id, bool ok)
-    {
-        if (ok)
-            giftWindow.FinishPruchase();
-        else
-            giftWindow.FailPruchase();
-    }
-
     // ---------- slow-down ----------
 
     /// <summary>Slows the game for a while with one kept slow-down use, or offers to buy some when none is left.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 
 namespace Game.Tests
@@ -17,6 +18,24 @@ namespace Game.Tests
             Engine.LoadScene("Game");
             Engine.Step(1f / 30);
             return GameMain.inst;
+        }
+
+        /// <summary>
+        /// Plays a free-mode round of the given stages through GameMain, as FreeLevelSelectMenu starts one
+        /// (its level file, then the Game scene). Set the stage prefabs' values first, as the prefab would.
+        /// </summary>
+        public static GameMain Play(string left, string right = "StageEmpty", int diffcult = 0, string layout = "Normal")
+        {
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "TempLevel.xml"),
+                "<Root><FreeLevel left=\"" + left + "\" right=\"" + right + "\" leftDiffcult=\"" + diffcult + "\" rightDiffcult=\"" + diffcult
+                + "\" time=\"60\" layout=\"" + layout + "\"/></Root>");
+            return Load(LevelMode.Free, 0);
+        }
+
+        /// <summary>The stage prefab that Resources gives for a stage name, for a test to set its values as the prefab would.</summary>
+        public static T Prefab<T>() where T : Component
+        {
+            return ((GameObject)Resources.Load("Stage/" + typeof(T).Name)).GetComponent<T>();
         }
 
         /// <summary>The prefab values that level 1's stages need: StagePingPong's blocks; StageBallDrop's one ball and its top bound tagged Trap.</summary>
