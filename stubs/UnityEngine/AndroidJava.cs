@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaClass and AndroidJavaObject: there is no Java here, so calls do nothing and return defaults (no store ever confirms a purchase through them).
+// Stand-in for UnityEngine.AndroidJavaClass and AndroidJavaObject: there is no Java here, so calls do nothing and return defaults, a Java object being another one that does nothing (no store ever confirms a purchase through them).
 namespace UnityEngine
 {
     public class AndroidJavaObject
@@ -6,10 +6,15 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { }
 
         public void Call(string method, params object[] args) { }
-        public T Call<T>(string method, params object[] args) { return default(T); }
+        public T Call<T>(string method, params object[] args) { return Default<T>(); }
         public void CallStatic(string method, params object[] args) { }
-        public T CallStatic<T>(string method, params object[] args) { return default(T); }
-        public T GetStatic<T>(string field) { return default(T); }
+        public T CallStatic<T>(string method, params object[] args) { return Default<T>(); }
+        public T GetStatic<T>(string field) { return Default<T>(); }
+
+        static T Default<T>()
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T);
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
