@@ -19,7 +19,7 @@ namespace UnityEngine
         /// <summary>Registers a scene: the behaviour types that stand at its root, each made as a blank prefab.</summary>
         public static void RegisterScene(string name, params Type[] rootTypes) { sceneTypes[name] = rootTypes; }
 
-        /// <summary>Clears every object, pending destroy, touch and time, as a fresh start of the program.</summary>
+        /// <summary>Clears every object, loaded prefab, pending destroy, touch and time, as a fresh start of the program.</summary>
         public static void Reset()
         {
             foreach (GameObject go in scene.ToArray())
@@ -30,6 +30,7 @@ namespace UnityEngine
             pendingScene = null;
             sceneName = "";
             fixedAccumulator = 0;
+            Prefabs.Clear();
             Time.Reset();
             Input.Reset();
         }
