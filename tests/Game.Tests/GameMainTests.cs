@@ -80,5 +80,56 @@ namespace Game.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("SlowDown"));
             Assert.Equal(1, PlayerPrefs.GetInt("SlowDownUse"));
         }
+    
+        /// <summary>The stage reports its loss, as its own rule would.</summary>
+        static void Lose(GameObject stageGO)
+        {
+            System.Reflection.MethodInfo m = stageGO.GetComponent<IStage>().GetType().GetMethod("SetLose");
+            m.Invoke(stageGO.GetComponent<IStage>(), m.GetParameters().Length == 0 ? null : new object[] { false });
+            Engine.Run(1);
+        }
+
+        [Fact]
+        public void ChallengeRoundKeepsItsBestScore()
+        {
+            PlayerPrefs.SetInt("ChallengeScore", 5);
+            Random.InitState(3);
+            GameMain game = GameScene.Load(LevelMode.Challenge, 0);
+            Engine.Run(4);
+            Lose(game.leftStageGO);
+
+            int score = int.Parse(game.scoreText.text);
+            Assert.True(score > 5);
+            Assert.Equal(score, PlayerPrefs.GetInt("ChallengeScore"));
+            Assert.Equal(0, PlayerPrefs.GetInt("ChallengeHardScore"));
+        }
+
+        [Fact]
+        public void AchivementLevelResultIsKeptForItsAchivement()
+        {
+            GameScene.SetUpBallDrop();
+            GameMain game = GameScene.Load(LevelMode.Ach, (int)AchivementType.BallCrash);
+            Engine.Run(61);
+            GameScene.CrashBall(game.rightStageGO);
+            Engine.Run(1);
+
+            bool unlock;
+            int star, score;
+            Achivement.GetInfo("BallCrash", out unlock, out star, out score);
+            Assert.Equal(1, star);
+            Assert.Equal(int.Parse(game.scoreText.text), score);
+        }
+
+        [Fact]
+        public void NoAdTestResultKeepsItsStarAndRecord()
+        {
+            GameScene.SetUpBallDrop();
+            GameMain game = GameScene.Load(LevelMode.NoAdTest, 0);
+            Engine.Run(61);
+            Lose(game.leftStageGO);
+
+            Assert.Equal(1, PlayerPrefs.GetInt("BuyNoAdTestStar"));
+            Assert.Equal(int.Parse(game.scoreText.text), PlayerPrefs.GetInt("BuyNoAdTestRecord"));
+        }
     }
 }
