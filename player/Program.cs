@@ -22,8 +22,8 @@ public static class Program
             data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "split-screen-game");
         Application.persistentDataPath = data;
 
-        Engine.RegisterScene("Menu", typeof(MenuMain), typeof(SoundCtrl));
-        Engine.RegisterScene("Game", typeof(GameMain), typeof(SoundCtrl));
+        Engine.RegisterScene("Menu", typeof(MenuMain), typeof(SoundCtrl), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"), typeof(DianXinSpecialButton));
+        Engine.RegisterScene("Game", typeof(GameMain), typeof(SoundCtrl), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"), typeof(DianXinSpecialButton));
         Engine.LoadScene("Menu");
 
         string line;

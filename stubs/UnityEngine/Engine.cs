@@ -9,15 +9,18 @@ namespace UnityEngine
     {
         static readonly List<GameObject> scene = new List<GameObject>();
         static readonly List<(Object obj, float left)> toDestroy = new List<(Object, float)>();
-        static readonly Dictionary<string, Type[]> sceneTypes = new Dictionary<string, Type[]>();
+        static readonly Dictionary<string, object[]> sceneTypes = new Dictionary<string, object[]>();
         static string pendingScene;
         static float fixedAccumulator;
 
         /// <summary>The name of the scene that is loaded now.</summary>
         public static string sceneName { get; private set; } = "";
 
-        /// <summary>Registers a scene: the behaviour types that stand at its root, each made as a blank prefab.</summary>
-        public static void RegisterScene(string name, params Type[] rootTypes) { sceneTypes[name] = rootTypes; }
+        /// <summary>
+        /// Registers a scene: the behaviour types that stand at its root, each made as a blank prefab and named after
+        /// its type, or a (type, object name) pair for a root object named otherwise.
+        /// </summary>
+        public static void RegisterScene(string name, params object[] roots) { sceneTypes[name] = roots; }
 
         /// <summary>Clears every object, pending destroy, touch and time, as a fresh start of the program.</summary>
         public static void Reset()
@@ -37,7 +40,7 @@ namespace UnityEngine
         /// <summary>Loads a registered scene at once (SceneManager.LoadScene waits for the end of the frame).</summary>
         public static void LoadScene(string name)
         {
-            if (!sceneTypes.TryGetValue(name, out Type[] types))
+            if (!sceneTypes.TryGetValue(name, out object[] roots))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
@@ -47,8 +50,11 @@ namespace UnityEngine
                     DestroyNow(go);
             toDestroy.Clear();
             sceneName = name;
-            foreach (Type t in types)
-                Object.Instantiate(Prefabs.Blank(t)).name = t.Name;
+            foreach (object root in roots)
+            {
+                (Type t, string objectName) = root is Type type ? (type, type.Name) : ((Type, string))root;
+                Object.Instantiate(Prefabs.Blank(t)).name = objectName;
+            }
         }
 
         internal static void RequestScene(string name) { pendingScene = name; }
