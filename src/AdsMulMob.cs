@@ -11,6 +11,8 @@ public class AdsMulMob : AlralioAdsBase
     {
         inMob.Init(cfg,callback);
         adMob.Init(cfg, callback);
+        inMob.SetAdsCheck(IsNoAds);
+        adMob.SetAdsCheck(IsNoAds);
     }
     public override void PrepareInterstitial()
     {
