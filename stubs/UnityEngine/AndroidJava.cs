@@ -1,13 +1,18 @@
-// Stand-in for UnityEngine.AndroidJavaClass and AndroidJavaObject: there is no Java here, so calls do nothing and return defaults (no store ever confirms a purchase through them).
+// Stand-in for UnityEngine.AndroidJavaClass and AndroidJavaObject: there is no Java here, so calls do nothing and return defaults (no store ever confirms a purchase through them); the void calls are noted in `calls`.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class AndroidJavaObject
     {
+        /// <summary>Every void Call and CallStatic received, as "method arg…", in order; nothing is run.</summary>
+        public static readonly List<string> calls = new List<string>();
+
         public AndroidJavaObject(string className, params object[] args) { }
 
-        public void Call(string method, params object[] args) { }
+        public void Call(string method, params object[] args) { calls.Add(method + " " + string.Join(" ", args)); }
         public T Call<T>(string method, params object[] args) { return default(T); }
-        public void CallStatic(string method, params object[] args) { }
+        public void CallStatic(string method, params object[] args) { calls.Add(method + " " + string.Join(" ", args)); }
         public T CallStatic<T>(string method, params object[] args) { return default(T); }
         public T GetStatic<T>(string field) { return default(T); }
     }
