@@ -24,6 +24,7 @@ public static class Program
 
         Engine.RegisterScene("Menu", typeof(MenuMain), typeof(SoundCtrl));
         Engine.RegisterScene("Game", typeof(GameMain), typeof(SoundCtrl));
+        Engine.RegisterScene("FreeSelect", typeof(FreeSelectMain), typeof(FreeLevelShowMenu), typeof(FreeLevelSelectMenu), typeof(FreeStageSelectMenu), typeof(SoundCtrl));
         Engine.LoadScene("Menu");
 
         string line;
