@@ -15,15 +15,16 @@ namespace UnityEngine
         {
             string stack = e.StackTrace ?? "";
             int end = stack.IndexOf('\n');
-            Write(e.GetType().Name + ": " + e.Message + " " + (end < 0 ? stack : stack.Substring(0, end)).Trim(), LogType.Exception, stack);
+            Write(e.GetType().Name + ": " + e.Message, LogType.Exception, stack, " " + (end < 0 ? stack : stack.Substring(0, end)).Trim());
         }
 
-        static void Write(object message, LogType type, string stack = "")
+        /// <summary>The console line also names where an exception was thrown; the log event gets the message and the stack apart, as in the engine.</summary>
+        static void Write(object message, LogType type, string stack = "", string where = "")
         {
             string text = message == null ? "Null" : message.ToString();
             if (type == LogType.Error || type == LogType.Exception)
                 errorCount++;
-            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text + where);
             Application.Log(text, stack ?? "", type);
         }
     }
