@@ -22,7 +22,7 @@ public static class Program
             data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "split-screen-game");
         Application.persistentDataPath = data;
 
-        Engine.RegisterScene("Menu", typeof(MenuMain), typeof(SoundCtrl), typeof(BuyNoAdTest), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"), typeof(DianXinSpecialButton));
+        Engine.RegisterScene("Menu", typeof(MenuMain), typeof(SoundCtrl), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"), typeof(DianXinSpecialButton));
         Engine.RegisterScene("Game", typeof(GameMain), typeof(SoundCtrl), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"), typeof(DianXinSpecialButton));
         Engine.RegisterScene("FreeSelect", typeof(FreeSelectMain), typeof(FreeLevelShowMenu), typeof(FreeLevelSelectMenu), typeof(FreeStageSelectMenu), typeof(SoundCtrl), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"));
         Engine.LoadScene("Menu");

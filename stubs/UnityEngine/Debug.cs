@@ -14,8 +14,14 @@ namespace UnityEngine
         public static void LogException(Exception e)
         {
             string stack = e.StackTrace ?? "";
-            int end = stack.IndexOf('\n');
-            Write(e.GetType().Name + ": " + e.Message, LogType.Exception, stack, " " + (end < 0 ? stack : stack.Substring(0, end)).Trim());
+            string where = "";
+            foreach (string frame in stack.Split('\n'))
+                if (!frame.Trim().StartsWith("at System.") && !frame.Trim().StartsWith("at UnityEngine."))
+                {
+                    where = " " + frame.Trim();
+                    break;
+                }
+            Write(e.GetType().Name + ": " + e.Message, LogType.Exception, stack, where);
         }
 
         /// <summary>The console line also names where an exception was thrown; the log event gets the message and the stack apart, as in the engine.</summary>
