@@ -255,16 +255,8 @@ public class GameMain : MonoBehaviour
     /// <summary>Continues the round with one kept respawn, or offers to buy some when none is left.</summary>
     public void OnClickContinue()
     {
-        if (!over)
-            return;
-        int count = PlayerPrefs.GetInt("Respawn", 0);
-        if (count <= 0)
-        {
-            _BuyInGame(Config.items[2]);
-            return;
-        }
-        PlayerPrefs.SetInt("Respawn", count - 1);
-        _Respawn();
+        if (over && _SpendOrBuy("Respawn", Config.items[2]))
+            _Respawn();
     }
 
     /// <summary>Continues the round after a rewarded video.</summary>
@@ -297,6 +289,19 @@ public class GameMain : MonoBehaviour
 
     // ---------- in-game purchase ----------
 
+    /// <summary>Spends one kept use, or, when none is left, asks the store for the item that gives more.</summary>
+    bool _SpendOrBuy(string key, string item)
+    {
+        int count = PlayerPrefs.GetInt(key, 0);
+        if (count <= 0)
+        {
+            _BuyInGame(item);
+            return false;
+        }
+        PlayerPrefs.SetInt(key, count - 1);
+        return true;
+    }
+
     void _BuyInGame(string id)
     {
         if (AlralioAppTool.iap == null)
@@ -311,15 +316,8 @@ public class GameMain : MonoBehaviour
     /// <summary>Slows the game for a while with one kept slow-down use, or offers to buy some when none is left.</summary>
     public void OnClickSlowDown()
     {
-        if (disableslowDown || over || slowDownLeft > 0)
+        if (disableslowDown || over || slowDownLeft > 0 || !_SpendOrBuy("SlowDown", Config.items[1]))
             return;
-        int count = PlayerPrefs.GetInt("SlowDown", 0);
-        if (count <= 0)
-        {
-            _BuyInGame(Config.items[1]);
-            return;
-        }
-        PlayerPrefs.SetInt("SlowDown", count - 1);
         PlayerPrefs.SetInt("SlowDownUse", PlayerPrefs.GetInt("SlowDownUse", 0) + 1);
         Time.timeScale = Config.slowDownScale;
         slowDownLeft = Config.slowDownTime;
