@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StageGoDownTests : Fresh
+    {
+        [Fact]
+        public void TheRightButtonRunsTheManAndTheSpikedTopKillsHim()
+        {
+            GameObject floor = Prefabs.Blank(typeof(GoDownFloor));
+            floor.tag = "Floor";
+            GoDownMan manType = Prefabs.Blank(typeof(GoDownMan)).GetComponent<GoDownMan>();
+            manType.runAnim = manType.standAnim = manType.jumpAnim = manType.dieAnim = new[] { new Sprite() };
+            manType.runAnimDuration = manType.standAnimDuration = manType.jumpAnimDuration = manType.dieAnimDuration = 0.3f;
+            StageGoDown prefab = GameScene.Prefab<StageGoDown>();
+            prefab.manType = manType.gameObject;
+            prefab.floorType = floor;
+            GameMain game = GameScene.Play("StageGoDown");
+            StageGoDown stage = game.leftStageGO.GetComponent<StageGoDown>();
+            GameObject right = game.inputCtrl.GetButton(true, 1).gameObject;
+
+            EventSystem.Press(right);
+            Engine.Run(0.2f);
+            Assert.Equal(110, stage.goDownMan.GetComponent<Rigidbody2D>().velocity.x);
+            EventSystem.Release(right);
+
+            Engine.Collide(stage.goDownMan.gameObject, game.leftStageGO.transform.Find("Top").gameObject);
+            Engine.Run(0.6f);
+            Assert.True(stage.goDownMan.die);
+            Assert.True(stage.IsOver());
+            Assert.True(game.resultPanel.activeSelf);
+            Assert.Equal(0, Debug.errorCount);
+        }
+    }
+}
