@@ -1,0 +1,39 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StageGravityManTests : Fresh
+    {
+        [Fact]
+        public void ATapFlipsGravityAndASpikeKillsTheRunner()
+        {
+            GravityMan manType = Prefabs.Blank(typeof(GravityMan)).GetComponent<GravityMan>();
+            manType.runAnim = manType.jumpAnim = manType.dieAnim = new[] { new Sprite() };
+            manType.runAnimDuration = manType.jumpAnimDuration = manType.dieAnimDuration = 0.3f;
+            GameObject block = Prefabs.Blank(typeof(GravityBlock));
+            block.GetComponent<GravityBlock>().length = 150;
+            GameObject spike = Prefabs.Blank(typeof(GravityTrap));
+            spike.tag = "Trap";
+            spike.transform.SetParent(block.transform, false);
+            StageGravityMan prefab = GameScene.Prefab<StageGravityMan>();
+            prefab.manType = manType.gameObject;
+            prefab.blocksSetUp = prefab.blocksSetDown = new[] { block };
+            GameMain game = GameScene.Play("StageGravityMan");
+            StageGravityMan stage = game.leftStageGO.GetComponent<StageGravityMan>();
+            GravityMan man = game.leftStageGO.GetComponentInChildren<GravityMan>();
+
+            Input.Tap(480, 540);
+            Engine.Run(0.1f);
+            Assert.Equal(-1, man.GetComponent<Rigidbody2D>().gravityScale);
+            Assert.Equal(80, man.GetComponent<Rigidbody2D>().velocity.y);
+
+            Engine.Collide(man.gameObject, game.leftStageGO.GetComponentInChildren<GravityTrap>().gameObject);
+            Engine.Run(0.6f);
+            Assert.True(man.die);
+            Assert.True(stage.IsOver());
+            Assert.True(game.resultPanel.activeSelf);
+            Assert.Equal(0, Debug.errorCount);
+        }
+    }
+}
