@@ -158,7 +158,7 @@ namespace UnityEngine
         {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach (GameObject go in scene.ToArray())
-                if (!go.destroyed)
+                if (go.inScene)
                     foreach (Component c in go.components.ToArray())
                         if (c is MonoBehaviour mb)
                             list.Add(mb);
