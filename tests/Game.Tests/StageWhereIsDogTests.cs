@@ -1,0 +1,40 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StageWhereIsDogTests : Fresh
+    {
+        [Fact]
+        public void TappingTheDogScoresAndThreeWrongTapsLose()
+        {
+            StageWhereIsDog prefab = GameScene.Prefab<StageWhereIsDog>();
+            prefab.gridCount = 3;
+            prefab.gridType = Prefabs.Blank(typeof(DogGrid));
+            prefab.tex = new Texture[] { new Texture2D(), new Texture2D(), new Texture2D() };
+            GameMain game = GameScene.Play("StageWhereIsDog");
+            StageWhereIsDog stage = game.leftStageGO.GetComponent<StageWhereIsDog>();
+            Engine.Run(0.1f);
+
+            EventSystem.Press(Tiles(stage).First(g => g.right).gameObject);
+            Engine.Run(0.5f);
+            Assert.Equal(1, stage.GetTimer().GetScore());
+            Assert.False(stage.IsOver());
+
+            foreach (DogGrid wrong in Tiles(stage).Where(g => !g.right).Take(3))
+                EventSystem.Press(wrong.gameObject);
+            Engine.Run(0.1f);
+            Assert.True(stage.IsOver());
+            Assert.True(game.resultPanel.activeSelf);
+            Assert.Equal(0, Debug.errorCount);
+        }
+
+        /// <summary>The board's tiles: the copies of gridType under the stage.</summary>
+        static DogGrid[] Tiles(StageWhereIsDog stage)
+        {
+            return stage.transform.Cast<Transform>().Where(t => t.name == "DogGrid(Clone)").Select(t => t.GetComponent<DogGrid>()).ToArray();
+        }
+    }
+}
