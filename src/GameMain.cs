@@ -279,6 +279,7 @@ public class GameMain : MonoBehaviour
     {
         over = false;
         resultPanel.SetActive(false);
+        giftWindow.gameObject.SetActive(false);
         leftStage.Respawn();
         rightStage.Respawn();
         leftTimer.Resume();
