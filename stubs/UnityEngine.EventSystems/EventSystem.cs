@@ -10,7 +10,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public int pointerId;
         public GameObject pointerPress;
     }
 

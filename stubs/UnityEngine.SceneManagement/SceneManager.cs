@@ -1,14 +1,8 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager: loads a scene that the player registered, at the end of the frame.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name;
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName); }
-        public static Scene GetActiveScene() { return new Scene { name = Engine.sceneName }; }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
     }
 
     public class Text : Graphic
@@ -18,14 +17,12 @@ namespace UnityEngine.UI
         public Font font;
         public int fontSize = 14;
         public TextAnchor alignment;
-        public bool supportRichText = true;
         public void SetAllDirty() { }
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
     }
 
     public class Selectable : UIBehaviour

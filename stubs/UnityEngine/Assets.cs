@@ -65,7 +65,5 @@ namespace UnityEngine
         public Vector2[] uv = new Vector2[0];
         public int[] triangles = new int[0];
         public Color[] colors = new Color[0];
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
     }
 }

@@ -9,24 +9,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class HideInInspector : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string text) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string text) { }
-    }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
@@ -39,7 +21,4 @@ namespace UnityEngine
     {
         public AddComponentMenu(string menu) { }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class ExecuteInEditMode : Attribute { }
 }

@@ -7,10 +7,7 @@ namespace UnityEngine
         public bool orthographic = true;
         public Rect rect = new Rect(0, 0, 1, 1);
         public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
-        public float depth;
 
-        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
 
         public Rect pixelRect
         {

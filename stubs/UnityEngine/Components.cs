@@ -6,8 +6,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material = new Material();
         public Material sharedMaterial { get { return material; } set { material = value; } }
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
     }
 
     public class SpriteRenderer : Renderer
@@ -15,7 +13,6 @@ namespace UnityEngine
         public Sprite sprite;
         public Color color = Color.white;
         public bool flipX;
-        public bool flipY;
     }
 
     public class MeshRenderer : Renderer
@@ -38,23 +35,13 @@ namespace UnityEngine
         FreezeAll = 7,
     }
 
-    public enum ForceMode2D
-    {
-        Force,
-        Impulse,
-    }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float gravityScale = 1;
-        public float angularVelocity;
         public float drag;
-        public float mass = 1;
-        public bool isKinematic;
         public RigidbodyConstraints2D constraints;
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-        public void AddForce(Vector2 force, ForceMode2D mode) { if (mode == ForceMode2D.Impulse) velocity += force / mass; }
     }
 
     public struct Bounds
@@ -69,14 +56,13 @@ namespace UnityEngine
     public class Collider2D : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public Vector2 offset;
         public PhysicsMaterial2D sharedMaterial;
     }
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         public Bounds bounds
         {
             get { return new Bounds { center = transform.TransformPoint(offset), size = Vector3.Scale(size, transform.lossyScale) }; }
@@ -117,7 +103,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public float volume = 1;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }

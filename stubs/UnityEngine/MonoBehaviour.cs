@@ -30,7 +30,6 @@ namespace UnityEngine
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
         public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -39,9 +38,6 @@ namespace UnityEngine
             co.Step(this, 0);
             return co;
         }
-        public void StopCoroutine(Coroutine co) { coroutines.Remove(co); }
-        public void StopAllCoroutines() { coroutines.Clear(); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

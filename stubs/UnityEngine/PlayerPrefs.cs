@@ -40,10 +40,8 @@ namespace UnityEngine
         {
             return Values.TryGetValue(key, out string v) ? v : defaultValue;
         }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save()
         {

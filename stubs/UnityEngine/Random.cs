@@ -10,6 +10,5 @@ namespace UnityEngine
 
         public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rnd.NextDouble() * (max - min); }
-        public static float value { get { return (float)rnd.NextDouble(); } }
     }
 }

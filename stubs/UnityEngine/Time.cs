@@ -8,24 +8,18 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            unscaledTime += dt;
-            frameCount++;
         }
 
         internal static void Reset()
         {
             timeScale = 1;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
-            frameCount = 0;
+            deltaTime = unscaledDeltaTime = time = 0;
         }
     }
 }

@@ -103,7 +103,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float x, float y, float z) { localEulerAngles = Wrap(localEulerAngles + new Vector3(x, y, z)); }
-        public void Translate(Vector3 d) { position = position + d; }
 
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
         static Vector3 Wrap(Vector3 e)
