@@ -23,7 +23,12 @@ namespace Game.Tests
             Debug.errorCount = 0;
             AlralioAppTool.FreeAll();
             AlralioAppTool.cfg = new AlralioChlCfg();
-            // The save files that the game keeps open in statics are read again, as after a restart.
+            ForgetLoadedFiles();
+        }
+
+        /// <summary>As a restart of the program: the save files that the game keeps open in statics are read again.</summary>
+        protected static void ForgetLoadedFiles()
+        {
             foreach (Type t in new[] { typeof(Achivement), typeof(Stat), typeof(FreeLevelRecord) })
                 t.GetField("doc", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }

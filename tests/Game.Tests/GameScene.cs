@@ -42,7 +42,7 @@ namespace Game.Tests
         public static void SetUpBallDrop()
         {
             ((GameObject)Resources.Load("Stage/StagePingPong")).GetComponent<StagePingPong>().blocks = new[] { Prefabs.Blank(typeof(Quad)) };
-            StageBallDrop stage = ((GameObject)Resources.Load("Stage/StageBallDrop")).GetComponent<StageBallDrop>();
+            StageBallDrop stage = Prefab<StageBallDrop>();
             stage.ballCount = 1;
             stage.ballTypes = new[] { Prefabs.Blank(typeof(BallDrop)) };
             stage.boundTop.tag = "Trap";

@@ -71,7 +71,6 @@ namespace Game.Tests
         [Fact]
         public void ShareAndRateCompleteTheLikeUsAchivement()
         {
-            Achivement.Load();
             MenuMain menu = StartMenu();
 
             menu.OnClickShare();
@@ -117,7 +116,6 @@ namespace Game.Tests
         [Fact]
         public void BQCountsLevelStarsAndAchivementStars()
         {
-            Achivement.Load();
             PlayerPrefs.SetString("LevelPass", "3210".PadRight(70, '0'));
             Achivement.SetInfo("Test", 2, 0);
 

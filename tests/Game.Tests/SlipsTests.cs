@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -54,13 +53,6 @@ namespace Game.Tests
             Achivement.GetAchivementFromStat();
 
             Assert.True(Achivement.IsUnlock("SameFail"));
-        }
-
-        /// <summary>As a restart of the program: Stat and Achivement read their files again.</summary>
-        static void ForgetLoadedFiles()
-        {
-            typeof(Stat).GetField("doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(Achivement).GetField("doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         [Fact]

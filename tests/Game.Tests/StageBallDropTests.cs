@@ -8,9 +8,7 @@ namespace Game.Tests
         [Fact]
         public void ATapOnItsSideKicksTheBallUpByTheDifficultyAndFallingOnTheBottomEndsTheRound()
         {
-            GameScene.Prefab<StageBallDrop>().ballCount = 1;
-            GameScene.Prefab<StageBallDrop>().ballTypes = new[] { Prefabs.Blank(typeof(BallDrop)) };
-            GameScene.Prefab<StageBallDrop>().boundTop.tag = "Trap";
+            GameScene.SetUpBallDrop();
             GameScene.Prefab<StageBallDrop>().boundBottom.tag = "Trap";
             GameMain game = GameScene.Play("StageBallDrop", diffcult: 4);
             StageBallDrop stage = game.leftStageGO.GetComponent<StageBallDrop>();

@@ -9,9 +9,7 @@ namespace Game.Tests
         [Fact]
         public void StageLossIsReportedOnlyAfterItsInvokedDelay()
         {
-            GameScene.Prefab<StageBallDrop>().ballCount = 1;
-            GameScene.Prefab<StageBallDrop>().ballTypes = new[] { Prefabs.Blank(typeof(BallDrop)) };
-            GameScene.Prefab<StageBallDrop>().boundTop.tag = "Trap";
+            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Play("StageBallDrop");
             StageBallDrop stage = game.leftStageGO.GetComponent<StageBallDrop>();
 
