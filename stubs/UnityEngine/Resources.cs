@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: text files under Resources/ beside the program, blank prefabs by behaviour class name, blank assets.
+// Stand-in for UnityEngine.Resources: text files under Resources/ beside the program, prefabs from their data files or blank by behaviour class name, blank assets.
 using System;
 using System.IO;
 
@@ -16,9 +16,11 @@ namespace UnityEngine
         {
             path = path.Replace('\\', '/');
             string name = Path.GetFileName(path);
+            string file = FindFile(path);
+            if (file != null && (type == typeof(GameObject) || type == typeof(Object)) && PrefabFile.Holds(file))
+                return Prefabs.FromFile(file, name);
             if (type == typeof(TextAsset) || type == typeof(Object))
             {
-                string file = FindFile(path);
                 if (file != null)
                     return new TextAsset(File.ReadAllBytes(file)) { name = name };
                 if (type == typeof(TextAsset))
@@ -29,9 +31,7 @@ namespace UnityEngine
                 Type behaviour = Prefabs.FindType(name);
                 return behaviour == null ? null : Prefabs.Blank(behaviour);
             }
-            Object asset = (Object)Activator.CreateInstance(type, true);
-            asset.name = name;
-            return asset;
+            return Prefabs.Asset(type, name);
         }
 
         static string FindFile(string path)

@@ -25,7 +25,6 @@ namespace Game.Tests
         public void GoogleVideoRewardContinuesTheLostRoundAndNoAdStopsTheRoundEndInterstitial()
         {
             StartMenu();
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Load(LevelMode.Level, 1);
             GameScene.CrashBall(game.rightStageGO);
             Engine.Run(1);

@@ -12,7 +12,6 @@ namespace Game.Tests
             AlralioAppTool.cfg = new AlralioChlCfg { analyticsClassName = "AnalyticsUmeng", analyticsParams = { { "appKey", "key" }, { "channelId", "chl" } } };
             AlralioAppTool.cfg.priceDict[Config.items[0]] = 2;
             AlralioAppTool.InitAnalysis();
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Load(LevelMode.Level, 1);
             GameScene.CrashBall(game.rightStageGO);
             Engine.Run(1);

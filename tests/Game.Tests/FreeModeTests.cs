@@ -108,7 +108,6 @@ namespace Game.Tests
         [Fact]
         public void StartWritesTheChosenLevelForGameAndTheReturnCountsItsRecord()
         {
-            GameScene.SetUpBallDrop();
             PlayerPrefs.SetString("FreeLevelLeftName", "StagePingPong");
             PlayerPrefs.SetString("FreeLevelRightName", "StageBallDrop");
             ScenePanels.LoadFree();

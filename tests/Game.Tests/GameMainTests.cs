@@ -11,7 +11,6 @@ namespace Game.Tests
         [Fact]
         public void LevelRoundSurvivedPastItsTimeIsPassedWithItsStarAndRecord()
         {
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Load(LevelMode.Level, BallDropLevel);
             Engine.Run(21);
             GameScene.CrashBall(game.rightStageGO);
@@ -29,7 +28,6 @@ namespace Game.Tests
         {
             PlayerPrefs.SetString("LevelPass", new string('0', 70));
             PlayerPrefs.SetInt("Respawn", 1);
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Load(LevelMode.Level, BallDropLevel);
             Engine.Run(2);
             GameScene.CrashBall(game.rightStageGO);
@@ -51,7 +49,6 @@ namespace Game.Tests
         [Fact]
         public void ContinueWithNoRespawnLeftOnlyAsksTheStore()
         {
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Load(LevelMode.Level, BallDropLevel);
             GameScene.CrashBall(game.rightStageGO);
             Engine.Run(1);
@@ -68,7 +65,6 @@ namespace Game.Tests
         public void SlowDownSpendsAUseAndEndsAfterItsTime()
         {
             PlayerPrefs.SetInt("SlowDown", 1);
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Load(LevelMode.Level, BallDropLevel);
 
             game.OnClickSlowDown();
@@ -107,7 +103,6 @@ namespace Game.Tests
         [Fact]
         public void AchivementLevelResultIsKeptForItsAchivement()
         {
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Load(LevelMode.Ach, (int)AchivementType.BallCrash);
             Engine.Run(61);
             GameScene.CrashBall(game.rightStageGO);
@@ -123,7 +118,6 @@ namespace Game.Tests
         [Fact]
         public void NoAdTestResultKeepsItsStarAndRecord()
         {
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Load(LevelMode.NoAdTest, 0);
             Engine.Run(61);
             Lose(game.leftStageGO);

@@ -22,7 +22,7 @@ namespace Game.Tests
 
         /// <summary>
         /// Plays a free-mode round of the given stages through GameMain, as FreeLevelSelectMenu starts one
-        /// (its level file, then the Game scene). Set the stage prefabs' values first, as the prefab would.
+        /// (its level file, then the Game scene), on the stage prefabs that the game ships.
         /// </summary>
         public static GameMain Play(string left, string right = "StageEmpty", int diffcult = 0, string layout = "Normal")
         {
@@ -32,20 +32,10 @@ namespace Game.Tests
             return Load(LevelMode.Free, 0);
         }
 
-        /// <summary>The stage prefab that Resources gives for a stage name, for a test to set its values as the prefab would.</summary>
+        /// <summary>The stage prefab that Resources gives for a stage name, for a test to set a value that its rule needs.</summary>
         public static T Prefab<T>() where T : Component
         {
             return ((GameObject)Resources.Load("Stage/" + typeof(T).Name)).GetComponent<T>();
-        }
-
-        /// <summary>The prefab values that level 1's stages need: StagePingPong's blocks; StageBallDrop's one ball and its top bound tagged Trap.</summary>
-        public static void SetUpBallDrop()
-        {
-            ((GameObject)Resources.Load("Stage/StagePingPong")).GetComponent<StagePingPong>().blocks = new[] { Prefabs.Blank(typeof(Quad)) };
-            StageBallDrop stage = Prefab<StageBallDrop>();
-            stage.ballCount = 1;
-            stage.ballTypes = new[] { Prefabs.Blank(typeof(BallDrop)) };
-            stage.boundTop.tag = "Trap";
         }
 
         /// <summary>The ball of a StageBallDrop hits its Trap bound, as the physics engine would report.</summary>

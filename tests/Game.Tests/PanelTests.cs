@@ -16,7 +16,6 @@ namespace Game.Tests
         [Fact]
         public void AchivementLevelStartedFromItsEntryAddsItsStarToTheBrainScoreShown()
         {
-            GameScene.SetUpBallDrop();
             MenuMain menu = ScenePanels.LoadMenu();
             AchivementFrame frame = ScenePanels.Achivements(menu, "BQ", "BallCrash");
             menu.OnClickAchivement();

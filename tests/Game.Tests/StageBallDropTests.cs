@@ -8,8 +8,6 @@ namespace Game.Tests
         [Fact]
         public void ATapOnItsSideKicksTheBallUpByTheDifficultyAndFallingOnTheBottomEndsTheRound()
         {
-            GameScene.SetUpBallDrop();
-            GameScene.Prefab<StageBallDrop>().boundBottom.tag = "Trap";
             GameMain game = GameScene.Play("StageBallDrop", diffcult: 4);
             StageBallDrop stage = game.leftStageGO.GetComponent<StageBallDrop>();
             Rigidbody2D ball = game.leftStageGO.GetComponentInChildren<BallDrop>().GetComponent<Rigidbody2D>();

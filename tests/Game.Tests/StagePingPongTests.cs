@@ -8,16 +8,6 @@ namespace Game.Tests
         [Fact]
         public void ASwipeMovesTheBatAndABallOnTheBottomLoses()
         {
-            GameObject quad = Prefabs.Blank(typeof(Quad));
-            quad.GetComponent<Quad>().width = 60;
-            quad.GetComponent<Quad>().height = 10;
-            StagePingPong prefab = GameScene.Prefab<StagePingPong>();
-            prefab.uncleMode = false;
-            prefab.useButton = false;
-            prefab.ballCount = 1;
-            prefab.batType = quad;
-            prefab.blocks = new[] { quad };
-            prefab.ballType = Prefabs.Blank(typeof(Ball));
             GameMain game = GameScene.Play("StagePingPong");
             StagePingPong stage = game.leftStageGO.GetComponent<StagePingPong>();
             Transform bat = game.leftStageGO.transform.Find("Bat");

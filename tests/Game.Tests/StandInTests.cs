@@ -9,7 +9,6 @@ namespace Game.Tests
         [Fact]
         public void StageLossIsReportedOnlyAfterItsInvokedDelay()
         {
-            GameScene.SetUpBallDrop();
             GameMain game = GameScene.Play("StageBallDrop");
             StageBallDrop stage = game.leftStageGO.GetComponent<StageBallDrop>();
 
