@@ -21,10 +21,15 @@ public static class Program
         if (string.IsNullOrEmpty(data))
             data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "split-screen-game");
         Application.persistentDataPath = data;
+        string conf = Environment.GetEnvironmentVariable("GAME_CONFIG_URL");
+        if (!string.IsNullOrEmpty(conf))
+            GarbageCtrl.confUrl = conf;
 
         Engine.RegisterScene("Menu", typeof(MenuMain), typeof(SoundCtrl), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"), typeof(DianXinSpecialButton));
         Engine.RegisterScene("Game", typeof(GameMain), typeof(SoundCtrl), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"), typeof(DianXinSpecialButton));
         Engine.RegisterScene("FreeSelect", typeof(FreeSelectMain), typeof(FreeLevelShowMenu), typeof(FreeLevelSelectMenu), typeof(FreeStageSelectMenu), typeof(SoundCtrl), (typeof(AlralioDebugMsg), "DebugMsg"), (typeof(AlralioErrorMsg), "ErrorMsg"));
+        // The scenes' SoundCtrl holds one blank music clip, where the scene would hold the game's music.
+        Prefabs.Blank(typeof(SoundCtrl)).GetComponent<SoundCtrl>().bgmClip = new[] { new AudioClip() };
         Engine.LoadScene("Menu");
 
         string line;
@@ -44,6 +49,7 @@ public static class Program
                 Console.WriteLine("! " + e.Message);
             }
         }
+        Engine.Quit();
         return 0;
     }
 

@@ -144,6 +144,7 @@ public class GameMain : MonoBehaviour
             started = true;
             leftStage.StartGame();
             rightStage.StartGame();
+            SoundCtrl.instance.PlayBGM();
             if (AlralioAppTool.analysis != null)
                 AlralioAppTool.analysis.StartLevel(_LevelName());
             return;

@@ -8,6 +8,8 @@ using LitJson;
 class GarbageCtrl
 {
 	private static Dictionary<string ,bool> keyIsOn = new Dictionary<string ,bool>();
+	/// <summary>The address of the folder that holds the remote switch files.</summary>
+	public static string confUrl = "http://download.example/gameconf/brain2split/";
 	public static bool IsOn(string keyName)
 	{
 		if(keyIsOn.ContainsKey(keyName))
@@ -76,7 +78,7 @@ class GarbageCtrl
 #else
 			AlralioAppTool.cfg.chlName + "_and.txt";
 #endif
-		string http = "http://download.example/gameconf/brain2split/" + filename;
+		string http = confUrl + filename;
 		AlralioDebug.Log("Http Get " + http);
 		WWW ret = new WWW(http);
 		yield return ret;

@@ -52,6 +52,7 @@ public class IAPAndroidDefault : AlralioIAPBase {
         
         if (started)
             return;            
+        started = true;
 
         _androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         _androidJavaObject = _androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");

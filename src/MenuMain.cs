@@ -49,8 +49,16 @@ public class MenuMain : MonoBehaviour
             AlralioAppTool.InitAds(OnAdsFail, OnAdsFail, OnAdsFail, OnVideoRewarded);
             AlralioAppTool.InitShare(null, null);
             AlralioAppTool.ads.SetAdsCheck(AlralioAppTool.DefaultNoAdsCheck);
+            AlralioAppTool.ads.PrepareBanner();
+            AlralioAppTool.ads.ShowBanner();
             StartCoroutine(GarbageCtrl.Init());
         }
+        AlralioAppTool.analysis.SetUserLevel(CalcBQ());
+    }
+
+    void OnApplicationQuit()
+    {
+        AlralioAppTool.FreeAll();
     }
 
     /// <summary>

@@ -60,6 +60,13 @@ namespace UnityEngine
 
         internal static void RequestScene(string name) { pendingScene = name; }
 
+        /// <summary>Sends OnApplicationQuit to every running behaviour, as the engine does when the program ends.</summary>
+        public static void Quit()
+        {
+            foreach (MonoBehaviour mb in Running())
+                Messages.Send(mb, "OnApplicationQuit");
+        }
+
         /// <summary>Sends OnCollisionEnter2D to both objects' behaviours, as the physics engine would on contact.</summary>
         public static void Collide(GameObject a, GameObject b)
         {

@@ -42,6 +42,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MenuShowsTheBannerUntilNoAdIsOwned()
+        {
+            const string BannerShown = "AdsGoogleMobileAds - ShowBanner OK";
+            StartMenu();
+            Assert.Equal(1, Logged(BannerShown));
+
+            Engine.Quit();
+            PlayerPrefs.SetInt("NoAd", 1);
+            StartMenu();
+            Assert.Equal(1, Logged(BannerShown));
+            Assert.NotNull(AlralioAppTool.ads);
+        }
+
+        [Fact]
         public void InMobiVideoPaysItsRewardOncePerPreparedVideo()
         {
             List<string> rewards = new List<string>();

@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -35,9 +39,15 @@ namespace Game.Tests
             return File.ReadAllText(Path.Combine(dataPath, "Purchases.PUR"));
         }
 
+        /// <summary>Fetches the remote switches as MenuMain does, and waits for the fetch to end.</summary>
         static void LoadRemoteSwitches()
         {
             new GameObject("Runner").AddComponent<SoundCtrl>().StartCoroutine(GarbageCtrl.Init());
+            for (int i = 0; i < 1500 && Logged("Http Get OK") + Logged("Http Get Fail") == 0; i++)
+            {
+                Thread.Sleep(10);
+                Engine.Step(1f / 30);
+            }
         }
 
         [Fact]
@@ -126,6 +136,33 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "Pay 001 0" }, AndroidJavaObject.calls);
             Assert.Equal(new[] { NoAd }, failed);
+        }
+
+        [Fact]
+        public void RemoteSwitchFileServedAtTheSetAddressTurnsTheVivoPayFlagOn()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            GarbageCtrl.confUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/conf/";
+            probe.Stop();
+            using (HttpListener server = new HttpListener())
+            {
+                server.Prefixes.Add(GarbageCtrl.confUrl);
+                server.Start();
+                server.GetContextAsync().ContinueWith(t =>
+                {
+                    byte[] body = Encoding.UTF8.GetBytes("[{\"key\":\"VivoPayFlag\",\"pop\":1}]");
+                    t.Result.Response.StatusCode = t.Result.Request.Url.AbsolutePath == "/conf/_and.txt" ? 200 : 404;
+                    t.Result.Response.OutputStream.Write(body, 0, body.Length);
+                    t.Result.Response.Close();
+                });
+                LoadRemoteSwitches();
+            }
+            InitIAP("IAP3WangVivo");
+            AlralioAppTool.iap.Purchase(NoAd);
+
+            Assert.Equal(1, Logged("Http Get OK"));
+            Assert.Equal(new[] { "Pay 001 1" }, AndroidJavaObject.calls);
         }
 
         [Fact]

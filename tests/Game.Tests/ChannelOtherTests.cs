@@ -22,6 +22,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MenuStartReportsTheLevelStarsAsTheUserLevel()
+        {
+            PlayerPrefs.SetString("LevelPass", "3120" + new string('0', 66));
+            StartMenu();
+
+            Assert.Equal("SetUserLevel 6", Umeng.Analytics.events.Last());
+        }
+
+        [Fact]
+        public void QuittingTheAppFreesEveryPluginAndTheStoresJava()
+        {
+            StartMenu();
+            Engine.Quit();
+
+            Assert.Null(AlralioAppTool.ads);
+            Assert.Null(AlralioAppTool.iap);
+            Assert.Null(AlralioAppTool.analysis);
+            Assert.Null(AlralioAppTool.share);
+            Assert.Null(AlralioAppTool.systemUtils);
+            Assert.Equal("IAP_Free ", AndroidJavaObject.calls.Last());
+        }
+
+        [Fact]
         public void ShareButtonOpensTheSystemDialogWithTheAppPage()
         {
             MenuMain menu = StartMenu();

@@ -24,6 +24,9 @@ namespace Game.Tests
             AlralioAppTool.FreeAll();
             AlralioAppTool.cfg = new AlralioChlCfg();
             ForgetLoadedFiles();
+            // As the player sets up the scenes: one blank music clip; the remote switches from a closed port on this machine.
+            Prefabs.Blank(typeof(SoundCtrl)).GetComponent<SoundCtrl>().bgmClip = new[] { new AudioClip() };
+            GarbageCtrl.confUrl = "http://127.0.0.1:1/";
         }
 
         /// <summary>As a restart of the program: the save files that the game keeps open in statics are read again.</summary>

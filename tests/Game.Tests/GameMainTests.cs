@@ -9,9 +9,10 @@ namespace Game.Tests
         const int BallDropLevel = 1;
 
         [Fact]
-        public void LevelRoundSurvivedPastItsTimeIsPassedWithItsStarAndRecord()
+        public void LevelRoundPlaysMusicAndSurvivedPastItsTimeIsPassedWithItsStarAndRecord()
         {
             GameMain game = GameScene.Load(LevelMode.Level, BallDropLevel);
+            Assert.True(SoundCtrl.instance.bgm.isPlaying);
             Engine.Run(21);
             GameScene.CrashBall(game.rightStageGO);
             Engine.Run(1);
