@@ -11,9 +11,6 @@ namespace Game.Tests
         public void TappingTheOddPictureScoresAndGrowsTheBoardAndRunningOutOfTimeLosesShowingIt()
         {
             StageFindDiff prefab = GameScene.Prefab<StageFindDiff>();
-            prefab.hardMode = false;
-            prefab.gridCount = 10;
-            prefab.gridType = Prefabs.Blank(typeof(FindDiffGrid));
             prefab.texNormalEasy = new[] { new Texture { name = "normal0" }, new Texture { name = "normal1" } };
             prefab.texDiffEasy = new[] { new Texture { name = "diff0" }, new Texture { name = "diff1" } };
             GameMain game = GameScene.Play("StageFindDiff");
