@@ -17,10 +17,7 @@ namespace Game.Tests
         [Fact]
         public void BeatingTheHandGoesOnAndATieLoses()
         {
-            GameObject hand = Prefabs.Blank(typeof(FingerGuess));
-            hand.GetComponent<FingerGuess>().m_Sprites = new[] { new Sprite(), new Sprite(), new Sprite() };
             GameScene.Prefab<StageFingerGuess>().count = 1;
-            GameScene.Prefab<StageFingerGuess>().fingerGuessType = hand;
             GameMain game = GameScene.Play("StageFingerGuess");
             StageFingerGuess stage = game.leftStageGO.GetComponent<StageFingerGuess>();
             // The opponent's hand, then the player's.
