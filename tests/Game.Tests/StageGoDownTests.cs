@@ -9,14 +9,6 @@ namespace Game.Tests
         [Fact]
         public void TheRightButtonRunsTheManAndTheSpikedTopKillsHim()
         {
-            GameObject floor = Prefabs.Blank(typeof(GoDownFloor));
-            floor.tag = "Floor";
-            GoDownMan manType = Prefabs.Blank(typeof(GoDownMan)).GetComponent<GoDownMan>();
-            manType.runAnim = manType.standAnim = manType.jumpAnim = manType.dieAnim = new[] { new Sprite() };
-            manType.runAnimDuration = manType.standAnimDuration = manType.jumpAnimDuration = manType.dieAnimDuration = 0.3f;
-            StageGoDown prefab = GameScene.Prefab<StageGoDown>();
-            prefab.manType = manType.gameObject;
-            prefab.floorType = floor;
             GameMain game = GameScene.Play("StageGoDown");
             StageGoDown stage = game.leftStageGO.GetComponent<StageGoDown>();
             GameObject right = game.inputCtrl.GetButton(true, 1).gameObject;
