@@ -8,17 +8,6 @@ namespace Game.Tests
         [Fact]
         public void ATapFlipsGravityAndASpikeKillsTheRunner()
         {
-            GravityMan manType = Prefabs.Blank(typeof(GravityMan)).GetComponent<GravityMan>();
-            manType.runAnim = manType.jumpAnim = manType.dieAnim = new[] { new Sprite() };
-            manType.runAnimDuration = manType.jumpAnimDuration = manType.dieAnimDuration = 0.3f;
-            GameObject block = Prefabs.Blank(typeof(GravityBlock));
-            block.GetComponent<GravityBlock>().length = 150;
-            GameObject spike = Prefabs.Blank(typeof(GravityTrap));
-            spike.tag = "Trap";
-            spike.transform.SetParent(block.transform, false);
-            StageGravityMan prefab = GameScene.Prefab<StageGravityMan>();
-            prefab.manType = manType.gameObject;
-            prefab.blocksSetUp = prefab.blocksSetDown = new[] { block };
             GameMain game = GameScene.Play("StageGravityMan");
             StageGravityMan stage = game.leftStageGO.GetComponent<StageGravityMan>();
             GravityMan man = game.leftStageGO.GetComponentInChildren<GravityMan>();
