@@ -9,9 +9,6 @@ namespace Game.Tests
         [Fact]
         public void TappingEveryLitTileKeepsTheBoardAndATileLeftLitLoses()
         {
-            GameScene.Prefab<StageHitGrid>().mode = 1;
-            GameScene.Prefab<StageHitGrid>().count = 5;
-            GameScene.Prefab<StageHitGrid>().gridType = Prefabs.Blank(typeof(HitGrid));
             GameMain game = GameScene.Play("StageHitGrid");
             StageHitGrid stage = game.leftStageGO.GetComponent<StageHitGrid>();
 
