@@ -16,26 +16,18 @@ namespace Game.Tests
         [Fact]
         public void NumbersTappedInOrderScoreAndThreeWrongTapsLose()
         {
-            MemoryGrid cellType = Prefabs.Blank(typeof(MemoryGrid)).GetComponent<MemoryGrid>();
-            cellType.numberTex = new Texture[] { new Texture2D(), new Texture2D(), new Texture2D() };
-            StageMemory prefab = GameScene.Prefab<StageMemory>();
-            prefab.mode = StageMemory.Mode.Order;
-            prefab.gridCount = 4;
-            prefab.numberCount = 3;
-            prefab.interfere = 0;
-            prefab.gridType = cellType.gameObject;
             GameMain game = GameScene.Play("StageMemory");
             StageMemory stage = game.leftStageGO.GetComponent<StageMemory>();
 
-            // 5.5 s to memorise three numbers at difficulty 0.
-            Engine.Run(6);
-            for (int n = 0; n < 3; n++)
+            // 8.5 s to memorise five numbers at difficulty 0.
+            Engine.Run(9);
+            for (int n = 0; n < 5; n++)
                 TapNumber(n);
             Engine.Run(0.5f);
             Assert.Equal(1, stage.GetTimer().GetScore());
             Assert.True(stage.inMemoryTime);
 
-            Engine.Run(6);
+            Engine.Run(9);
             for (int i = 0; i < 3; i++)
                 TapNumber(2);
             Engine.Run(0.1f);
