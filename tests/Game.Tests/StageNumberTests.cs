@@ -28,19 +28,10 @@ namespace Game.Tests
         public void ARightAnswerScoresAWrongOneDoesNotAndTheClockEndsTheRound()
         {
             StageNumber prefab = GameScene.Prefab<StageNumber>();
-            prefab.level = 1;
             Sprite[] signs = new Sprite[Signs.Length];
             for (int i = 0; i < signs.Length; i++)
                 signs[i] = new Sprite { name = Signs[i].ToString() };
             prefab.numberQuestion.numberSprite = prefab.numberAnswer.numberSprite = signs;
-            foreach (char key in "0123456789CE")
-                if (!prefab.transform.Find(key + "_Left"))
-                {
-                    GameObject button = new GameObject(key + "_Left");
-                    button.AddComponent<SpriteRenderer>();
-                    button.AddComponent<NumberButton>().stage = prefab;
-                    button.transform.SetParent(prefab.transform);
-                }
             GameMain game = GameScene.Play("StageNumber");
             StageNumber stage = game.leftStageGO.GetComponent<StageNumber>();
 
