@@ -9,12 +9,6 @@ namespace Game.Tests
         [Fact]
         public void AnEnemyTakesTwoOrThreeTapsAndOneReachingTheUncleLoses()
         {
-            ProtectEnemy enemyType = Prefabs.Blank(typeof(ProtectEnemy)).GetComponent<ProtectEnemy>();
-            enemyType.anim = new[] { new Sprite() };
-            enemyType.animDuration = 0.5f;
-            StageProtectUncle prefab = GameScene.Prefab<StageProtectUncle>();
-            prefab.enemyType = enemyType.gameObject;
-            prefab.uncle.name = "Uncle";
             GameMain game = GameScene.Play("StageProtectUncle");
             StageProtectUncle stage = game.leftStageGO.GetComponent<StageProtectUncle>();
             Engine.Run(0.1f);
