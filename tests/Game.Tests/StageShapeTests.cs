@@ -10,7 +10,6 @@ namespace Game.Tests
         public void BothSidesTracingTheirShapeEachScoreAndAnUndrawnShapeTimesOut()
         {
             // The left side draws the even shapes, the right side the odd ones.
-            GameScene.Prefab<StageShape>().hardMode = false;
             GameScene.Prefab<StageShape>().shapeAssetEasy = new[] { Shape("Square"), Shape("Diamond") };
             GameMain game = GameScene.Play("StageShape", "StageShape");
             StageShape left = game.leftStageGO.GetComponent<StageShape>(), right = game.rightStageGO.GetComponent<StageShape>();
