@@ -10,10 +10,6 @@ namespace Game.Tests
         [Fact]
         public void TheShipStepsALaneOnItsButtonAndAStoneHittingItLoses()
         {
-            StageShipFly prefab = GameScene.Prefab<StageShipFly>();
-            prefab.upDownCtrl = false;
-            prefab.gridType = Prefabs.Blank(typeof(ShipFlyGrid));
-            prefab.gridTex = new Texture[] { new Texture2D() };
             GameMain game = GameScene.Play("StageShipFly");
             StageShipFly stage = game.leftStageGO.GetComponent<StageShipFly>();
             Engine.Run(0.1f);
