@@ -10,9 +10,6 @@ namespace Game.Tests
         [Fact]
         public void BombsFillingTheBottomRowExplodeItAndTheStackReachingTheShipLoses()
         {
-            StageShootDispel prefab = GameScene.Prefab<StageShootDispel>();
-            prefab.stoneType = new[] { Prefabs.Blank(typeof(Quad)) };
-            prefab.bombType = Prefabs.Blank(typeof(DispelBomb));
             GameMain game = GameScene.Play("StageShootDispel", diffcult: 10);
             StageShootDispel stage = game.leftStageGO.GetComponent<StageShootDispel>();
             Engine.Run(3);
