@@ -9,15 +9,6 @@ namespace Game.Tests
         [Fact]
         public void HeldGrabLiftsTheManAndACageKnifeTouchingHimLosesTheRound()
         {
-            StageActMan prefab = GameScene.Prefab<StageActMan>();
-            prefab.manCount = 1;
-            prefab.enableDodage = false;
-            prefab.leftManColor = new[] { Color.red };
-            prefab.rightManColor = new[] { Color.blue };
-            prefab.manType = Prefabs.Blank(typeof(ActMan));
-            prefab.cageType = Prefabs.Blank(typeof(ActCage));
-            prefab.cageType.GetComponent<ActCage>().knifeType = Prefabs.Blank(typeof(ActKnife));
-            prefab.cageType.GetComponent<ActCage>().knifeType.tag = "Trap";
             GameMain game = GameScene.Play("StageActMan");
             StageActMan stage = game.leftStageGO.GetComponent<StageActMan>();
             ActMan man = game.leftStageGO.GetComponentInChildren<ActMan>();
