@@ -2,7 +2,8 @@
 // the behaviour class. An attribute sets a field (or property) of the component; name, tag and layer set its GameObject's.
 // A child element named after a field fills it: with prefab="Type" a new sub-prefab carrying that behaviour, with res="path"
 // a resource, else the field's own placeholder, whose values it sets; repeated, it fills an array. A child element named
-// after a component type sets that component's values; <GameObject> adds a child object (prefab="Type" or name="...").
+// after a component type (the project's or the engine's) sets that component's values; <GameObject> adds a child object
+// (prefab="Type" or name="...").
 // Attribute values: numbers, booleans, enum names, strings, "r,g,b[,a]" colours, "x,y[,z]" vectors, lists split by ';',
 // an art array by its length alone, and an object reference as a path from the prefab's root ("/" is the root itself).
 using System;
@@ -71,7 +72,7 @@ namespace UnityEngine
                     Set(c, g.Key, m => Fill(g.ToList(), m, Get(c, g.Key), root));
                 else
                 {
-                    Type t = Prefabs.FindType(g.Key) ?? throw new FormatException("No field or component " + g.Key + " on " + c.GetType().Name);
+                    Type t = Prefabs.FindType(g.Key) ?? Prefabs.FindType("UnityEngine." + g.Key) ?? throw new FormatException("No field or component " + g.Key + " on " + c.GetType().Name);
                     foreach (XElement x in g)
                         Apply(x, go.GetComponent(t) ?? go.AddComponent(t), root);
                 }

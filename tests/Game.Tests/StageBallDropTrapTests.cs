@@ -9,13 +9,6 @@ namespace Game.Tests
         [Fact]
         public void PipesScrollInFromTheFarEdgeATapHopsTheBallAndTouchingAPipeEndsTheRound()
         {
-            StageBallDropTrap prefab = GameScene.Prefab<StageBallDropTrap>();
-            prefab.gameMode = StageBallDropTrap.GameMode.Waterpipe;
-            prefab.inverseDir = false;
-            prefab.ballType = Prefabs.Blank(typeof(BallDrop));
-            prefab.waterpipe = Prefabs.Blank(typeof(BallDropTrap));
-            prefab.waterpipe.tag = "Trap";
-            prefab.waterpipe.GetComponent<BoxCollider2D>().size = new Vector2(40, 100);
             GameMain game = GameScene.Play("StageBallDropTrap");
             StageBallDropTrap stage = game.leftStageGO.GetComponent<StageBallDropTrap>();
             Rigidbody2D ball = game.leftStageGO.GetComponentInChildren<BallDrop>().GetComponent<Rigidbody2D>();
