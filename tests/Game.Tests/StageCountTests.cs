@@ -10,18 +10,6 @@ namespace Game.Tests
         [Fact]
         public void TheShownCountTypedOnTheKeypadScoresAndASecondWrongAnswerLoses()
         {
-            StageCount prefab = GameScene.Prefab<StageCount>();
-            prefab.shapeTypeCount = 1;
-            prefab.shapeTexture = new Texture[] { new Texture(), new Texture(), new Texture() };
-            prefab.gridType = Prefabs.Blank(typeof(Quad));
-            prefab.answerNumberShow.numberSprite = Enumerable.Range(0, 15).Select(i => new Sprite()).ToArray();
-            foreach (string key in new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "Enter", "Clear" })
-            {
-                GameObject button = new GameObject(key);
-                button.transform.SetParent(prefab.answerPanel, false);
-                button.AddComponent<SpriteRenderer>();
-                button.AddComponent<CountNumberButton>().stage = prefab;
-            }
             GameMain game = GameScene.Play("StageCount", diffcult: 10);
             StageCount stage = game.leftStageGO.GetComponent<StageCount>();
             Transform keypad = stage.answerPanel;
