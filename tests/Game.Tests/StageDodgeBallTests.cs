@@ -9,12 +9,6 @@ namespace Game.Tests
         [Fact]
         public void ADragMovesTheBatBallsComeOneASecondAndABallTouchingTheBatLoses()
         {
-            StageDodgeBall prefab = GameScene.Prefab<StageDodgeBall>();
-            prefab.ballCountBase = 8;
-            prefab.batType = Prefabs.Blank(typeof(DodgeBallBat));
-            prefab.batType.GetComponent<Quad>().width = 20;
-            prefab.ballType = Prefabs.Blank(typeof(Ball));
-            prefab.ballType.GetComponent<Quad>().width = 10;
             GameMain game = GameScene.Play("StageDodgeBall");
             StageDodgeBall stage = game.leftStageGO.GetComponent<StageDodgeBall>();
             Transform bat = game.leftStageGO.GetComponentInChildren<DodgeBallBat>().transform;
