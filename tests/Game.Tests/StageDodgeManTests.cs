@@ -10,9 +10,6 @@ namespace Game.Tests
         [Fact]
         public void HeldButtonsRunTheManARowOfSpikesDropsAndASpikeOnHimLoses()
         {
-            GameScene.Prefab<StageDodgeMan>().manType = Prefabs.Blank(typeof(DodgeMan));
-            GameScene.Prefab<StageDodgeMan>().trapType = Prefabs.Blank(typeof(DodgeTrap));
-            GameScene.Prefab<StageDodgeMan>().trapType.tag = "Trap";
             GameMain game = GameScene.Play("StageDodgeMan");
             StageDodgeMan stage = game.leftStageGO.GetComponent<StageDodgeMan>();
             DodgeMan man = game.leftStageGO.GetComponentInChildren<DodgeMan>();
