@@ -10,11 +10,6 @@ namespace Game.Tests
         [Fact]
         public void TappingTheOddTileScoresAndGrowsTheBoardAndThreeWrongTapsLose()
         {
-            StageFindColor prefab = GameScene.Prefab<StageFindColor>();
-            prefab.gridType = Prefabs.Blank(typeof(FindColorGrid));
-            prefab.gridCount = 11;
-            prefab.colors = new[] { Color.red, Color.blue };
-            prefab.colorsMaxDiff = new[] { Color.black, Color.white };
             GameMain game = GameScene.Play("StageFindColor");
             StageFindColor stage = game.leftStageGO.GetComponent<StageFindColor>();
             Engine.Run(0.1f);
