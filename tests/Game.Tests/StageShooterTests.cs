@@ -8,13 +8,6 @@ namespace Game.Tests
         [Fact]
         public void ATappedShotKillingAnEnemyRefillsAmmoAndAnEnemyPassingTheLineLoses()
         {
-            StageShooter prefab = GameScene.Prefab<StageShooter>();
-            prefab.lineOrRotate = true;
-            prefab.shooter.bulletType = Prefabs.Blank(typeof(ShooterBullet));
-            prefab.enemyType = Prefabs.Blank(typeof(ShooterEnemy));
-            prefab.enemyType.GetComponent<ShooterEnemy>().anim = new[] { new Sprite() };
-            prefab.enemyType.GetComponent<ShooterEnemy>().animDuration = 0.5f;
-            prefab.bulletAddTextType = Prefabs.Blank(typeof(ShooterText));
             GameMain game = GameScene.Play("StageShooter");
             StageShooter stage = game.leftStageGO.GetComponent<StageShooter>();
             Engine.Run(0.1f);
