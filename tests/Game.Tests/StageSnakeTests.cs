@@ -10,7 +10,6 @@ namespace Game.Tests
         [Fact]
         public void SteeredToTheAppleTheSnakeGrowsAndHittingTheWallLoses()
         {
-            GameScene.Prefab<StageSnake>().snake.appleSprite = Enumerable.Range(0, 11).Select(i => new Sprite()).ToArray();
             GameMain game = GameScene.Play("StageSnake");
             StageSnake stage = game.leftStageGO.GetComponent<StageSnake>();
             Snake snake = stage.snake;
