@@ -10,11 +10,6 @@ namespace Game.Tests
         [Fact]
         public void TheShipMovesOnItsButtonItsBulletKillsAndAnEnemyHittingItLoses()
         {
-            StageSpace prefab = GameScene.Prefab<StageSpace>();
-            prefab.useButton = true;
-            prefab.stoneType = new[] { Prefabs.Blank(typeof(Stone)) };
-            prefab.enemyType = Prefabs.Blank(typeof(EnemyShip));
-            prefab.bulletType = Prefabs.Blank(typeof(Bullet));
             GameMain game = GameScene.Play("StageSpace");
             StageSpace stage = game.leftStageGO.GetComponent<StageSpace>();
             Engine.Run(3);
