@@ -10,14 +10,6 @@ namespace Game.Tests
         [Fact]
         public void TheManRidesHisBlockRunsOnItsButtonAndTheTopBorderLoses()
         {
-            // The block's floor (tag Floor, with its collider) sits on the block itself.
-            GameObject block = Prefabs.Blank(typeof(TrapBlock));
-            block.GetComponent<TrapBlock>().height = 100;
-            block.GetComponent<TrapFloor>().block = block.GetComponent<TrapBlock>();
-            block.GetComponent<BoxCollider2D>();
-            block.tag = "Floor";
-            GameScene.Prefab<StageTrapMan>().manType = Prefabs.Blank(typeof(TrapMan));
-            GameScene.Prefab<StageTrapMan>().blocksSet = new[] { block };
             GameMain game = GameScene.Play("StageTrapMan");
             StageTrapMan stage = game.leftStageGO.GetComponent<StageTrapMan>();
             Engine.Run(0.1f);
