@@ -10,10 +10,6 @@ namespace Game.Tests
         [Fact]
         public void TappingTheDogScoresAndThreeWrongTapsLose()
         {
-            StageWhereIsDog prefab = GameScene.Prefab<StageWhereIsDog>();
-            prefab.gridCount = 3;
-            prefab.gridType = Prefabs.Blank(typeof(DogGrid));
-            prefab.tex = new Texture[] { new Texture2D(), new Texture2D(), new Texture2D() };
             GameMain game = GameScene.Play("StageWhereIsDog");
             StageWhereIsDog stage = game.leftStageGO.GetComponent<StageWhereIsDog>();
             Engine.Run(0.1f);
