@@ -1,13 +1,12 @@
 // Part of the engine stand-in: a prefab's data file, built as the engine deserialises a prefab. The XML root element names
-// the behaviour class. An attribute sets a field (or property) of the component; name, tag and layer set its GameObject's.
+// the behaviour class. An attribute sets a field of the component; name and tag set its GameObject's.
 // A child element named after a field fills it: with prefab="Type" a new sub-prefab carrying that behaviour, with res="path"
 // a resource, else the field's own placeholder, whose values it sets; repeated, it fills an array. A child element named
 // after a component type (the project's or the engine's) sets that component's values; <GameObject> adds a child object
 // (prefab="Type" or name="...").
-// Attribute values: numbers, booleans, enum names, strings, "r,g,b[,a]" colours, "x,y[,z]" vectors, lists split by ';',
+// Attribute values: numbers, booleans, enum names, "r,g,b[,a]" colours, "x,y" vectors, lists split by ';',
 // an art array by its length alone, and an object reference as a path from the prefab's root ("/" is the root itself).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -56,20 +55,22 @@ namespace UnityEngine
                     go.name = a.Value;
                 else if (n == "tag")
                     go.tag = a.Value;
-                else if (n == "layer")
-                    go.layer = int.Parse(a.Value);
                 else if (n != "prefab" && n != "res")
-                    Set(c, n, m => Parse(a.Value, m, root));
+                {
+                    FieldInfo f = Field(c.GetType(), n) ?? throw new FormatException("No field " + n + " on " + c.GetType().Name);
+                    f.SetValue(c, Parse(a.Value, f.FieldType, root));
+                }
             }
             foreach (IGrouping<string, XElement> g in e.Elements().GroupBy(x => x.Name.LocalName))
             {
+                FieldInfo f = Field(c.GetType(), g.Key);
                 if (g.Key == "GameObject")
                 {
                     foreach (XElement x in g)
                         AddChild(x, go.transform, root);
                 }
-                else if (Member(c.GetType(), g.Key) != null)
-                    Set(c, g.Key, m => Fill(g.ToList(), m, Get(c, g.Key), root));
+                else if (f != null)
+                    f.SetValue(c, Fill(g.ToList(), f.FieldType, f.GetValue(c), root));
                 else
                 {
                     Type t = Prefabs.FindType(g.Key) ?? Prefabs.FindType("UnityEngine." + g.Key) ?? throw new FormatException("No field or component " + g.Key + " on " + c.GetType().Name);
@@ -87,7 +88,7 @@ namespace UnityEngine
             Apply(x, prefab != null ? child.GetComponent(Prefabs.FindType(prefab)) : child.transform, root);
         }
 
-        /// <summary>The value of an object field from its elements: one, or an array or list of them.</summary>
+        /// <summary>The value of an object field from its elements: one, or an array of them.</summary>
         static object Fill(List<XElement> xs, Type type, object existing, GameObject root)
         {
             if (type.IsArray)
@@ -96,13 +97,6 @@ namespace UnityEngine
                 for (int i = 0; i < xs.Count; i++)
                     arr.SetValue(One(xs[i], type.GetElementType(), null, root), i);
                 return arr;
-            }
-            if (typeof(IList).IsAssignableFrom(type))
-            {
-                IList list = (IList)Activator.CreateInstance(type);
-                foreach (XElement x in xs)
-                    list.Add(One(x, type.GetGenericArguments()[0], null, root));
-                return list;
             }
             return One(xs.Single(), type, existing, root);
         }
@@ -128,16 +122,14 @@ namespace UnityEngine
 
         static object Parse(string v, Type type, GameObject root)
         {
-            if (type == typeof(string))
-                return v;
             if (type.IsEnum)
                 return Enum.Parse(type, v);
-            if (type == typeof(Color) || type == typeof(Vector2) || type == typeof(Vector3))
+            if (type == typeof(Color) || type == typeof(Vector2))
             {
                 float[] f = v.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-                if (type == typeof(Color))
-                    return new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1);
-                return type == typeof(Vector2) ? (object)new Vector2(f[0], f[1]) : new Vector3(f[0], f[1], f.Length > 2 ? f[2] : 0);
+                if (type == typeof(Vector2))
+                    return new Vector2(f[0], f[1]);
+                return new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1);
             }
             if (type.IsArray)
             {
@@ -162,31 +154,15 @@ namespace UnityEngine
             return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
         }
 
-        static MemberInfo Member(Type type, string name)
+        static FieldInfo Field(Type type, string name)
         {
             for (Type t = type; t != null; t = t.BaseType)
             {
-                MemberInfo m = (MemberInfo)t.GetField(name, Flags) ?? t.GetProperty(name, Flags);
-                if (m != null)
-                    return m;
+                FieldInfo f = t.GetField(name, Flags);
+                if (f != null)
+                    return f;
             }
             return null;
-        }
-
-        static object Get(Component c, string name)
-        {
-            MemberInfo m = Member(c.GetType(), name);
-            return m is FieldInfo f ? f.GetValue(c) : ((PropertyInfo)m).GetValue(c);
-        }
-
-        /// <summary>Sets a field or property, its value made from the member's type.</summary>
-        static void Set(Component c, string name, Func<Type, object> value)
-        {
-            MemberInfo m = Member(c.GetType(), name) ?? throw new FormatException("No field " + name + " on " + c.GetType().Name);
-            if (m is FieldInfo f)
-                f.SetValue(c, value(f.FieldType));
-            else
-                ((PropertyInfo)m).SetValue(c, value(((PropertyInfo)m).PropertyType));
         }
     }
 }
