@@ -108,7 +108,7 @@ namespace Game.Tests
         [Fact]
         public void StartWritesTheChosenLevelForGameAndTheReturnCountsItsRecord()
         {
-            PlayerPrefs.SetString("FreeLevelLeftName", "StagePingPong");
+            // The left side keeps its default stage.
             PlayerPrefs.SetString("FreeLevelRightName", "StageBallDrop");
             ScenePanels.LoadFree();
             FreeLevelSelectMenu menu = ScenePanels.Select();
@@ -119,11 +119,12 @@ namespace Game.Tests
             menu.OnClickStart();
             Engine.Run(0.2f);
 
-            Assert.Contains("<FreeLevel left=\"StagePingPong\" right=\"StageBallDrop\" leftDiffcult=\"2\" rightDiffcult=\"0\" time=\"60\" layout=\"Reverse\" />",
+            Assert.Contains("<FreeLevel left=\"StagePingPong1\" right=\"StageBallDrop\" leftDiffcult=\"2\" rightDiffcult=\"0\" time=\"60\" layout=\"Reverse\" />",
                 File.ReadAllText(Path.Combine(dataPath, "TempLevel.xml")));
             Assert.Equal("Game", Engine.sceneName);
             Assert.Equal((int)LevelMode.Free, PlayerPrefs.GetInt("LevelMode"));
 
+            Assert.NotNull(GameMain.inst.leftStageGO.GetComponent<StagePingPong>());
             GameScene.CrashBall(GameMain.inst.rightStageGO);
             Engine.Run(1);
             GameMain.inst.OnClickMenu();
