@@ -116,7 +116,7 @@ public class AdsGoogleMobileAds : AlralioAdsBase
         }
 
         //显示到插屏广告
-        if (interstitial.IsLoaded())
+        if (interstitial != null && interstitial.IsLoaded())
         {
             interstitial.Show();
 

@@ -120,7 +120,7 @@ public class AdsInMob : AlralioAdsBase
         }
 
         //显示到插屏广告
-        if (interstitialAd.isReady())
+        if (interstitialAd != null && interstitialAd.isReady())
         {
             interstitialAd.Show();
         }

@@ -69,6 +69,21 @@ namespace Game.Tests
             Assert.Equal(1, Logged("AdsInMob - Rewarded video is not ready yet"));
         }
 
+        [Theory]
+        [InlineData("AdsGoogleMobileAds", "AdsGoogleMobileAds - ShowInterstitial fail")]
+        [InlineData("AdsInMob", "AdsInMob - Interstitial is not ready yet")]
+        public void InterstitialShownBeforeItsPrepareOrAfterItsDestroyIsNotShown(string className, string notShown)
+        {
+            InitAds(className, () => false);
+
+            AlralioAppTool.ads.ShowInterstitial();
+            InterstitialRound();
+            AlralioAppTool.ads.DestroyInterstitial();
+            AlralioAppTool.ads.ShowInterstitial();
+
+            Assert.Equal(2, Logged(notShown));
+        }
+
         [Fact]
         public void MulMobAlternatesInterstitialsBetweenItsNetworksAndBothKeepTheNoAdsCheck()
         {
