@@ -304,17 +304,24 @@ public class AdsGoogleMobileAds : AlralioAdsBase
         // Get singleton reward based video ad reference.
         rewardBasedVideo = RewardBasedVideoAd.Instance;
 
+        // The singleton keeps its handlers: take off the ones an earlier prepare added, so each fires once.
         // Called when an ad request has successfully loaded.
+        rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
         rewardBasedVideo.OnAdLoaded += this.HandleRewardBasedVideoLoaded;
         // Called when an ad request failed to load.
+        rewardBasedVideo.OnAdFailedToLoad -= this.HandleVideoFailedToLoad;
         rewardBasedVideo.OnAdFailedToLoad += this.HandleVideoFailedToLoad;
         // Called when an ad is shown.
+        rewardBasedVideo.OnAdOpening -= this.HandleRewardBasedVideoOpened;
         rewardBasedVideo.OnAdOpening += this.HandleRewardBasedVideoOpened;
         // Called when the ad starts to play.
+        rewardBasedVideo.OnAdStarted -= this.HandleRewardBasedVideoStarted;
         rewardBasedVideo.OnAdStarted += this.HandleRewardBasedVideoStarted;
         // Called when the user should be rewarded for watching a video.
+        rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
         rewardBasedVideo.OnAdRewarded += this.HandleRewardBasedVideoRewarded;
         // Called when the ad is closed.
+        rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
         rewardBasedVideo.OnAdClosed += this.HandleRewardBasedVideoClosed;
 
         AlralioDebug.Log("AdsGoogleMobileAds - PrepareVideo" + videoAdsId);

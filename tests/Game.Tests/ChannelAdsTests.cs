@@ -69,6 +69,22 @@ namespace Game.Tests
             Assert.Equal(1, Logged("AdsInMob - Rewarded video is not ready yet"));
         }
 
+        [Fact]
+        public void GoogleVideoPaysItsRewardOncePerShowHoweverOftenItWasPrepared()
+        {
+            List<string> rewards = new List<string>();
+            InitAds("AdsGoogleMobileAds", () => false, (type, amount) => rewards.Add(type + " " + amount));
+
+            AlralioAppTool.ads.PrepareRewardedVideo();
+            AlralioAppTool.ads.ShowRewardedVideo();
+            AlralioAppTool.ads.DestroyRewardedVideo();
+            AlralioAppTool.ads.PrepareRewardedVideo();
+            AlralioAppTool.ads.PrepareRewardedVideo();
+            AlralioAppTool.ads.ShowRewardedVideo();
+
+            Assert.Equal(new[] { "reward 1", "reward 1" }, rewards);
+        }
+
         [Theory]
         [InlineData("AdsGoogleMobileAds", "AdsGoogleMobileAds - ShowInterstitial fail")]
         [InlineData("AdsInMob", "AdsInMob - Interstitial is not ready yet")]
