@@ -143,6 +143,11 @@ public class IAP3WangMsgReceiver : MonoBehaviour
         GameObject obj = GameObject.Find(name);
         if (obj)
         {
+            // The object may have been made by another store's receiver first.
+            if (obj.GetComponent<IAP3WangMsgReceiver>() == null)
+            {
+                obj.AddComponent<IAP3WangMsgReceiver>();
+            }
             obj.GetComponent<IAP3WangMsgReceiver>().iap = iap;
             return obj.GetComponent<IAP3WangMsgReceiver>();
         }

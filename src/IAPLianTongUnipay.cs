@@ -146,6 +146,11 @@ public class IAPLianTongUnipayMsgReceiver : MonoBehaviour
         GameObject obj = GameObject.Find(name);
         if (obj)
         {
+            // The object may have been made by another store's receiver first.
+            if (obj.GetComponent<IAPLianTongUnipayMsgReceiver>() == null)
+            {
+                obj.AddComponent<IAPLianTongUnipayMsgReceiver>();
+            }
             obj.GetComponent<IAPLianTongUnipayMsgReceiver>().iap = iap;
             return obj.GetComponent<IAPLianTongUnipayMsgReceiver>();
         }
