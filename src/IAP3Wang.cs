@@ -93,6 +93,7 @@ public class IAP3Wang : AlralioIAPBase
         if (!iabSetup && secondIAP!=null)
         {
             secondIAP.Purchase(productID);
+            return;
         }
 
 

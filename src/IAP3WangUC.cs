@@ -94,6 +94,7 @@ public class IAP3WangUC : AlralioIAPBase
         if (!iabSetup && secondIAP!=null)
         {
             secondIAP.Purchase(productID);
+            return;
         }
 
 

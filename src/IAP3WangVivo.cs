@@ -93,6 +93,7 @@ public class IAP3WangVivo : AlralioIAPBase
         if (!iabSetup && secondIAP!=null)
         {
             secondIAP.Purchase(productID);
+            return;
         }
 
 

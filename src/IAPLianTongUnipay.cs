@@ -93,6 +93,7 @@ public class IAPLianTongUnipay : AlralioIAPBase
         if (!iabSetup && secondIAP!=null)
         {
             secondIAP.Purchase(productID);
+            return;
         }
 
 

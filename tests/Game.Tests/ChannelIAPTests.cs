@@ -165,6 +165,17 @@ namespace Game.Tests
             Assert.Equal(new[] { "Pay 001 1" }, AndroidJavaObject.calls);
         }
 
+        [Theory]
+        [InlineData("IAPLianTongUnipay", "PurchaseItem 001")]
+        [InlineData("IAP3Wang", "Pay 001")]
+        public void StoreWithATaptapSecondSetsUpOnTheReceiverTaptapMadeAndAsksOneStoreOnly(string className, string paid)
+        {
+            InitIAP(className, secondIAP: "IAPTaptap");
+            AlralioAppTool.iap.Purchase(NoAd);
+
+            Assert.Equal(new[] { paid }, AndroidJavaObject.calls.FindAll(c => c.EndsWith(" 001")));
+        }
+
         [Fact]
         public void LianTongHandsPurchasesToTheSecondStoreUntilSetUpThenPaysItselfAndGrantsConfirmedOnes()
         {
