@@ -32,10 +32,10 @@ public class AdsAndroidDefault : AlralioAdsBase
 		}
 		try {
 			_androidJavaObject.Call(showInterstitialMethod);
+			AlralioDebug.Log ("AdsAndroidDefault - ShowInterstitialAds OK");
 		} catch (System.Exception e) {
 			AlralioDebug.Log ("StartInAppBilling fail\n" + e.Message);
 		}
-		AlralioDebug.Log ("AdsAndroidDefault - ShowInterstitialAds OK");
 	}
 
 	public override void DestroyInterstitial ()

@@ -59,10 +59,10 @@ public class IAPAndroidDefault : AlralioIAPBase {
 
         try {
             _androidJavaObject.Call(initMethod, publicKey);
+            AlralioDebug.Log("IAPAndroidDefault - Init OK ");
         } catch (System.Exception e) {
             AlralioDebug.Log("IAPAndroidDefault - Init fail: " + e.Message);
         }
-        AlralioDebug.Log("IAPAndroidDefault - Init OK ");
     }
 
     public override void Free() {

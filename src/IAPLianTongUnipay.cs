@@ -53,14 +53,13 @@ public class IAPLianTongUnipay : AlralioIAPBase
         {
             _androidJavaClass = new AndroidJavaClass(_javaClassname);
             _androidJavaClass.CallStatic("IAP_Init");
+            AlralioDebug.Log("IAPLianTongUnipay - Init OK ");
         }
         catch (System.Exception e)
         {
             AlralioDebug.Log("IAPLianTongUnipay - Init fail: " + e.Message);
+            started = false; //Not started: a later Init tries again
         }
-
-
-        AlralioDebug.Log("IAPLianTongUnipay - Init OK ");
 
 
     }
