@@ -18,15 +18,17 @@ public class DianXinSpecialButton : MonoBehaviour {
 	public void OnClickMoreGame()
 	{
 		// Requires the Android Java bridge class.
-		AndroidJavaClass jc = new AndroidJavaClass(_javaClassname);
-
-		jc.CallStatic("moreGame");
+		using (AndroidJavaClass jc = new AndroidJavaClass(_javaClassname))
+		{
+			jc.CallStatic("moreGame");
+		}
 	}
 
 	public void OnClickAbout()
 	{
-		AndroidJavaClass jc = new AndroidJavaClass(_javaClassname);
-
-		jc.CallStatic("about");
+		using (AndroidJavaClass jc = new AndroidJavaClass(_javaClassname))
+		{
+			jc.CallStatic("about");
+		}
 	}
 }

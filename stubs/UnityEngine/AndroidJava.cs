@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : System.IDisposable
     {
         /// <summary>Every void Call and CallStatic received, as "method arg…", in order; nothing is run.</summary>
         public static readonly List<string> calls = new List<string>();
@@ -15,6 +15,7 @@ namespace UnityEngine
         public void CallStatic(string method, params object[] args) { calls.Add(method + " " + string.Join(" ", args)); }
         public T CallStatic<T>(string method, params object[] args) { return Default<T>(); }
         public T GetStatic<T>(string field) { return Default<T>(); }
+        public void Dispose() { }
 
         static T Default<T>()
         {
