@@ -56,10 +56,26 @@ public class FirstWindow : MonoBehaviour
 
     public void Show()
     {
-        // Visible for 1.8 s in total, including the fade.
+        // Visible for 1.8 s in total, including the fade. The children a fade left faded start at
+        // full alpha again.
         timer = 1.8f;
         show = true;
         gameObject.SetActive(true);
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            if (transform.GetChild(i).GetComponent<UnityEngine.UI.Text>() != null)
+            {
+                Color color = transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().color;
+                color.a = 1;
+                transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().color = color;
+            }
+            else if (transform.GetChild(i).GetComponent<UnityEngine.UI.Image>() != null)
+            {
+                Color color = transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().color;
+                color.a = 1;
+                transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().color = color;
+            }
+        }
     }
 
 

@@ -77,6 +77,35 @@ namespace Game.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("SlowDown"));
             Assert.Equal(1, PlayerPrefs.GetInt("SlowDownUse"));
         }
+
+        [Fact]
+        public void FirstWindowShownAgainAfterItsFadeStartsAtFullAlpha()
+        {
+            GameMain game = GameScene.Load(LevelMode.Level, BallDropLevel);
+            UnityEngine.UI.Text line = new GameObject("line").AddComponent<UnityEngine.UI.Text>();
+            line.transform.SetParent(game.firstWindow.transform);
+            Engine.Run(2);
+            Assert.False(game.firstWindow.gameObject.activeSelf);
+
+            game.firstWindow.Show();
+            Engine.Step(1f / 30);
+
+            Assert.Equal(1f, line.color.a);
+        }
+
+        [Fact]
+        public void SlowDownTipsShownAgainAfterItsFadeStartsAtFullAlpha()
+        {
+            GameMain game = GameScene.Load(LevelMode.Level, BallDropLevel);
+            Engine.Run(5);
+            Assert.False(game.slowDownTips.gameObject.activeSelf);
+
+            game.slowDownTips.gameObject.SetActive(true);
+            Engine.Step(1f / 30);
+
+            Assert.Equal(1f, game.slowDownTips.GetComponent<UnityEngine.UI.Text>().color.a);
+            Assert.Equal(1f, game.slowDownTips.icon.color.a);
+        }
     
         /// <summary>The stage reports its loss, as its own rule would.</summary>
         static void Lose(GameObject stageGO)
