@@ -15,10 +15,14 @@ public class SlowDownTips : MonoBehaviour
 
 	void OnEnable()
 	{
-		// Each enable re-arms the hide timer and restarts the pulse, so the hint can be shown
-		// again without leftover state.
+		// Each enable re-arms the hide timer, restores the alpha that a fade took and restarts the
+		// pulse, so the hint can be shown again without leftover state.
 		Invoke("_Hide", 3);
 		startFade = false;
+		GetComponent<Text>().color = new Color(GetComponent<Text>().color.r, GetComponent<Text>().color.g, GetComponent<Text>().color.b, 1);
+		circle.color = new Color(circle.color.r, circle.color.g, circle.color.b, 1);
+		icon.color = new Color(icon.color.r, icon.color.g, icon.color.b, 1);
+		arrow.color = new Color(arrow.color.r, arrow.color.g, arrow.color.b, 1);
 		iTween.Stop(circle.gameObject);
 		iTween.ScaleBy(circle.gameObject, iTween.Hash("x", 1.05f, "y", 1.05f, "time", 0.5f, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.pingPong));
 	}
