@@ -95,7 +95,7 @@ public class Lang {
 			xml.Load(ms);
 			string rootPath = "/Lang";
 			XmlElement root = (XmlElement)xml.SelectSingleNode(rootPath);
-			foreach (XmlElement x in root.ChildNodes) {
+			foreach (XmlElement x in root.SelectNodes("*")) {
 				// Each child element name becomes a key, so a repeated name throws and stops
 				// loading the rest.
 				m_Dict.Add(x.Name, TextTrans(x.InnerText));

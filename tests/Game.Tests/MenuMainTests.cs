@@ -1,3 +1,5 @@
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -120,6 +122,28 @@ namespace Game.Tests
             Achivement.SetInfo("Test", 2, 0);
 
             Assert.Equal(8, MenuMain.CalcBQ());
+        }
+
+        [Fact]
+        public void LanguageFileWithACommentLoadsTheEntriesAfterIt()
+        {
+            StartMenu();
+            FieldInfo dict = typeof(Lang).GetField("m_Dict", BindingFlags.Static | BindingFlags.NonPublic);
+            string root = Resources.root;
+            Resources.root = Path.Combine(dataPath, "Resources");
+            Directory.CreateDirectory(Path.Combine(Resources.root, "Lang"));
+            File.WriteAllText(Path.Combine(Resources.root, "Lang", "English.xml"), "<Lang><!-- results --><UI_Win>Passed</UI_Win></Lang>");
+            try
+            {
+                dict.SetValue(null, null);
+                Lang.Init();
+                Assert.Equal("Passed", Lang.Get("UI_Win"));
+            }
+            finally
+            {
+                Resources.root = root;
+                dict.SetValue(null, null);
+            }
         }
     }
 }
