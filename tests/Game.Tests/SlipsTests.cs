@@ -41,6 +41,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RightSideDragInARoundMovesThroughTheRightCamera()
+        {
+            // StageBallDrop sizes the left camera smaller than StageDodgeBall sizes the right one.
+            GameMain game = GameScene.Play("StageBallDrop", "StageDodgeBall");
+            Transform bat = game.rightStageGO.GetComponentInChildren<DodgeBallBat>().transform;
+
+            Vector2 from = new Vector2(1400, 540), to = new Vector2(1500, 540);
+            Input.Drag(from, to);
+            Engine.Run(0.5f);
+
+            float worldDx = game.rightCamera.ScreenToWorldPoint(to).x - game.rightCamera.ScreenToWorldPoint(from).x;
+            Assert.Equal(worldDx * 1.25f, bat.position.x, 3);
+        }
+
+        [Fact]
         public void SameFailCheckAfterAStartReadsTheSavedStats()
         {
             ForgetLoadedFiles();
