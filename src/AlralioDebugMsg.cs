@@ -52,7 +52,7 @@ class AlralioDebugMsg : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds the text every frame because ToRichText also ticks line timers.
+    /// Rebuilds the text every frame, so lines that AlralioTextList dropped leave the screen.
     /// </summary>
     void Update()
     {

@@ -74,10 +74,6 @@ public class AlralioTextList : MonoBehaviour
         string s = string.Empty;
         while (current != null)
         {
-            // Also decrements the timer, so a line shown each frame ages about twice as fast as
-            // Update alone would make it.
-            current.Value.timer -= Time.deltaTime;
-
             if (current.Value.colorful)
             {
                 s += "<color=#" + ColorToHexStr(current.Value.color) + ">"
