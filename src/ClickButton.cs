@@ -19,11 +19,9 @@ public class ClickButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void OnPointerDown(PointerEventData data)
     {
-        // The click sound is played twice on every press.
         SoundCtrl.instance.PlayButtonClick();
         click = true;
         GetComponent<SpriteRenderer>().color = Color.gray;
-        SoundCtrl.instance.PlayButtonClick();
     }
 
     public void OnPointerUp(PointerEventData data)
