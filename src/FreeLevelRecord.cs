@@ -251,11 +251,11 @@ public class FreeLevelRecord
             }
         }
 
-        // Finishing all three quests of level i unlocks level i+1; level 4 unlocks nothing
-        // further.
+        // Finishing all three quests of an unlocked level i unlocks level i+1; level 4 unlocks
+        // nothing further.
         for (int i = 0; i < 5; ++i)
         {
-            if (levelQuestComplete[i * 3] && levelQuestComplete[i * 3 + 1] && levelQuestComplete[i * 3 + 2])
+            if (levelUnlock[i] && levelQuestComplete[i * 3] && levelQuestComplete[i * 3 + 1] && levelQuestComplete[i * 3 + 2])
             {
                 if (i < 4)
                     levelUnlock[i + 1] = true;
