@@ -48,6 +48,7 @@ public class BuyNoAdText : MonoBehaviour {
 		}
 		if(MenuMain.inst&&MenuMain.inst.shopMenu.activeInHierarchy&&!startFade)
 		{
+			this.CancelInvoke("_Hide");
 			_Hide();
 		}
 		// Checked every frame so buying ad removal hides the hint at once.
