@@ -45,7 +45,8 @@ public class FreeLevelLayoutToggle : MonoBehaviour {
 		} else {
 			GetComponent<Image>().color = new Color(1,1,1,1) ;
 			GetComponent<Toggle>().interactable = true ;
-			transform.GetChild(1).GetComponent<Text>().color = new Color(1,1,1,1) ;
+			// A selected toggle keeps its gold label.
+			transform.GetChild(1).GetComponent<Text>().color = GetComponent<Toggle>().isOn ? new Color(1,0.7764706f,0) : new Color(1,1,1,1) ;
 		}
 	}
 }
