@@ -783,7 +783,7 @@ public class InputCtrl
 		{
 			// Touches over UI, such as the buttons, are skipped so a button press is not also read
 			// as a tap or drag.
-			if (EventSystem.current.IsPointerOverGameObject())
+			if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
 				continue;
 			{			
 				if (Input.GetTouch(i).phase == TouchPhase.Began)
@@ -805,7 +805,7 @@ public class InputCtrl
 		{
 			for (int i = 0; i < Input.touchCount; i++)
 			{
-				if (EventSystem.current.IsPointerOverGameObject())
+				if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
 					continue;
 				// 开始移动
 				if (Input.GetTouch(i).phase == TouchPhase.Began)
