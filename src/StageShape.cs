@@ -131,7 +131,7 @@ public class ShapeView
     private static bool _endCapInit = false;
     /// <summary>
     /// End caps are registered once per run, with the static flag, because they are shared by name
-    /// across every ShapeView.
+    /// across every ShapeView; they keep copies of the materials, as each ShapeView destroys its own.
     /// </summary>
     private static void _InitEndCap(Material m1 , Material m2)
     {
@@ -141,8 +141,8 @@ public class ShapeView
             Texture2D ttHead = Resources.Load<Texture2D>("Texture/TraceEnd");
             Texture2D ttTail = Resources.Load<Texture2D>("Texture/TraceBegin");
 
-            VectorLine.SetEndCap("RoundedEnd", EndCap.Both, m1, 0, ttTail, ttHead);
-            VectorLine.SetEndCap("RedRoundedEnd", EndCap.Both, m2, 0, ttTail, ttHead);
+            VectorLine.SetEndCap("RoundedEnd", EndCap.Both, new Material(m1), 0, ttTail, ttHead);
+            VectorLine.SetEndCap("RedRoundedEnd", EndCap.Both, new Material(m2), 0, ttTail, ttHead);
             _endCapInit = true;
         }
     }

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using Vectrosity;
 using Xunit;
 
 namespace Game.Tests
@@ -28,6 +31,26 @@ namespace Game.Tests
             Assert.Equal(Lang.Get("DrawShapeLose_TimeOut"), game.leftTopText.text);
             Assert.True(game.resultPanel.activeSelf);
             Assert.Equal(0, Debug.errorCount);
+        }
+
+        [Fact]
+        public void EndCapsKeepTheirMaterialsAfterTheFirstShapeIsCleared()
+        {
+            // As a fresh run: the end caps are not yet registered.
+            typeof(ShapeView).GetField("_endCapInit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            GameScene.Prefab<StageShape>().shapeAssetEasy = new[] { Shape("Square"), Shape("Diamond") };
+            GameScene.Play("StageShape", "StageShape");
+            Engine.Run(0.1f);
+            Vector2[] square = Outline("Square", 480), diamond = Outline("Diamond", 1440);
+            for (int k = 0; k <= 121; k++)
+                Input.Feed(Finger(0, square, k), Finger(1, diamond, k));
+            Engine.Run(5);
+
+            // Both first shapes are done and cleared; the end caps registered on them are read from the stand-in's table.
+            var caps = (Dictionary<string, (EndCap, Material, Texture2D, Texture2D)>)typeof(VectorLine)
+                .GetField("caps", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.False(caps["RoundedEnd"].Item2 == null);
+            Assert.False(caps["RedRoundedEnd"].Item2 == null);
         }
 
         static TextAsset Shape(string name) { return Resources.Load<TextAsset>("Data/Shape/" + name); }
