@@ -784,9 +784,8 @@ public class StageShape : MonoBehaviour, IStage
             curShape++;
             if (curShape >= shapes.Length)
             {
-                // With only one shape, the right side wraps to index 1, which is past the end of
-                // the array and fails when the shape is loaded.
-                curShape = 1;
+                // Wrapping goes to index 1, the first odd one; with only one shape that is index 0.
+                curShape = 1 % shapes.Length;
             }
         }
         return this;

@@ -53,6 +53,17 @@ namespace Game.Tests
             Assert.False(caps["RedRoundedEnd"].Item2 == null);
         }
 
+        [Fact]
+        public void WithOneShapeBothSidesStartOnIt()
+        {
+            GameScene.Prefab<StageShape>().shapeAssetEasy = new[] { Shape("Square") };
+            GameMain game = GameScene.Play("StageShape", "StageShape");
+            Engine.Run(0.1f);
+            Assert.True(game.rightStageGO.GetComponent<StageShape>().IsStart());
+            Assert.StartsWith(Lang.Get("DrawShapeWait"), game.rightTopText.text);
+            Assert.Equal(0, Debug.errorCount);
+        }
+
         static TextAsset Shape(string name) { return Resources.Load<TextAsset>("Data/Shape/" + name); }
 
         /// <summary>A shape's vertices on the screen, as the stage places them: 264 px (55% of 480) round the half's centre.</summary>
