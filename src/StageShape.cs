@@ -199,6 +199,7 @@ public class ShapeView
         line = null;
         GameObject.DestroyImmediate(shapeLineMaterial);
         GameObject.DestroyImmediate(shapeTraceMaterial);
+        GameObject.DestroyImmediate(shapeTraceRedMaterial);
     }
     ///开始绘制，检查是否碰到了路径点，如果是返回
     public bool BeginTrace(Vector2 touchPoint)
