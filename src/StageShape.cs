@@ -814,6 +814,7 @@ public class StageShape : MonoBehaviour, IStage
     {
         isStartGame = false;
 
+        shapeView.ClearTrace();
         shapeView.ClearShape();
     }
     void _DrawComplete()
@@ -1194,6 +1195,7 @@ public class StageShape : MonoBehaviour, IStage
     {
         if (shapeView != null)
         {
+            shapeView.ClearTrace();
             shapeView.ClearShape();
         }
     }
