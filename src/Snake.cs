@@ -323,6 +323,7 @@ public class Snake : MonoBehaviour
 
 			newHead.spriteRenderer.sprite = snakeHeadSprite;
 			newHead.SetPosition();
+			HeadDir(newHead.spriteRenderer);
 			nodes.AddFirst(newHead);
 			
 			CreateApple();
