@@ -357,6 +357,7 @@ public class Snake : MonoBehaviour
 		{
 			if(node.Value.x == tail.x && node.Value.y == tail.y)
 			{
+				nodes.AddLast(tail);
 				live = false;
 				_Effect(tail.x, tail.y, head.x, head.y);
 				return;
