@@ -625,8 +625,9 @@ public class StageShootDispel : MonoBehaviour, IStage
         isOver = false;
 
         // Cancels any pending _SetLoseDelay or _TipsHide so that a delayed loss cannot end the new
-        // round.
+        // round; the tips are taken as hidden, so rows grow again.
         this.CancelInvoke();
+        tipsInShow = false;
         gameTimer.Resume();
         
         // recreate player
