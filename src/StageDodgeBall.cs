@@ -113,7 +113,7 @@ public class StageDodgeBall : MonoBehaviour, IStage
 			return;
 
 		// Balls leave the list only in Respawn, so this check limits the total spawned per life.
-		if (balls.Count > ballCountWithDiffcult)
+		if (balls.Count >= ballCountWithDiffcult)
 			return;
 
 		GameObject	o = Instantiate(ballType) as GameObject;
