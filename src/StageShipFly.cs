@@ -162,8 +162,8 @@ public class StageShipFly : MonoBehaviour, IStage {
                     rightPer += (gridCount / 2 - i) * 5;
                 }
 
-                if (i > gridCount / 2 + 1) {
-                    leftPer += (i - gridCount / 2 - 1) * 5; ;
+                if (i > gridCount / 2) {
+                    leftPer += (i - gridCount / 2) * 5; ;
                 }
 
                 bool canMoveLeftRight = false;
