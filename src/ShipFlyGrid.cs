@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A scrolling stone; moves only while the stage has started and removes itself once past the
-/// bottom edge.
+/// bottom edge, or the left edge when it moves sideways.
 /// </summary>
 public class ShipFlyGrid : MonoBehaviour {
 
@@ -34,7 +34,7 @@ public class ShipFlyGrid : MonoBehaviour {
             transform.position -= new Vector3(0, Time.deltaTime * speed, 0);
         }
 
-        if (transform.position.y < stage.GetBottom() - 80) {
+        if (upDownCtrl ? transform.position.x < stage.left - 80 : transform.position.y < stage.GetBottom() - 80) {
             DestroyObject(gameObject);
         }
     }
