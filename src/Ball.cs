@@ -39,6 +39,7 @@ public class Ball : MonoBehaviour
 		Rigidbody2D rig = GetComponent<Rigidbody2D>();
 		Vector3 v = rig.velocity;
 		rig.velocity = v.normalized * v.magnitude * slowDownRate; 
+		CancelInvoke("_SlowCover");
 		Invoke("_SlowCover", time);
 	}
 	
