@@ -323,6 +323,7 @@ public class Snake : MonoBehaviour
 
 			newHead.spriteRenderer.sprite = snakeHeadSprite;
 			newHead.SetPosition();
+			HeadDir(newHead.spriteRenderer);
 			nodes.AddFirst(newHead);
 			
 			CreateApple();
@@ -356,6 +357,7 @@ public class Snake : MonoBehaviour
 		{
 			if(node.Value.x == tail.x && node.Value.y == tail.y)
 			{
+				nodes.AddLast(tail);
 				live = false;
 				_Effect(tail.x, tail.y, head.x, head.y);
 				return;

@@ -131,7 +131,7 @@ public class ShapeView
     private static bool _endCapInit = false;
     /// <summary>
     /// End caps are registered once per run, with the static flag, because they are shared by name
-    /// across every ShapeView.
+    /// across every ShapeView; they keep copies of the materials, as each ShapeView destroys its own.
     /// </summary>
     private static void _InitEndCap(Material m1 , Material m2)
     {
@@ -141,8 +141,8 @@ public class ShapeView
             Texture2D ttHead = Resources.Load<Texture2D>("Texture/TraceEnd");
             Texture2D ttTail = Resources.Load<Texture2D>("Texture/TraceBegin");
 
-            VectorLine.SetEndCap("RoundedEnd", EndCap.Both, m1, 0, ttTail, ttHead);
-            VectorLine.SetEndCap("RedRoundedEnd", EndCap.Both, m2, 0, ttTail, ttHead);
+            VectorLine.SetEndCap("RoundedEnd", EndCap.Both, new Material(m1), 0, ttTail, ttHead);
+            VectorLine.SetEndCap("RedRoundedEnd", EndCap.Both, new Material(m2), 0, ttTail, ttHead);
             _endCapInit = true;
         }
     }
@@ -199,6 +199,7 @@ public class ShapeView
         line = null;
         GameObject.DestroyImmediate(shapeLineMaterial);
         GameObject.DestroyImmediate(shapeTraceMaterial);
+        GameObject.DestroyImmediate(shapeTraceRedMaterial);
     }
     ///开始绘制，检查是否碰到了路径点，如果是返回
     public bool BeginTrace(Vector2 touchPoint)
@@ -784,9 +785,8 @@ public class StageShape : MonoBehaviour, IStage
             curShape++;
             if (curShape >= shapes.Length)
             {
-                // With only one shape, the right side wraps to index 1, which is past the end of
-                // the array and fails when the shape is loaded.
-                curShape = 1;
+                // Wrapping goes to index 1, the first odd one; with only one shape that is index 0.
+                curShape = 1 % shapes.Length;
             }
         }
         return this;
@@ -814,6 +814,7 @@ public class StageShape : MonoBehaviour, IStage
     {
         isStartGame = false;
 
+        shapeView.ClearTrace();
         shapeView.ClearShape();
     }
     void _DrawComplete()
@@ -1194,6 +1195,7 @@ public class StageShape : MonoBehaviour, IStage
     {
         if (shapeView != null)
         {
+            shapeView.ClearTrace();
             shapeView.ClearShape();
         }
     }
