@@ -123,7 +123,8 @@ public class StageCount : MonoBehaviour, IStage{
 		answerNumberShow.Create (answerInput, leftOrRight);
 	}
 	public void InputEnter(){
-		if (StageUtils.IsStageStop (this))
+		// While the right or wrong mark shows, the answer was already judged, so enter does nothing.
+		if (StageUtils.IsStageStop (this) || right.activeSelf || wrong.activeSelf)
 			return;
 
 		if (shapeCount [(int)shapeTypeAnswer] == answerInput) {

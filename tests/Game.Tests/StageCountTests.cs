@@ -22,12 +22,16 @@ namespace Game.Tests
             foreach (char digit in shown.ToString())
                 EventSystem.Press(keypad.Find(digit.ToString()).gameObject);
             EventSystem.Press(keypad.Find("Enter").gameObject);
+            EventSystem.Press(keypad.Find("Enter").gameObject);
             Assert.Equal(1, stage.GetTimer().GetScore());
             Assert.True(stage.right.activeSelf);
 
-            // The right mark, then the next question; Enter with nothing typed is a wrong answer.
+            // The right mark, then the next question; Enter with nothing typed is a wrong answer, and
+            // Enter again while its mark shows is not another one.
             Engine.Run(9);
             EventSystem.Press(keypad.Find("Enter").gameObject);
+            EventSystem.Press(keypad.Find("Enter").gameObject);
+            Engine.Run(1);
             Assert.False(stage.IsOver());
             EventSystem.Press(keypad.Find("Enter").gameObject);
             Engine.Run(0.1f);
