@@ -252,7 +252,7 @@ public class StageFingerGuess : MonoBehaviour, IStage, ISetLose
             SoundCtrl.instance.PlayRight();
             if (myCurFinger == count - 1)
             {
-                // Pauses the countdown for the 0.5 s before the next round starts.
+                // Pauses the countdown and the buttons for the 0.5 s before the next round starts.
                 newRoundDelay = true;
                 Invoke("_NewRound", 0.5f);
             } else {
@@ -321,7 +321,7 @@ public class StageFingerGuess : MonoBehaviour, IStage, ISetLose
 
     void _OnButton0()
     {
-        if (StageUtils.IsStageStop(this))
+        if (StageUtils.IsStageStop(this) || newRoundDelay)
         {
             return;
         }
@@ -330,7 +330,7 @@ public class StageFingerGuess : MonoBehaviour, IStage, ISetLose
 
     void _OnButton1()
     {
-        if (StageUtils.IsStageStop(this))
+        if (StageUtils.IsStageStop(this) || newRoundDelay)
         {
             return;
         }
@@ -339,7 +339,7 @@ public class StageFingerGuess : MonoBehaviour, IStage, ISetLose
 
     void _OnButton2()
     {
-        if (StageUtils.IsStageStop(this))
+        if (StageUtils.IsStageStop(this) || newRoundDelay)
         {
             return;
         }

@@ -25,6 +25,7 @@ namespace Game.Tests
 
             Engine.Run(0.7f);
             Answer((hands[0].fingerType + 1) % 3);
+            Answer(hands[0].fingerType); // a tie while the won hand still shows is not judged
             Engine.Run(0.3f);
             Assert.Equal(Color.green, hands[1].GetComponent<SpriteRenderer>().color);
             Assert.False(stage.IsOver());
