@@ -84,7 +84,8 @@ public class StageNumber : MonoBehaviour, IStage
 	
 	public void InputEnter()
 	{
-		if (StageUtils.IsStageStop(this))
+		// While the tick shows, the answer has already scored.
+		if (StageUtils.IsStageStop(this) || rightShown)
 			return;
 		
 		if (answer == answerInput)

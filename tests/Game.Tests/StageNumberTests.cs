@@ -39,7 +39,7 @@ namespace Game.Tests
             Type(game.leftStageGO, (answer + 1) + "E");
             Assert.True(stage.wrong.activeSelf);
             Engine.Run(1);
-            Type(game.leftStageGO, answer + "E");
+            Type(game.leftStageGO, answer + "EE");
             Assert.True(stage.right.activeSelf);
             Assert.Equal(1, stage.GetTimer().GetScore());
 
