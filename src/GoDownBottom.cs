@@ -13,8 +13,9 @@ public class GoDownBottom : MonoBehaviour {
 
     void OnCollisionEnter2D(Collision2D col)
     {
-        // Only objects tagged Player count. Anything else that touches this zone is ignored.
-        if (col.gameObject.tag == "Player")
+        // Only objects tagged Player count, and only while the man is alive. Anything else that
+        // touches this zone is ignored.
+        if (col.gameObject.tag == "Player" && !stage.goDownMan.die)
         {
             stage.goDownMan.Die();
             // The 0.8 s delay lets the death animation play before the stage is told the round is

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -23,6 +24,25 @@ namespace Game.Tests
             Assert.True(stage.goDownMan.die);
             Assert.True(stage.IsOver());
             Assert.True(game.resultPanel.activeSelf);
+            Assert.Equal(0, Debug.errorCount);
+        }
+
+        [Fact]
+        public void AManKilledByTheTopDoesNotDieAgainOnTheKillZone()
+        {
+            GameMain game = GameScene.Play("StageGoDown");
+            StageGoDown stage = game.leftStageGO.GetComponent<StageGoDown>();
+            GoDownBottom killZone = new GameObject("KillZone").AddComponent<GoDownBottom>();
+            killZone.stage = stage;
+            stage.goDownMan.tag = "Player";
+
+            Engine.Run(0.1f); // the man's first frame
+            Engine.Collide(stage.goDownMan.gameObject, game.leftStageGO.transform.Find("Top").gameObject);
+            Engine.Run(0.1f);
+            Engine.Collide(stage.goDownMan.gameObject, killZone.gameObject);
+            Engine.Run(1);
+            Assert.Single(stage.goDownMan.transform.Cast<Transform>(), t => t.name == "bloodEffect(Clone)");
+            Assert.True(stage.IsOver());
             Assert.Equal(0, Debug.errorCount);
         }
     }
