@@ -226,6 +226,8 @@ public class StageActMan : MonoBehaviour, IStage {
                 }
 
                 cages[i].GetComponent<ActCage>().Init(this, leftOrRight, diffcult, leftOrRight ? leftManColor[i] : rightManColor[i], gens[0], gens[1], gens[2], timeOrder);
+
+                gameTimer.onUpgrade += cages[i].GetComponent<ActCage>().UpgradeDiffcult;
             }
         }
         else if (manCount == 3)
@@ -256,6 +258,8 @@ public class StageActMan : MonoBehaviour, IStage {
                 gens[gen] = true;
 
                 cages[i].GetComponent<ActCage>().Init(this, leftOrRight, diffcult, leftOrRight ? leftManColor[i] : rightManColor[i], gens[0], gens[1], gens[2], timeOrder);
+
+                gameTimer.onUpgrade += cages[i].GetComponent<ActCage>().UpgradeDiffcult;
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -31,6 +32,24 @@ namespace Game.Tests
             Assert.True(stage.IsOver());
             Assert.True(game.resultPanel.activeSelf);
             Assert.Equal(0, Debug.errorCount);
+        }
+
+        [Theory]
+        [InlineData(2)]
+        [InlineData(3)]
+        public void EveryCageSpeedsUpAtTheTimersUpgrade(int men)
+        {
+            StageActMan prefab = GameScene.Prefab<StageActMan>();
+            prefab.manCount = men;
+            prefab.leftManColor = new[] { Color.red, Color.green, Color.blue };
+            GameMain game = GameScene.Play("StageActMan");
+
+            ActCage[] cages = game.leftStageGO.transform.Cast<Transform>().Where(t => t.name == "ActCage(Clone)").Select(t => t.GetComponent<ActCage>()).ToArray();
+            Assert.Equal(men, cages.Length);
+            float start = cages[0].genDuration;
+            Engine.Run(61); // the 60 s round's first upgrade
+            Assert.Equal(1, game.leftStageGO.GetComponent<StageActMan>().GetTimer().upgradeCount);
+            Assert.All(cages, c => Assert.True(c.genDuration < start));
         }
     }
 }
