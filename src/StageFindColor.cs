@@ -82,6 +82,9 @@ public class StageFindColor : MonoBehaviour, IStage
 	/// </summary>
 	public void SetRight()
 	{
+		// The odd tile tapped again in the pause has already scored.
+		if (inRightWait)
+			return;
 		if (curGridCount < gridCount)
 			curGridCount ++;
 

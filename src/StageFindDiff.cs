@@ -67,6 +67,9 @@ public class StageFindDiff : MonoBehaviour, IStage
 
     public void SetRight()
     {
+        // The odd tile tapped again in the pause has already scored.
+        if (inRightWait)
+            return;
         // Grid columns grow by one per solved question until they reach gridCount, which
         // UpgradeDiffcult can raise up to 10.
         if (curGridCount < gridCount)

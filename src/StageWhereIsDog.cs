@@ -69,6 +69,11 @@ public class StageWhereIsDog : MonoBehaviour,IStage {
 	/// </summary>
 	public void SetRight()
 	{
+		// A key tile tapped again in the pause has already scored.
+		if (inRightWait)
+		{
+			return;
+		}
 		key[0].ShowRightColor();
 		key[1].ShowRightColor();
 		key[2].ShowRightColor();

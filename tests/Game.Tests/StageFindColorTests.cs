@@ -17,7 +17,9 @@ namespace Game.Tests
             // 7 columns of 40 and 8 rows; the odd tile is the one of its own colour.
             GameObject[] tiles = Tiles(stage);
             Assert.Equal(7 * 8, tiles.Length);
-            EventSystem.Press(tiles.GroupBy(Colour).Single(g => g.Count() == 1).Single());
+            GameObject odd = tiles.GroupBy(Colour).Single(g => g.Count() == 1).Single();
+            EventSystem.Press(odd);
+            EventSystem.Press(odd); // again in the pause before the next board: no second score
             Assert.Equal(1, stage.GetTimer().GetScore());
             Engine.Run(0.5f);
 

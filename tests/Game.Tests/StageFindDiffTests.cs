@@ -21,6 +21,7 @@ namespace Game.Tests
             GameObject[] tiles = Tiles(stage);
             Assert.Equal(8 * 9, tiles.Length);
             EventSystem.Press(tiles.Single(IsOdd));
+            EventSystem.Press(tiles.Single(IsOdd)); // again in the pause before the next board: no second score
             Assert.Equal(1, stage.GetTimer().GetScore());
             Engine.Run(0.5f);
 

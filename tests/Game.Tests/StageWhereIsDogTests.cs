@@ -14,7 +14,9 @@ namespace Game.Tests
             StageWhereIsDog stage = game.leftStageGO.GetComponent<StageWhereIsDog>();
             Engine.Run(0.1f);
 
-            EventSystem.Press(Tiles(stage).First(g => g.right).gameObject);
+            // Tapping a second letter of the word in the pause before the next grid scores no more.
+            foreach (DogGrid key in Tiles(stage).Where(g => g.right).Take(2))
+                EventSystem.Press(key.gameObject);
             Engine.Run(0.5f);
             Assert.Equal(1, stage.GetTimer().GetScore());
             Assert.False(stage.IsOver());
