@@ -13,34 +13,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RightSideDragMovesThroughTheRightCamera()
-        {
-            GameMain main = Object.Instantiate(Prefabs.Blank(typeof(GameMain))).GetComponent<GameMain>();
-            main.leftCamera.rect = new Rect(0, 0, 0.5f, 1);
-            main.rightCamera.rect = new Rect(0.5f, 0, 0.5f, 1);
-            StageBallDrop left = Stage<StageBallDrop>("StageBallDrop");
-            left.ballCount = 1;
-            left.ballTypes = new GameObject[] { Prefabs.Blank(typeof(BallDrop)) };
-            left.Init(true, main.leftCamera, new GameObject().AddComponent<Text>(), main.leftBottomText, 0, new GameTimer(10));
-            StageDodgeBall right = Stage<StageDodgeBall>("StageDodgeBall");
-            right.Init(false, main.rightCamera, new GameObject().AddComponent<Text>(), main.rightBottomText, 0, new GameTimer(10));
-            main.inputCtrl.Init();
-            main.inputCtrl.ApplyInputCtrlMode(left, right, false, false, InputLayout.Normal);
-            right.StartGame();
-
-            Vector2 from = new Vector2(1400, 500), to = new Vector2(1500, 500);
-            Input.Drag(from, to);
-            for (int i = 0; i < 8; i++)
-            {
-                Engine.Step(1f / 30);
-                main.inputCtrl.OnUpdate();
-            }
-
-            float worldDx = main.rightCamera.ScreenToWorldPoint(to).x - main.rightCamera.ScreenToWorldPoint(from).x;
-            Assert.Equal(worldDx * 1.25f, right.GetComponentInChildren<DodgeBallBat>().transform.position.x, 2);
-        }
-
-        [Fact]
         public void RightSideDragInARoundMovesThroughTheRightCamera()
         {
             // StageBallDrop sizes the left camera smaller than StageDodgeBall sizes the right one.
