@@ -28,25 +28,29 @@ public class FirstWindow : MonoBehaviour
             // Text or Image fade, and Text wins if both exist.
             if (timer<0.5f)
             {
-                for (int i = 0; i < transform.childCount; i++)
-                {
-                    if (transform.GetChild(i).GetComponent<UnityEngine.UI.Text>() != null)
-                    {
-                        Color color = transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().color;
-                        color.a = timer/0.5f;
-                        transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().color = color;
-                    }
-                    else if (transform.GetChild(i).GetComponent<UnityEngine.UI.Image>() != null)
-                    {
-                        Color color = transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().color;
-                        color.a = timer / 0.5f;
-                        transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().color = color;
-                    }
-                }
-                
+                _SetChildrenAlpha(timer / 0.5f);
             }
         }
        
+    }
+
+    void _SetChildrenAlpha(float alpha)
+    {
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            if (transform.GetChild(i).GetComponent<UnityEngine.UI.Text>() != null)
+            {
+                Color color = transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().color;
+                color.a = alpha;
+                transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().color = color;
+            }
+            else if (transform.GetChild(i).GetComponent<UnityEngine.UI.Image>() != null)
+            {
+                Color color = transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().color;
+                color.a = alpha;
+                transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().color = color;
+            }
+        }
     }
 
     public void Hide()
@@ -61,21 +65,7 @@ public class FirstWindow : MonoBehaviour
         timer = 1.8f;
         show = true;
         gameObject.SetActive(true);
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            if (transform.GetChild(i).GetComponent<UnityEngine.UI.Text>() != null)
-            {
-                Color color = transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().color;
-                color.a = 1;
-                transform.GetChild(i).GetComponent<UnityEngine.UI.Text>().color = color;
-            }
-            else if (transform.GetChild(i).GetComponent<UnityEngine.UI.Image>() != null)
-            {
-                Color color = transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().color;
-                color.a = 1;
-                transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().color = color;
-            }
-        }
+        _SetChildrenAlpha(1);
     }
 
 
