@@ -160,7 +160,7 @@ public class StageShootDispel : MonoBehaviour, IStage
     /// Weighted table of how many cells a new row leaves empty; 3 is the most common draw and 6 the
     /// rarest.
     /// </summary>
-    int[] _c = { 1, 1, 2, 2, 2, 2, 2, 2, 2, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 4, 4, 4, 4, 4, 4, 5, 5, 6 };
+    int[] emptyCellDraws = { 1, 1, 2, 2, 2, 2, 2, 2, 2, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 4, 4, 4, 4, 4, 4, 5, 5, 6 };
 
     GameTimer gameTimer;
     
@@ -214,13 +214,13 @@ public class StageShootDispel : MonoBehaviour, IStage
 
         // Between 1 and 6 cells stay open, so a new row never starts full and always holds at
         // least 7 stones.
-        int initGridCount = _c[UnityEngine.Random.Range(0, _c.Length)];
-        int bombCount = gridCount - initGridCount;
+        int emptyCells = emptyCellDraws[UnityEngine.Random.Range(0, emptyCellDraws.Length)];
+        int stoneCount = gridCount - emptyCells;
 
         bool[] mask = new bool[gridCount];
 
         // create stone grids
-        for (; bombCount > 0; bombCount--)
+        for (; stoneCount > 0; stoneCount--)
         {
             // On a hit it draws once more, then walks right with wraparound to the next free slot;
             // this ends because fewer than gridCount slots are ever filled.
