@@ -56,12 +56,12 @@ public class DispelBomb : MonoBehaviour {
         // always the line directly below the node being checked.
         LinkedListNode<StageShootDispel.Line> node = lines.Last;
         LinkedListNode<StageShootDispel.Line> nextNode = null;
-        bool set = false;
+        bool blocked = false;
         while (node != null) {
             var curPos = node.Value.container.transform.position.y - stage.gridSize;
             if (transform.position.y > curPos) {
                 if (node.Value.grids[grid] != null) { // hit obj
-                    set = true;
+                    blocked = true;
 
                     // No line below the blocking one, so a new line is appended at the bottom to
                     // hold the bomb.
@@ -83,11 +83,11 @@ public class DispelBomb : MonoBehaviour {
 
         // No blocker in this column: once the bomb reaches line 0's height it docks in the first
         // line, or in a new line if the stack is empty.
-        if (!set) {
+        if (!blocked) {
             if (transform.position.y > stage.GetLinePos(0)) {
-                var node2 = lines.First;
-                if (node2 != null) {
-                    Place(node2.Value);
+                var firstNode = lines.First;
+                if (firstNode != null) {
+                    Place(firstNode.Value);
                 } else {
                     StageShootDispel.Line line = stage.AddNewLineLast(stage.GetLinePos(0));
                     Place(line);
