@@ -83,24 +83,24 @@ public class StageSpace : MonoBehaviour, IStage {
     float start = this.left + width/2.0f; 
 
     bool[] indexLine = new bool[count];
-    int E, S;
+    int enemyCount, stoneCount;
     
     // A roll of 0..99 picks the enemy count: under 5+d/2 gives 3-4, under 25+d/2 gives 2-3, under
     // 75+d/2 gives 1-2, otherwise none. At difficulty 10 the thresholds are 10, 30 and 80.
-    E = Random.Range(0, 100);
-    if (E < 5 + diffcult * 0.5) {
-      E = Random.Range(3, 5);
-    } else if (E < 25 + diffcult * 0.5 ) {
-      E = Random.Range(2, 4);
-    } else if (E < 75 + diffcult * 0.5 ) {
-      E = Random.Range(1, 3);
+    enemyCount = Random.Range(0, 100);
+    if (enemyCount < 5 + diffcult * 0.5) {
+      enemyCount = Random.Range(3, 5);
+    } else if (enemyCount < 25 + diffcult * 0.5 ) {
+      enemyCount = Random.Range(2, 4);
+    } else if (enemyCount < 75 + diffcult * 0.5 ) {
+      enemyCount = Random.Range(1, 3);
     } else {
-      E = 0;
+      enemyCount = 0;
     }
 
     // A taken lane gets up to two re-rolls. If it is still taken, this object is skipped, so a row
-    // can hold fewer than E.
-    for (int i = 0; i < E; ++i) {
+    // can hold fewer than enemyCount.
+    for (int i = 0; i < enemyCount; ++i) {
       int index = Random.Range(0, count);
       if (indexLine[index] == true) {
         index = Random.Range(0, count);
@@ -125,18 +125,18 @@ public class StageSpace : MonoBehaviour, IStage {
 
     // Stones use thresholds of 10/20/70 plus 1.5 per difficulty level. At difficulty 10 these
     // become 25, 35 and 85.
-    S = Random.Range(0, 100);
-    if (S < 10 + diffcult * 1.5) {
-      S = Random.Range(3, 5);
-    } else if (S < 20 + diffcult * 1.5 ) {
-      S = Random.Range(2, 4);
-    } else if (S < 70 + diffcult * 1.5 ) {
-      S = Random.Range(1, 3);
+    stoneCount = Random.Range(0, 100);
+    if (stoneCount < 10 + diffcult * 1.5) {
+      stoneCount = Random.Range(3, 5);
+    } else if (stoneCount < 20 + diffcult * 1.5 ) {
+      stoneCount = Random.Range(2, 4);
+    } else if (stoneCount < 70 + diffcult * 1.5 ) {
+      stoneCount = Random.Range(1, 3);
     } else {
-      S = 0;
+      stoneCount = 0;
     }
 
-    for (int i = 0; i < S; ++i) {
+    for (int i = 0; i < stoneCount; ++i) {
       int index = Random.Range(0, count);
       if (indexLine[index] == true) {
         index = Random.Range(0, count);
