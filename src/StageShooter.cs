@@ -268,19 +268,19 @@ public class StageShooter : MonoBehaviour, IStage, ISetLose
 	/// </summary>
 	public void AddBullet(int life, Vector3 pos)
 	{
-		int num = 0;
+		int addCount = 0;
 		bool isDouble = false;
 		if(life == 2)
 		{
 			int r = Random.Range(0, 100);
 			if( r < 30)
 			{
-				num = 4;
+				addCount = 4;
 				isDouble = true;
 			}
 			else
 			{
-				num = 2;
+				addCount = 2;
 			}
 		}
 		else
@@ -288,15 +288,15 @@ public class StageShooter : MonoBehaviour, IStage, ISetLose
 			int r = Random.Range(0, 100);
 			if( r < 30)
 			{
-				num = 2;
+				addCount = 2;
 				isDouble = true;
 			}
 			else
 			{
-				num = 1;
+				addCount = 1;
 			}
 		}
-		shooter.bulletCount += num;
+		shooter.bulletCount += addCount;
 		
 		GameObject text = Instantiate(bulletAddTextType) as GameObject;
 		StageUtils.SetLayer(leftOrRight, text);
@@ -305,7 +305,7 @@ public class StageShooter : MonoBehaviour, IStage, ISetLose
 		text.transform.position = pos + new Vector3(0, 0, -3);
 		string append = isDouble ? "(" + Lang.Get("Double") + ") " : " ";
 		
-		text.GetComponent<TextMesh>().text = Lang.Get("Bullet") + append + "+" + num;
+		text.GetComponent<TextMesh>().text = Lang.Get("Bullet") + append + "+" + addCount;
 		text.GetComponent<TextMesh>().color = isDouble ? Color.green : new Color(1f, 0.6666667f, 0f);
 	}
 	
