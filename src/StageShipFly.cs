@@ -100,11 +100,11 @@ public class StageShipFly : MonoBehaviour, IStage {
     }
 
     /// <summary>
-    /// Spawns one row at pos1 - gridSize; only Block cells get a stone, and each one is skipped
+    /// Spawns one row at farEdge - gridSize; only Block cells get a stone, and each one is skipped
     /// with 15% chance, so rows can have extra gaps.
     /// </summary>
-    void _CreateStone(float pos1, int[] state) {
-        float pos = pos1 - gridSize;
+    void _CreateStone(float farEdge, int[] state) {
+        float pos = farEdge - gridSize;
 
         for (int i = 0; i < gridCount; ++i) {
             if (state[i] == (int)GridState.Block) {
