@@ -278,7 +278,7 @@ public class ActMan : MonoBehaviour {
         animPlayer.Play("die", 1, true);
         die = true;
 
-        var effect = (GameObject)GameObject.Instantiate(bloodEffect);
+        var effect = GameObject.Instantiate(bloodEffect);
         StageUtils.SetLayer(leftOrRight, effect);
         effect.transform.parent = transform;
         effect.transform.localPosition = new Vector3(0f, 10f, -0.1f);

@@ -63,7 +63,7 @@ public class BallDrop : MonoBehaviour
 
                 SoundCtrl.instance.PlayCrash();
 
-                effect = (GameObject)GameObject.Instantiate(collisionEffect);
+                effect = GameObject.Instantiate(collisionEffect);
                 StageUtils.SetLayer(leftOrRight, effect);
                 effect.transform.parent = transform;
                 effect.transform.localPosition = new Vector3(0f, 0f, -0.1f);

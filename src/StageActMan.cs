@@ -135,8 +135,8 @@ public class StageActMan : MonoBehaviour, IStage {
             new Vector3(0f, -20, 0f)};
             for (int i = 0; i < 1; ++i)
             {
-                mans[i] = (GameObject)GameObject.Instantiate(manType);
-                cages[i] = (GameObject)GameObject.Instantiate(cageType);
+                mans[i] = GameObject.Instantiate(manType);
+                cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
                 mans[i].transform.position = poss[i];
@@ -165,8 +165,8 @@ public class StageActMan : MonoBehaviour, IStage {
             new Vector3(0f, -120, 0f)};
             for (int i = 0; i < 2; ++i)
             {
-                mans[i] = (GameObject)GameObject.Instantiate(manType);
-                cages[i] = (GameObject)GameObject.Instantiate(cageType);
+                mans[i] = GameObject.Instantiate(manType);
+                cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
                 mans[i].transform.position = poss[i];
@@ -241,8 +241,8 @@ public class StageActMan : MonoBehaviour, IStage {
             };
             for (int i = 0; i < 3; ++i)
             {
-                mans[i] = (GameObject)GameObject.Instantiate(manType);
-                cages[i] = (GameObject)GameObject.Instantiate(cageType);
+                mans[i] = GameObject.Instantiate(manType);
+                cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
                 mans[i].transform.position = poss[i];

@@ -116,7 +116,7 @@ public class StageDodgeBall : MonoBehaviour, IStage
 		if (balls.Count >= ballCountWithDiffcult)
 			return;
 
-		GameObject	o = Instantiate(ballType) as GameObject;
+		GameObject	o = Instantiate(ballType);
 		o.transform.parent = transform;
 		int l = UnityEngine.Random.Range(0, 2);
 		int t = UnityEngine.Random.Range(0, 2);
@@ -248,7 +248,7 @@ public class StageDodgeBall : MonoBehaviour, IStage
 
 		GameStageBorder.SetCameraSize(ca);
 
-		bat = Instantiate(batType) as GameObject;
+		bat = Instantiate(batType);
 		bat.transform.position = Vector3.zero;
 		bat.transform.parent = this.transform;
 		bat.GetComponent<DodgeBallBat>().stage = this;
@@ -431,7 +431,7 @@ public class DodgeMan : MonoBehaviour
 
 		GetComponent<BoxCollider2D>().enabled = false;
 
-		GameObject	o = Instantiate(bloodEffect) as GameObject;
+		GameObject	o = Instantiate(bloodEffect);
 		StageUtils.SetLayer(leftOrRight, o);
 		o.transform.parent = this.transform;
 		o.transform.localPosition = new Vector3(0, 10, -0.1f);

@@ -142,7 +142,7 @@ public class StageDodgeMan : MonoBehaviour, IStage
 
 		bottomText.text = string.Empty;
 
-		man = Instantiate(manType) as GameObject;
+		man = Instantiate(manType);
 		StageUtils.SetLayer(leftOrRight, man);
 		man.transform.parent = this.transform;
 		man.transform.position = new Vector3(0, bottom, 0);
@@ -183,7 +183,7 @@ public class StageDodgeMan : MonoBehaviour, IStage
 				delay = ((genDuration/6) * UnityEngine.Random.Range(0, 4));
 			}
 			
-			GameObject	o = Instantiate(trapType) as GameObject;
+			GameObject	o = Instantiate(trapType);
 			// Respawn finds traps to destroy by this name.
 			o.name = "Trap";
 			o.transform.parent = transform;

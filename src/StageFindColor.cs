@@ -166,7 +166,7 @@ public class StageFindColor : MonoBehaviour, IStage
 				float	x = -halfWidth + c * (width +space) + 2 * space + width / 2;
 				float	y = halfHeight - r * (width + space) - width / 2;
 
-				GameObject o = Instantiate(gridType) as GameObject;
+				GameObject o = Instantiate(gridType);
 				o.transform.parent = transform;
 				o.transform.position = new Vector3(x, y, 0);
 				o.GetComponent<Quad>().width = width;

@@ -138,7 +138,7 @@ public class StageFindDiff : MonoBehaviour, IStage
             {
                 float xOffset = -halfWidth + i * (w + seg) + w / 2;
                 float yOffset = halfHeight - h * (w + seg) - w / 2;
-                var grid = GameObject.Instantiate(gridType) as GameObject;
+                var grid = GameObject.Instantiate(gridType);
                 grid.transform.parent = transform;
                 grid.transform.position = new Vector3(xOffset, yOffset, 0);
                 grid.GetComponent<Quad>().width = w;

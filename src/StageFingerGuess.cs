@@ -178,13 +178,13 @@ public class StageFingerGuess : MonoBehaviour, IStage, ISetLose
         float startPos = -(count - 1) * gSpace / 2;
         for (int i = 0; i < count; i++)
         {
-            oppFinger[i] = GameObject.Instantiate(fingerGuessType) as GameObject;
+            oppFinger[i] = GameObject.Instantiate(fingerGuessType);
             StageUtils.SetLayer(leftOrRight, oppFinger[i]);
             oppFinger[i].transform.parent = transform;
             oppFinger[i].transform.position = new Vector3(startPos + i * gSpace, 102.5f, 0);
             // Opponent hands are turned 180 degrees to face the player across the screen.
             oppFinger[i].transform.eulerAngles = new Vector3(0, 0, 180);
-            myFinger[i] = GameObject.Instantiate(fingerGuessType) as GameObject;
+            myFinger[i] = GameObject.Instantiate(fingerGuessType);
             StageUtils.SetLayer(leftOrRight, myFinger[i]);
             myFinger[i].transform.parent = transform;
             myFinger[i].transform.position = new Vector3(startPos + i * gSpace, -57.5f, 0);
