@@ -134,7 +134,7 @@ public class StageBallDrop : MonoBehaviour, IStage, ISetLose{
 		float[] baseGravity = { 22, 17, 11 };
 		for (int i = 0; i < ballCount; ++i) {
 			// Fewer balls fall faster. For example, 2 balls at diffcult 4 give 17 + 4 = 21.
-			balls[i].GetComponent<Rigidbody2D> ().gravityScale = baseGravity [ballCount - 1] + (float)diffcult * 1.0f;
+			balls[i].GetComponent<Rigidbody2D> ().gravityScale = baseGravity [ballCount - 1] + diffcult * 1.0f;
 		}
 	}
 
@@ -144,7 +144,7 @@ public class StageBallDrop : MonoBehaviour, IStage, ISetLose{
 
 		// The upward speed grows with difficulty. For example, 1 ball at diffcult 10 gives 150 +
 		// 50 = 200.
-		balls [0].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, (float)baseV [ballCount - 1] + 5 * diffcult);
+		balls [0].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, baseV [ballCount - 1] + 5 * diffcult);
 
 		SoundCtrl.instance.PlayTap ();
 	}
@@ -152,19 +152,19 @@ public class StageBallDrop : MonoBehaviour, IStage, ISetLose{
 		if (StageUtils.IsStageStop (this))
 			return;
 
-		balls [0].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, (float)baseV [ballCount - 1] + 5 * diffcult);
+		balls [0].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, baseV [ballCount - 1] + 5 * diffcult);
 	}
 	void _OnButton1(){
 		if (StageUtils.IsStageStop (this))
 			return;
 
-		balls [1].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, (float)baseV [ballCount - 1] + 5 * diffcult);
+		balls [1].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, baseV [ballCount - 1] + 5 * diffcult);
 	}
 	void _OnButton2(){
 		if (StageUtils.IsStageStop (this))
 			return;
 
-		balls [2].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, (float)baseV [ballCount - 1] + 5 * diffcult);
+		balls [2].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, baseV [ballCount - 1] + 5 * diffcult);
 	}
 
 	public void Respawn(){

@@ -247,7 +247,7 @@ public class StageBallDropTrap : MonoBehaviour, IStage, ISetLose{
 			diffcult = 10;
 
 		// Scroll speed runs from 40 at diffcult 0 to 80 at the cap of 10.
-		speed = 40f + (float)diffcult * 4f;
+		speed = 40f + diffcult * 4f;
 		float offset = 65f;
 		switch (gameMode) {
 		case GameMode.Waterpipe:
@@ -265,7 +265,7 @@ public class StageBallDropTrap : MonoBehaviour, IStage, ISetLose{
 		}
 		genDis = offset;
 
-		ball.GetComponent<Rigidbody2D> ().gravityScale = 30f + (float)diffcult * 1.0f;
+		ball.GetComponent<Rigidbody2D> ().gravityScale = 30f + diffcult * 1.0f;
 		// Passes the new speed to children that define MB_UpgradeDiffcult. Children without it are
 		// skipped.
 		BroadcastMessage ("MB_UpgradeDiffcult", speed, SendMessageOptions.DontRequireReceiver);

@@ -127,7 +127,7 @@ public class StageCount : MonoBehaviour, IStage{
 		if (StageUtils.IsStageStop (this) || right.activeSelf || wrong.activeSelf)
 			return;
 
-		if (shapeCount [(int)shapeTypeAnswer] == answerInput) {
+		if (shapeCount [shapeTypeAnswer] == answerInput) {
 			right.SetActive (true);
 			wrong.SetActive (false);
 
@@ -248,11 +248,11 @@ public class StageCount : MonoBehaviour, IStage{
 
 		if (shapeTypeCount == 1) {
 			// For example, at diffcult 10 one type gets 8 s and three types get 18 s.
-			questionTime = 14f - (float)diffcult * 0.6f;
+			questionTime = 14f - diffcult * 0.6f;
 		} else if (shapeTypeCount == 2) {
-			questionTime = 18f - (float)diffcult * 0.5f;
+			questionTime = 18f - diffcult * 0.5f;
 		} else if (shapeTypeCount == 3) {
-			questionTime = 22f - (float)diffcult * 0.4f;
+			questionTime = 22f - diffcult * 0.4f;
 		}
 		answerTime = 8f;
 	}
@@ -352,7 +352,7 @@ public class StageCount : MonoBehaviour, IStage{
 			if (curTimer <= 0.5) {
 				foreach (var g in grids) {
 					Color col = g.GetComponent<Quad> ().material.color;
-					col.a = (float)curTimer/0.5f;
+					col.a = curTimer/0.5f;
 					g.GetComponent<Quad> ().material.color = col;
 				}
 			}
