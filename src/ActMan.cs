@@ -242,7 +242,6 @@ public class ActMan : MonoBehaviour {
         // While paused, neither animation nor state timers advance.
         if (Time.timeScale < 0.01)
             return;
-        var rigidbody = GetComponent<Rigidbody2D>();
         var spriteRenderer = GetComponent<SpriteRenderer>();
         animPlayer.OnUpdate(spriteRenderer);
 
@@ -283,7 +282,6 @@ public class ActMan : MonoBehaviour {
         effect.transform.parent = transform;
         effect.transform.localPosition = new Vector3(0f, 10f, -0.1f);
 
-        var rigidbody = GetComponent<Rigidbody2D>();
         // Raised gravity makes the body drop away fast. Respawn restores the gravity captured in
         // Start.
         GetComponent<Rigidbody2D>().gravityScale = 10f;
@@ -323,7 +321,6 @@ public class ActMan : MonoBehaviour {
     public void Respawn()
     {
         die = false;
-        var rigidbody = GetComponent<Rigidbody2D>();
         GetComponent<Rigidbody2D>().gravityScale = orignGravityScale;
 
         transform.position = orignPos;
