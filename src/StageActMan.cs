@@ -316,15 +316,15 @@ public class StageActMan : MonoBehaviour, IStage {
     void _ResetTimeOrder()
     {
         // Two characters: one random bit goes to the second character and the other two to the
-        // first, keeping the 2/1 split from Init. For example, outOfOrder 1 gives tui 2 and order0
+        // first, keeping the 2/1 split from Init. For example, outOfOrder 1 gives order1 2 and order0
         // 5.
         if (manCount == 2)
         {
             int outOfOrder = UnityEngine.Random.Range(0, 3);
-            var tui = 1 << outOfOrder;
-            var order0 = 7 & ~tui;
+            var order1 = 1 << outOfOrder;
+            var order0 = 7 & ~order1;
             cages[0].GetComponent<ActCage>().timeOrder = order0;
-            cages[1].GetComponent<ActCage>().timeOrder = tui;
+            cages[1].GetComponent<ActCage>().timeOrder = order1;
         }
         else
         {
