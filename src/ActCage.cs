@@ -99,43 +99,43 @@ public class ActCage : MonoBehaviour {
 	}
 
 	void _CreateKnifeGO(int posIdx){
-		GameObject obj = Instantiate (knifeType);
-		obj.transform.parent = this.transform;
-		obj.name = "Knife";
-		obj.GetComponent<SpriteRenderer> ().color = color;
-		StageUtils.SetLayer2 (leftOrRight, obj);
+		GameObject knife = Instantiate (knifeType);
+		knife.transform.parent = this.transform;
+		knife.name = "Knife";
+		knife.GetComponent<SpriteRenderer> ().color = color;
+		StageUtils.SetLayer2 (leftOrRight, knife);
 		switch (posIdx) {
 		case 0:
-			obj.transform.localPosition = new Vector3 (0, yKnifeHeight, 0);
-			obj.GetComponent<ActKnife> ().Init (stage, new Vector3 (0, -1, 0), startSpeed, topSpeed * yKnifeSpeedFactor, prepareTime);
-			obj.transform.localEulerAngles = new Vector3 (0, 0, -90);
+			knife.transform.localPosition = new Vector3 (0, yKnifeHeight, 0);
+			knife.GetComponent<ActKnife> ().Init (stage, new Vector3 (0, -1, 0), startSpeed, topSpeed * yKnifeSpeedFactor, prepareTime);
+			knife.transform.localEulerAngles = new Vector3 (0, 0, -90);
 			break;
 		case 1:
-			obj.transform.localPosition = new Vector3 (-xKnifeHalfDis, 15, 0);
-			obj.GetComponent<ActKnife> ().Init (stage, new Vector3 (1, 0, 0), startSpeed, topSpeed, prepareTime);
+			knife.transform.localPosition = new Vector3 (-xKnifeHalfDis, 15, 0);
+			knife.GetComponent<ActKnife> ().Init (stage, new Vector3 (1, 0, 0), startSpeed, topSpeed, prepareTime);
 			break;
 		case 2:
-			obj.transform.localPosition = new Vector3 (-xKnifeHalfDis, 10, 0);
-			obj.GetComponent<ActKnife> ().Init (stage, new Vector3 (1, 0, 0), startSpeed, topSpeed, prepareTime);
+			knife.transform.localPosition = new Vector3 (-xKnifeHalfDis, 10, 0);
+			knife.GetComponent<ActKnife> ().Init (stage, new Vector3 (1, 0, 0), startSpeed, topSpeed, prepareTime);
 			break;
 		case 3:
-			obj.transform.localPosition = new Vector3 (-xKnifeHalfDis, 5, 0);
-			obj.GetComponent<ActKnife> ().Init (stage, new Vector3 (1, 0, 0), startSpeed, topSpeed, prepareTime);
+			knife.transform.localPosition = new Vector3 (-xKnifeHalfDis, 5, 0);
+			knife.GetComponent<ActKnife> ().Init (stage, new Vector3 (1, 0, 0), startSpeed, topSpeed, prepareTime);
 			break;
 		case -1:
-			obj.transform.localPosition = new Vector3 (xKnifeHalfDis, 15, 0);
-			obj.GetComponent<SpriteRenderer> ().flipX = true;
-			obj.GetComponent<ActKnife> ().Init (stage, new Vector3 (-1, 0, 0), startSpeed, topSpeed, prepareTime);
+			knife.transform.localPosition = new Vector3 (xKnifeHalfDis, 15, 0);
+			knife.GetComponent<SpriteRenderer> ().flipX = true;
+			knife.GetComponent<ActKnife> ().Init (stage, new Vector3 (-1, 0, 0), startSpeed, topSpeed, prepareTime);
 			break;
 		case -2:
-			obj.transform.localPosition = new Vector3 (xKnifeHalfDis, 10, 0);
-			obj.GetComponent<SpriteRenderer> ().flipX = true;
-			obj.GetComponent<ActKnife> ().Init (stage, new Vector3 (-1, 0, 0), startSpeed, topSpeed, prepareTime);
+			knife.transform.localPosition = new Vector3 (xKnifeHalfDis, 10, 0);
+			knife.GetComponent<SpriteRenderer> ().flipX = true;
+			knife.GetComponent<ActKnife> ().Init (stage, new Vector3 (-1, 0, 0), startSpeed, topSpeed, prepareTime);
 			break;
 		case -3:
-			obj.transform.localPosition = new Vector3 (xKnifeHalfDis, 5, 0);
-			obj.GetComponent<SpriteRenderer> ().flipX = true;
-			obj.GetComponent<ActKnife> ().Init (stage, new Vector3 (-1, 0, 0), startSpeed, topSpeed, prepareTime);
+			knife.transform.localPosition = new Vector3 (xKnifeHalfDis, 5, 0);
+			knife.GetComponent<SpriteRenderer> ().flipX = true;
+			knife.GetComponent<ActKnife> ().Init (stage, new Vector3 (-1, 0, 0), startSpeed, topSpeed, prepareTime);
 			break;
 		}
 	}
