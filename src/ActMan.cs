@@ -135,16 +135,16 @@ public class ActMan : MonoBehaviour {
             float t = Mathf.Lerp(0, 15f, (actTimer - 0.2f * duration) / (0.4f * duration));
             // Inside the ramp window the dodge also lifts 7 units, so the sideways move reads as a
             // hop.
-            bool haftEnd = actTimer >= 0.2f * duration && actTimer <= 0.6f * duration;
-            transform.position = orignPos + new Vector3(t, haftEnd ? 7 : 0, 0f);
+            bool inRamp = actTimer >= 0.2f * duration && actTimer <= 0.6f * duration;
+            transform.position = orignPos + new Vector3(t, inRamp ? 7 : 0, 0f);
         }
         else if (states.curState == "dodgeBack")
         {
             actTimer += Time.deltaTime;
             float duration = actDuration;
             float t = Mathf.Lerp(0, 15f, (actTimer - 0.2f * duration) / (0.4f * duration));
-            bool haftEnd = actTimer >= 0.2f * duration && actTimer <= 0.6f * duration;
-            transform.position = orignPos + new Vector3(15f - t, haftEnd ? 7 : 0, 0f);
+            bool inRamp = actTimer >= 0.2f * duration && actTimer <= 0.6f * duration;
+            transform.position = orignPos + new Vector3(15f - t, inRamp ? 7 : 0, 0f);
         }
 
         return states.curState;
