@@ -133,28 +133,28 @@ public class StageBallDropTrap : MonoBehaviour, IStage, ISetLose{
 		switch (gameMode) {
 		case GameMode.Waterpipe:
 			{
-				GameObject wp = Instantiate (waterpipe);
+				GameObject bottomTrap = Instantiate (waterpipe);
 				// Respawn finds traps by this name to destroy them.
-				wp.name = "Trap";
-				wp.transform.parent = this.transform;
-				Vector2 size = wp.GetComponent<BoxCollider2D> ().size/2f;
+				bottomTrap.name = "Trap";
+				bottomTrap.transform.parent = this.transform;
+				Vector2 size = bottomTrap.GetComponent<BoxCollider2D> ().size/2f;
 				// Spawns one half-width beyond the edge so the trap slides in from off-screen. One
 				// trap hugs the bottom and the other the top.
-				wp.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, bottom + size.y, 0);
-				StageUtils.SetLayerUntouch (leftOrRight, wp);
-				wp.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
+				bottomTrap.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, bottom + size.y, 0);
+				StageUtils.SetLayerUntouch (leftOrRight, bottomTrap);
+				bottomTrap.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
 
-				GameObject wp0 = Instantiate (waterpipe);
-				wp0.name = "Trap";
-				wp0.transform.parent = this.transform;
-				wp0.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, top - size.y, 0);
-				StageUtils.SetLayerUntouch (leftOrRight, wp0);
-				wp0.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
+				GameObject topTrap = Instantiate (waterpipe);
+				topTrap.name = "Trap";
+				topTrap.transform.parent = this.transform;
+				topTrap.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, top - size.y, 0);
+				StageUtils.SetLayerUntouch (leftOrRight, topTrap);
+				topTrap.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
 			}
 			break;
 		case GameMode.HighLowWaterpipe:
 			{
-				GameObject wppref_high, wppref_low;
+				GameObject bottomPipe, topPipe;
 
 				int type = Random.Range(0, 3); // 3 types
 				// Rerolling by +1 mod 3 never repeats the last type. For example, a repeat of 2
@@ -162,64 +162,64 @@ public class StageBallDropTrap : MonoBehaviour, IStage, ISetLose{
 				if(type == lowHightLast) // avoid generate same type twice
 					type = (type + 1) % 3;
 				if (type == 0) {
-					wppref_high = waterpipe;
-					wppref_low = waterpipe;
+					bottomPipe = waterpipe;
+					topPipe = waterpipe;
 				} else if (type == 1){
-					wppref_high = waterpipeH;
-					wppref_low = waterpipeL;
+					bottomPipe = waterpipeH;
+					topPipe = waterpipeL;
 				} else {
-					wppref_high = waterpipeL;
-					wppref_low = waterpipeH;
+					bottomPipe = waterpipeL;
+					topPipe = waterpipeH;
 				}
 				lowHightLast = type;
 
-				GameObject wp = Instantiate (wppref_high);
-				wp.name = "Trap";
-				wp.transform.parent = this.transform;
-				Vector2 size = wp.GetComponent<BoxCollider2D> ().size/2f;
-				wp.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, bottom + size.y, 0);
-				StageUtils.SetLayerUntouch (leftOrRight, wp);
-				wp.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
+				GameObject bottomTrap = Instantiate (bottomPipe);
+				bottomTrap.name = "Trap";
+				bottomTrap.transform.parent = this.transform;
+				Vector2 size = bottomTrap.GetComponent<BoxCollider2D> ().size/2f;
+				bottomTrap.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, bottom + size.y, 0);
+				StageUtils.SetLayerUntouch (leftOrRight, bottomTrap);
+				bottomTrap.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
 
-				GameObject wp0 = Instantiate (wppref_low);
-				wp0.name = "Trap";
-				wp0.transform.parent = this.transform;
-				size = wp0.GetComponent<BoxCollider2D> ().size/2f;
-				wp0.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, top - size.y, 0);
-				StageUtils.SetLayerUntouch (leftOrRight, wp0);
-				wp0.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
+				GameObject topTrap = Instantiate (topPipe);
+				topTrap.name = "Trap";
+				topTrap.transform.parent = this.transform;
+				size = topTrap.GetComponent<BoxCollider2D> ().size/2f;
+				topTrap.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, top - size.y, 0);
+				StageUtils.SetLayerUntouch (leftOrRight, topTrap);
+				topTrap.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
 			}
 			break;
 		case GameMode.HalfWall:
 			{
-				GameObject wp = Instantiate (hallWall);
-				wp.name = "Trap";
-				wp.transform.parent = this.transform;
-				Vector2 size = wp.GetComponent<BoxCollider2D> ().size/2f;
-				wp.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, halfWallUpOrDown ? (bottom + size.y) : (top - size.y), 0);
+				GameObject wall = Instantiate (hallWall);
+				wall.name = "Trap";
+				wall.transform.parent = this.transform;
+				Vector2 size = wall.GetComponent<BoxCollider2D> ().size/2f;
+				wall.transform.position = new Vector3 (toRightOrLeft ? left - size.x : right + size.x, halfWallUpOrDown ? (bottom + size.y) : (top - size.y), 0);
 				// Half walls alternate between the bottom and the top.
 				halfWallUpOrDown = !halfWallUpOrDown;
-				StageUtils.SetLayer (leftOrRight, wp);
-				wp.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
+				StageUtils.SetLayer (leftOrRight, wall);
+				wall.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 0);
 			}
 			break;
 		case GameMode.CrossTrap:
 			{
-				GameObject wp = Instantiate (crossTrap);
-				wp.name = "Trap";
-				wp.transform.parent = this.transform;
-				wp.transform.position = new Vector3 (toRightOrLeft ? left - 60 : right + 60, bottom + 80, 0);
-				StageUtils.SetLayer (leftOrRight, wp);
+				GameObject bottomTrap = Instantiate (crossTrap);
+				bottomTrap.name = "Trap";
+				bottomTrap.transform.parent = this.transform;
+				bottomTrap.transform.position = new Vector3 (toRightOrLeft ? left - 60 : right + 60, bottom + 80, 0);
+				StageUtils.SetLayer (leftOrRight, bottomTrap);
 				// The last argument differs for the lower and upper cross (-1 and 1).
-				wp.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, -1);
+				bottomTrap.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, -1);
 
 
-				GameObject wp0 = Instantiate (crossTrap);
-				wp0.name = "Trap";
-				wp0.transform.parent = this.transform;
-				wp0.transform.position = new Vector3 (toRightOrLeft ? left - 60 : right + 60, top - 80, 0);
-				StageUtils.SetLayer (leftOrRight, wp0);
-				wp0.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 1);
+				GameObject topTrap = Instantiate (crossTrap);
+				topTrap.name = "Trap";
+				topTrap.transform.parent = this.transform;
+				topTrap.transform.position = new Vector3 (toRightOrLeft ? left - 60 : right + 60, top - 80, 0);
+				StageUtils.SetLayer (leftOrRight, topTrap);
+				topTrap.GetComponent<BallDropTrap> ().Init (this, speed, toRightOrLeft, 1);
 			}
 			break;
 		}
