@@ -41,7 +41,7 @@ public class StageCount : MonoBehaviour, IStage{
 	private Color[] shapeTypeColor = {Color.white, Color.blue, Color.green};
 	private int shapeTypeAnswer;
 
-	private int stage;
+	private int phase;
 	/// 0 question on
 	/// 1 answer on
 	/// 2 feedback state
@@ -131,7 +131,7 @@ public class StageCount : MonoBehaviour, IStage{
 			right.SetActive (true);
 			wrong.SetActive (false);
 
-			stage = 2;
+			phase = 2;
 			// The right mark stays 0.5 s before Update starts a new question.
 			curTimer = 0.5f;
 			gameTimer.AddScore ();
@@ -186,7 +186,7 @@ public class StageCount : MonoBehaviour, IStage{
 		questionPanel.gameObject.SetActive (true);
 		right.SetActive (false);
 		wrong.SetActive (false);
-		stage = 0;
+		phase = 0;
 
 		wrongCounter = 0;
 
@@ -227,7 +227,7 @@ public class StageCount : MonoBehaviour, IStage{
 		curTimer = answerTime;
 		answerPanel.gameObject.SetActive (true);
 		questionPanel.gameObject.SetActive (false);
-		stage = 1;
+		phase = 1;
 
 		shapeTypeAnswer = Random.Range (0, shapeTypeCount);
 
@@ -345,7 +345,7 @@ public class StageCount : MonoBehaviour, IStage{
 		if (StageUtils.IsStageStop (this))
 			return;
 
-		if (stage == 0) {
+		if (phase == 0) {
 			curTimer -= Time.deltaTime;
 
 			// fade effect
@@ -362,7 +362,7 @@ public class StageCount : MonoBehaviour, IStage{
 			}
 			topText.text = string.Format ("{1}{0}", StageUtils.TimeToStr (curTimer), Lang.Get("MemoryTime"));
 			bottomText.text = Lang.Get ("CountShape");
-		} else if (stage == 1) {
+		} else if (phase == 1) {
 			curTimer -= Time.deltaTime;
 			if (curTimer < 0) {
 				isOver = true;
@@ -381,7 +381,7 @@ public class StageCount : MonoBehaviour, IStage{
 				isOver = true;
 				gameTimer.Stop ();
 			}
-		} else if (stage == 2) {
+		} else if (phase == 2) {
 			topText.text = string.Empty;
 			bottomText.text = "";
 			curTimer -= Time.deltaTime;
