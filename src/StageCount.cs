@@ -287,15 +287,15 @@ public class StageCount : MonoBehaviour, IStage{
 			for (int k = 0; k < gridWidthCount; ++k) {
 				float x = (-260f / 2) + k * (gridWidth + offset) + gridWidth / 2;
 				float y = (160f) - i * (gridWidth + offset) - gridWidth / 2;
-				GameObject gd = Instantiate(gridType);
-				gd.transform.parent = this.transform;
-				gd.transform.position = new Vector3 (x, y, 0);
-				gd.GetComponent<Quad> ().width = gridWidth;
-				gd.GetComponent<Quad> ().height = gridWidth;
-				gd.GetComponent<Renderer> ().enabled = false;
-				grids.Add (gd);
+				GameObject grid = Instantiate(gridType);
+				grid.transform.parent = this.transform;
+				grid.transform.position = new Vector3 (x, y, 0);
+				grid.GetComponent<Quad> ().width = gridWidth;
+				grid.GetComponent<Quad> ().height = gridWidth;
+				grid.GetComponent<Renderer> ().enabled = false;
+				grids.Add (grid);
 
-				StageUtils.SetLayer (leftOrRight, gd);
+				StageUtils.SetLayer (leftOrRight, grid);
 			}
 		}
 
