@@ -116,23 +116,23 @@ public class StageDodgeBall : MonoBehaviour, IStage
 		if (balls.Count >= ballCountWithDiffcult)
 			return;
 
-		GameObject	o = Instantiate(ballType);
-		o.transform.parent = transform;
+		GameObject	ball = Instantiate(ballType);
+		ball.transform.parent = transform;
 		int l = UnityEngine.Random.Range(0, 2);
 		int t = UnityEngine.Random.Range(0, 2);
-		o.transform.position = new Vector3(l==1?left + o.GetComponent<Quad>().width:right - o.GetComponent<Quad>().width, 
-		                                   t==1?top - o.GetComponent<Quad>().width:bottom + o.GetComponent<Quad>().width, 0);
+		ball.transform.position = new Vector3(l==1?left + ball.GetComponent<Quad>().width:right - ball.GetComponent<Quad>().width, 
+		                                   t==1?top - ball.GetComponent<Quad>().width:bottom + ball.GetComponent<Quad>().width, 0);
 
-		Rigidbody2D r = o.GetComponent<Rigidbody2D>();
+		Rigidbody2D r = ball.GetComponent<Rigidbody2D>();
 		Vector3	dir = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0);
 		dir.Normalize();
 
 		r.velocity = dir * speed;
-		o.GetComponent<Ball>().SetSpeed(speed);
-		o.GetComponent<Ball>().stage = this;
-		StageUtils.SetLayerUntouch(leftOrRight, o);
+		ball.GetComponent<Ball>().SetSpeed(speed);
+		ball.GetComponent<Ball>().stage = this;
+		StageUtils.SetLayerUntouch(leftOrRight, ball);
 
-		balls.Add(o);
+		balls.Add(ball);
 	}
 
 	bool respawn;
@@ -158,8 +158,8 @@ public class StageDodgeBall : MonoBehaviour, IStage
 			
 			// The repeat interval is the timer duration spread over the cap, but never more than 5
 			// s.
-			float	f = (gameTimer.duration / ballCountWithDiffcult);
-			InvokeRepeating("_CreateBall", ballCountHalf + 1, Mathf.Min(f, 5));
+			float	interval = (gameTimer.duration / ballCountWithDiffcult);
+			InvokeRepeating("_CreateBall", ballCountHalf + 1, Mathf.Min(interval, 5));
 		}
 		else
 		{
@@ -171,8 +171,8 @@ public class StageDodgeBall : MonoBehaviour, IStage
 			}
 			
 			
-			float	f = (gameTimer.duration / ballCountWithDiffcult);
-			InvokeRepeating("_CreateBall", ballCount + 1, Mathf.Min(f, 5));
+			float	interval = (gameTimer.duration / ballCountWithDiffcult);
+			InvokeRepeating("_CreateBall", ballCount + 1, Mathf.Min(interval, 5));
 		}
 
 		// Tips appear on the first start only, not after a respawn.
@@ -194,11 +194,11 @@ public class StageDodgeBall : MonoBehaviour, IStage
 
 	public InputCtrlMode GetInputCtrlMode()
 	{
-		InputCtrlMode	m = new InputCtrlMode();
-		m.type = InputCtrlType.TouchMove;
-		m.onTouchMove = _OnTouchMove;
+		InputCtrlMode	mode = new InputCtrlMode();
+		mode.type = InputCtrlType.TouchMove;
+		mode.onTouchMove = _OnTouchMove;
 		
-		return m;
+		return mode;
 	}
 
 	/// <summary>
@@ -431,10 +431,10 @@ public class DodgeMan : MonoBehaviour
 
 		GetComponent<BoxCollider2D>().enabled = false;
 
-		GameObject	o = Instantiate(bloodEffect);
-		StageUtils.SetLayer(leftOrRight, o);
-		o.transform.parent = this.transform;
-		o.transform.localPosition = new Vector3(0, 10, -0.1f);
+		GameObject	effect = Instantiate(bloodEffect);
+		StageUtils.SetLayer(leftOrRight, effect);
+		effect.transform.parent = this.transform;
+		effect.transform.localPosition = new Vector3(0, 10, -0.1f);
 
 		Achivement.AddManDieCount();
 	}
