@@ -96,11 +96,11 @@ public class StageDodgeMan : MonoBehaviour, IStage
 
 	public InputCtrlMode GetInputCtrlMode()
 	{
-		InputCtrlMode	m = new InputCtrlMode();
-		m.type = InputCtrlType.TwoButton;
-		m.button0ImageIdx = 0;
-		m.button1ImageIdx = 1;
-		return m;
+		InputCtrlMode	mode = new InputCtrlMode();
+		mode.type = InputCtrlType.TwoButton;
+		mode.button0ImageIdx = 0;
+		mode.button1ImageIdx = 1;
+		return mode;
 	}
 
 
@@ -183,13 +183,13 @@ public class StageDodgeMan : MonoBehaviour, IStage
 				delay = ((genDuration/6) * UnityEngine.Random.Range(0, 4));
 			}
 			
-			GameObject	o = Instantiate(trapType);
+			GameObject	trap = Instantiate(trapType);
 			// Respawn finds traps to destroy by this name.
-			o.name = "Trap";
-			o.transform.parent = transform;
-			o.transform.position = new Vector3(unit * i + stageBorder.left + unit / 2, top, 0);
-			o.GetComponent<DodgeTrap>().Init(this, bottom, gScale, delay);
-			StageUtils.SetLayer2(leftOrRight, o);
+			trap.name = "Trap";
+			trap.transform.parent = transform;
+			trap.transform.position = new Vector3(unit * i + stageBorder.left + unit / 2, top, 0);
+			trap.GetComponent<DodgeTrap>().Init(this, bottom, gScale, delay);
+			StageUtils.SetLayer2(leftOrRight, trap);
 			
 			maxnum--;			
 		}
