@@ -72,8 +72,8 @@ public class StageFindColor : MonoBehaviour, IStage
 
 	public InputCtrlMode GetInputCtrlMode()
 	{
-		InputCtrlMode	m = new InputCtrlMode();
-		return m;
+		InputCtrlMode	mode = new InputCtrlMode();
+		return mode;
 	}
 
 	/// <summary>
@@ -95,10 +95,10 @@ public class StageFindColor : MonoBehaviour, IStage
 		topText.text = string.Format("{0}", Lang.Get("CompleteOne"));
 		Invoke("_Next", waitTime);
 
-		foreach (GameObject o in grids)
+		foreach (GameObject grid in grids)
 		{
-			if (diffOne.gameObject != o)
-				o.SetActive(false);
+			if (diffOne.gameObject != grid)
+				grid.SetActive(false);
 		}
 	}
 
@@ -115,9 +115,9 @@ public class StageFindColor : MonoBehaviour, IStage
 
 	void _ClearGrids()
 	{
-		foreach (GameObject o in grids)
+		foreach (GameObject grid in grids)
 		{
-			DestroyObject(o);
+			DestroyObject(grid);
 		}
 		grids.Clear();
 	}
@@ -149,10 +149,10 @@ public class StageFindColor : MonoBehaviour, IStage
 		if (colorIdx == lastColorIdx)
 			colorIdx = (colorIdx + 1) % colors.Length;
 
-		Color c1 = colors[colorIdx];
+		Color baseColor = colors[colorIdx];
 		// A larger curColorDiff moves the odd colour closer to the base. The per-board step adds
 		// 0.05 while below 0.5, so from 0.35 it goes to 0.40, 0.45, then 0.50 and stops.
-		Color c2 = Color.Lerp(colorsMaxDiff[colorIdx], c1, curColorDiff);
+		Color oddColor = Color.Lerp(colorsMaxDiff[colorIdx], baseColor, curColorDiff);
 
 		if (curColorDiff < COLOR_DIFF - 0.001f)
 			curColorDiff += 0.05f;
@@ -166,26 +166,26 @@ public class StageFindColor : MonoBehaviour, IStage
 				float	x = -halfWidth + c * (width +space) + 2 * space + width / 2;
 				float	y = halfHeight - r * (width + space) - width / 2;
 
-				GameObject o = Instantiate(gridType);
-				o.transform.parent = transform;
-				o.transform.position = new Vector3(x, y, 0);
-				o.GetComponent<Quad>().width = width;
-				o.GetComponent<Quad>().height = width;
-				o.GetComponent<BoxCollider2D>().size = new Vector2(width, width);
+				GameObject grid = Instantiate(gridType);
+				grid.transform.parent = transform;
+				grid.transform.position = new Vector3(x, y, 0);
+				grid.GetComponent<Quad>().width = width;
+				grid.GetComponent<Quad>().height = width;
+				grid.GetComponent<BoxCollider2D>().size = new Vector2(width, width);
 				
 				if (r == diffy && c == diffx)
 				{
-					o.GetComponent<FindColorGrid>().Init(this, true, c2);
-					diffOne = o.GetComponent<FindColorGrid>();
+					grid.GetComponent<FindColorGrid>().Init(this, true, oddColor);
+					diffOne = grid.GetComponent<FindColorGrid>();
 				}
 				else
 				{
-					o.GetComponent<FindColorGrid>().Init(this, false, c1);
+					grid.GetComponent<FindColorGrid>().Init(this, false, baseColor);
 				}
 
-				StageUtils.SetLayer(leftOrRight, o);
+				StageUtils.SetLayer(leftOrRight, grid);
 
-				grids.AddLast(o);
+				grids.AddLast(grid);
 			}
 		}
 
