@@ -107,9 +107,9 @@ public class StageFindDiff : MonoBehaviour, IStage
 
     void _ClearGrids()
     {
-        foreach (var o in grids)
+        foreach (var grid in grids)
         {
-            GameObject.DestroyObject(o);
+            GameObject.DestroyObject(grid);
         }
         grids.Clear();
     }
@@ -117,43 +117,43 @@ public class StageFindDiff : MonoBehaviour, IStage
     void _CreateGrids()
     {
         _ClearGrids();
-        float seg = 2;
+        float space = 2;
         // Tile side from the column count, with a 2-unit gap. For 8 columns: 300/8 - 2 = 35.5.
-        float w = halfWidth * 2 / curGridCount - seg;
+        float width = halfWidth * 2 / curGridCount - space;
         // Rows that fit the 340-unit height at the same pitch. For 8 columns: 340/37.5 truncates
         // to 9 rows.
-        int wHeight = (int)(halfHeight * 2.0f / (w + seg));
-        int wWidth = UnityEngine.Random.Range(0, curGridCount);
-        int wH = UnityEngine.Random.Range(0, wHeight);
-        int rT = UnityEngine.Random.Range(0, texDiff.Length);
+        int rowCount = (int)(halfHeight * 2.0f / (width + space));
+        int diffColumn = UnityEngine.Random.Range(0, curGridCount);
+        int diffRow = UnityEngine.Random.Range(0, rowCount);
+        int questionIdx = UnityEngine.Random.Range(0, texDiff.Length);
         // One redraw lowers the chance of repeating the last picture but can still return the same
         // index.
-        if (rT == lastQuestionIdx)
+        if (questionIdx == lastQuestionIdx)
         {
-            rT = UnityEngine.Random.Range(0, texDiff.Length);
+            questionIdx = UnityEngine.Random.Range(0, texDiff.Length);
         }
-        for (int h = 0; h < wHeight; h++)
+        for (int h = 0; h < rowCount; h++)
         {
             for (int i = 0; i < curGridCount; i++)
             {
-                float xOffset = -halfWidth + i * (w + seg) + w / 2;
-                float yOffset = halfHeight - h * (w + seg) - w / 2;
+                float xOffset = -halfWidth + i * (width + space) + width / 2;
+                float yOffset = halfHeight - h * (width + space) - width / 2;
                 var grid = GameObject.Instantiate(gridType);
                 grid.transform.parent = transform;
                 grid.transform.position = new Vector3(xOffset, yOffset, 0);
-                grid.GetComponent<Quad>().width = w;
-                grid.GetComponent<Quad>().height = w;
-                grid.GetComponent<BoxCollider2D>().size = new Vector2(w, w);
-                if (wH == h && wWidth == i)
+                grid.GetComponent<Quad>().width = width;
+                grid.GetComponent<Quad>().height = width;
+                grid.GetComponent<BoxCollider2D>().size = new Vector2(width, width);
+                if (diffRow == h && diffColumn == i)
                 {
                     grid.GetComponent<FindDiffGrid>().Init(this, true);
                     // texDiff and texNormal are indexed together, so both arrays must have the
                     // same length and order.
-                    grid.GetComponent<Quad>().material.mainTexture = texDiff[rT];
+                    grid.GetComponent<Quad>().material.mainTexture = texDiff[questionIdx];
                     diffOne = grid.GetComponent<FindDiffGrid>();
                 } else {
                     grid.GetComponent<FindDiffGrid>().Init(this, false);
-                    grid.GetComponent<Quad>().material.mainTexture = texNormal[rT];
+                    grid.GetComponent<Quad>().material.mainTexture = texNormal[questionIdx];
                 }
                 StageUtils.SetLayer(leftOrRight, grid);
                 grids.AddLast(grid);
@@ -161,7 +161,7 @@ public class StageFindDiff : MonoBehaviour, IStage
         }
         // wrongCounter resets per grid, so the wrong-tap limit applies to each question, not to
         // the whole stage.
-        lastQuestionIdx = rT;
+        lastQuestionIdx = questionIdx;
         wrongCounter = 0;
     }
 
