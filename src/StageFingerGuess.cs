@@ -173,21 +173,21 @@ public class StageFingerGuess : MonoBehaviour, IStage, ISetLose
         bottomText.text = string.Empty;
         oppFinger = new GameObject[count];
         myFinger = new GameObject[count];
-        float gSpace = 80;
+        float spacing = 80;
         // Centres the hands: with count 3 and 80 spacing, x is -80, 0 and 80.
-        float startPos = -(count - 1) * gSpace / 2;
+        float startPos = -(count - 1) * spacing / 2;
         for (int i = 0; i < count; i++)
         {
             oppFinger[i] = GameObject.Instantiate(fingerGuessType);
             StageUtils.SetLayer(leftOrRight, oppFinger[i]);
             oppFinger[i].transform.parent = transform;
-            oppFinger[i].transform.position = new Vector3(startPos + i * gSpace, 102.5f, 0);
+            oppFinger[i].transform.position = new Vector3(startPos + i * spacing, 102.5f, 0);
             // Opponent hands are turned 180 degrees to face the player across the screen.
             oppFinger[i].transform.eulerAngles = new Vector3(0, 0, 180);
             myFinger[i] = GameObject.Instantiate(fingerGuessType);
             StageUtils.SetLayer(leftOrRight, myFinger[i]);
             myFinger[i].transform.parent = transform;
-            myFinger[i].transform.position = new Vector3(startPos + i * gSpace, -57.5f, 0);
+            myFinger[i].transform.position = new Vector3(startPos + i * spacing, -57.5f, 0);
         }
         this.gameTimer = timer;
         // Runs before onUpgrade is assigned; only this first call sets roundTime, since _NewRound
@@ -242,9 +242,9 @@ public class StageFingerGuess : MonoBehaviour, IStage, ISetLose
         newRoundDelay = false;
     }
 
-    void _WinTest(int finerType)
+    void _WinTest(int fingerType)
     {
-        myFinger[myCurFinger].GetComponent<FingerGuess>().SetFinger(finerType);
+        myFinger[myCurFinger].GetComponent<FingerGuess>().SetFinger(fingerType);
         bool isWin = oppFinger[myCurFinger].GetComponent<FingerGuess>().IsOppWin(myFinger[myCurFinger].GetComponent<FingerGuess>());
         myFinger[myCurFinger].GetComponent<FingerGuess>().SetColor(isWin);
         if (isWin)
