@@ -131,7 +131,7 @@ public class StageActMan : MonoBehaviour, IStage {
         {
             mans = new GameObject[1];
             cages = new GameObject[1];
-            Vector3[] poss = new Vector3[] {
+            Vector3[] positions = new Vector3[] {
             new Vector3(0f, -20, 0f)};
             for (int i = 0; i < 1; ++i)
             {
@@ -139,8 +139,8 @@ public class StageActMan : MonoBehaviour, IStage {
                 cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
-                mans[i].transform.position = poss[i];
-                cages[i].transform.position = poss[i];
+                mans[i].transform.position = positions[i];
+                cages[i].transform.position = positions[i];
                 mans[i].GetComponent<ActMan>().Init(this, leftOrRight, leftOrRight ? leftManColor[i] : rightManColor[i]);
                 // The single character gets fall and grab, plus dodge if enabled. timeOrder 7 sets
                 // all three bits.
@@ -160,7 +160,7 @@ public class StageActMan : MonoBehaviour, IStage {
         {
             mans = new GameObject[2];
             cages = new GameObject[2];
-            Vector3[] poss = new Vector3[] {
+            Vector3[] positions = new Vector3[] {
                         new Vector3(0f, 30, 0f),
             new Vector3(0f, -120, 0f)};
             for (int i = 0; i < 2; ++i)
@@ -169,8 +169,8 @@ public class StageActMan : MonoBehaviour, IStage {
                 cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
-                mans[i].transform.position = poss[i];
-                cages[i].transform.position = poss[i];
+                mans[i].transform.position = positions[i];
+                cages[i].transform.position = positions[i];
                 mans[i].GetComponent<ActMan>().Init(this, leftOrRight, leftOrRight ? leftManColor[i] : rightManColor[i]);
 
                 bool[] gens = new bool[3];
@@ -234,7 +234,7 @@ public class StageActMan : MonoBehaviour, IStage {
         {
             mans = new GameObject[3];
             cages = new GameObject[3];
-            Vector3[] poss = new Vector3[] {
+            Vector3[] positions = new Vector3[] {
             new Vector3(0f, 60, 0f),
             new Vector3(0f, -45, 0f),
             new Vector3(0f, -155, 0f),
@@ -245,8 +245,8 @@ public class StageActMan : MonoBehaviour, IStage {
                 cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
-                mans[i].transform.position = poss[i];
-                cages[i].transform.position = poss[i];
+                mans[i].transform.position = positions[i];
+                cages[i].transform.position = positions[i];
                 mans[i].GetComponent<ActMan>().Init(this, leftOrRight, leftOrRight ? leftManColor[i] : rightManColor[i]);
 
                 bool[] gens = new bool[3];
