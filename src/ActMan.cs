@@ -135,16 +135,16 @@ public class ActMan : MonoBehaviour {
             float t = Mathf.Lerp(0, 15f, (actTimer - 0.2f * duration) / (0.4f * duration));
             // Inside the ramp window the dodge also lifts 7 units, so the sideways move reads as a
             // hop.
-            bool haftEnd = actTimer >= 0.2f * duration && actTimer <= 0.6f * duration;
-            transform.position = orignPos + new Vector3(t, haftEnd ? 7 : 0, 0f);
+            bool inRamp = actTimer >= 0.2f * duration && actTimer <= 0.6f * duration;
+            transform.position = orignPos + new Vector3(t, inRamp ? 7 : 0, 0f);
         }
         else if (states.curState == "dodgeBack")
         {
             actTimer += Time.deltaTime;
             float duration = actDuration;
             float t = Mathf.Lerp(0, 15f, (actTimer - 0.2f * duration) / (0.4f * duration));
-            bool haftEnd = actTimer >= 0.2f * duration && actTimer <= 0.6f * duration;
-            transform.position = orignPos + new Vector3(15f - t, haftEnd ? 7 : 0, 0f);
+            bool inRamp = actTimer >= 0.2f * duration && actTimer <= 0.6f * duration;
+            transform.position = orignPos + new Vector3(15f - t, inRamp ? 7 : 0, 0f);
         }
 
         return states.curState;
@@ -242,7 +242,6 @@ public class ActMan : MonoBehaviour {
         // While paused, neither animation nor state timers advance.
         if (Time.timeScale < 0.01)
             return;
-        var rigidbody = GetComponent<Rigidbody2D>();
         var spriteRenderer = GetComponent<SpriteRenderer>();
         animPlayer.OnUpdate(spriteRenderer);
 
@@ -278,12 +277,11 @@ public class ActMan : MonoBehaviour {
         animPlayer.Play("die", 1, true);
         die = true;
 
-        var effect = (GameObject)GameObject.Instantiate(bloodEffect);
+        var effect = GameObject.Instantiate(bloodEffect);
         StageUtils.SetLayer(leftOrRight, effect);
         effect.transform.parent = transform;
         effect.transform.localPosition = new Vector3(0f, 10f, -0.1f);
 
-        var rigidbody = GetComponent<Rigidbody2D>();
         // Raised gravity makes the body drop away fast. Respawn restores the gravity captured in
         // Start.
         GetComponent<Rigidbody2D>().gravityScale = 10f;
@@ -323,7 +321,6 @@ public class ActMan : MonoBehaviour {
     public void Respawn()
     {
         die = false;
-        var rigidbody = GetComponent<Rigidbody2D>();
         GetComponent<Rigidbody2D>().gravityScale = orignGravityScale;
 
         transform.position = orignPos;

@@ -131,16 +131,16 @@ public class StageActMan : MonoBehaviour, IStage {
         {
             mans = new GameObject[1];
             cages = new GameObject[1];
-            Vector3[] poss = new Vector3[] {
+            Vector3[] positions = new Vector3[] {
             new Vector3(0f, -20, 0f)};
             for (int i = 0; i < 1; ++i)
             {
-                mans[i] = (GameObject)GameObject.Instantiate(manType);
-                cages[i] = (GameObject)GameObject.Instantiate(cageType);
+                mans[i] = GameObject.Instantiate(manType);
+                cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
-                mans[i].transform.position = poss[i];
-                cages[i].transform.position = poss[i];
+                mans[i].transform.position = positions[i];
+                cages[i].transform.position = positions[i];
                 mans[i].GetComponent<ActMan>().Init(this, leftOrRight, leftOrRight ? leftManColor[i] : rightManColor[i]);
                 // The single character gets fall and grab, plus dodge if enabled. timeOrder 7 sets
                 // all three bits.
@@ -160,17 +160,17 @@ public class StageActMan : MonoBehaviour, IStage {
         {
             mans = new GameObject[2];
             cages = new GameObject[2];
-            Vector3[] poss = new Vector3[] {
+            Vector3[] positions = new Vector3[] {
                         new Vector3(0f, 30, 0f),
             new Vector3(0f, -120, 0f)};
             for (int i = 0; i < 2; ++i)
             {
-                mans[i] = (GameObject)GameObject.Instantiate(manType);
-                cages[i] = (GameObject)GameObject.Instantiate(cageType);
+                mans[i] = GameObject.Instantiate(manType);
+                cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
-                mans[i].transform.position = poss[i];
-                cages[i].transform.position = poss[i];
+                mans[i].transform.position = positions[i];
+                cages[i].transform.position = positions[i];
                 mans[i].GetComponent<ActMan>().Init(this, leftOrRight, leftOrRight ? leftManColor[i] : rightManColor[i]);
 
                 bool[] gens = new bool[3];
@@ -234,19 +234,19 @@ public class StageActMan : MonoBehaviour, IStage {
         {
             mans = new GameObject[3];
             cages = new GameObject[3];
-            Vector3[] poss = new Vector3[] {
+            Vector3[] positions = new Vector3[] {
             new Vector3(0f, 60, 0f),
             new Vector3(0f, -45, 0f),
             new Vector3(0f, -155, 0f),
             };
             for (int i = 0; i < 3; ++i)
             {
-                mans[i] = (GameObject)GameObject.Instantiate(manType);
-                cages[i] = (GameObject)GameObject.Instantiate(cageType);
+                mans[i] = GameObject.Instantiate(manType);
+                cages[i] = GameObject.Instantiate(cageType);
                 mans[i].transform.parent = transform;
                 cages[i].transform.parent = transform;
-                mans[i].transform.position = poss[i];
-                cages[i].transform.position = poss[i];
+                mans[i].transform.position = positions[i];
+                cages[i].transform.position = positions[i];
                 mans[i].GetComponent<ActMan>().Init(this, leftOrRight, leftOrRight ? leftManColor[i] : rightManColor[i]);
 
                 bool[] gens = new bool[3];
@@ -316,15 +316,15 @@ public class StageActMan : MonoBehaviour, IStage {
     void _ResetTimeOrder()
     {
         // Two characters: one random bit goes to the second character and the other two to the
-        // first, keeping the 2/1 split from Init. For example, outOfOrder 1 gives tui 2 and order0
+        // first, keeping the 2/1 split from Init. For example, outOfOrder 1 gives order1 2 and order0
         // 5.
         if (manCount == 2)
         {
             int outOfOrder = UnityEngine.Random.Range(0, 3);
-            var tui = 1 << outOfOrder;
-            var order0 = 7 & ~tui;
+            var order1 = 1 << outOfOrder;
+            var order0 = 7 & ~order1;
             cages[0].GetComponent<ActCage>().timeOrder = order0;
-            cages[1].GetComponent<ActCage>().timeOrder = tui;
+            cages[1].GetComponent<ActCage>().timeOrder = order1;
         }
         else
         {

@@ -41,7 +41,7 @@ public class StageCount : MonoBehaviour, IStage{
 	private Color[] shapeTypeColor = {Color.white, Color.blue, Color.green};
 	private int shapeTypeAnswer;
 
-	private int stage;
+	private int phase;
 	/// 0 question on
 	/// 1 answer on
 	/// 2 feedback state
@@ -127,11 +127,11 @@ public class StageCount : MonoBehaviour, IStage{
 		if (StageUtils.IsStageStop (this) || right.activeSelf || wrong.activeSelf)
 			return;
 
-		if (shapeCount [(int)shapeTypeAnswer] == answerInput) {
+		if (shapeCount [shapeTypeAnswer] == answerInput) {
 			right.SetActive (true);
 			wrong.SetActive (false);
 
-			stage = 2;
+			phase = 2;
 			// The right mark stays 0.5 s before Update starts a new question.
 			curTimer = 0.5f;
 			gameTimer.AddScore ();
@@ -186,7 +186,7 @@ public class StageCount : MonoBehaviour, IStage{
 		questionPanel.gameObject.SetActive (true);
 		right.SetActive (false);
 		wrong.SetActive (false);
-		stage = 0;
+		phase = 0;
 
 		wrongCounter = 0;
 
@@ -227,7 +227,7 @@ public class StageCount : MonoBehaviour, IStage{
 		curTimer = answerTime;
 		answerPanel.gameObject.SetActive (true);
 		questionPanel.gameObject.SetActive (false);
-		stage = 1;
+		phase = 1;
 
 		shapeTypeAnswer = Random.Range (0, shapeTypeCount);
 
@@ -248,11 +248,11 @@ public class StageCount : MonoBehaviour, IStage{
 
 		if (shapeTypeCount == 1) {
 			// For example, at diffcult 10 one type gets 8 s and three types get 18 s.
-			questionTime = 14f - (float)diffcult * 0.6f;
+			questionTime = 14f - diffcult * 0.6f;
 		} else if (shapeTypeCount == 2) {
-			questionTime = 18f - (float)diffcult * 0.5f;
+			questionTime = 18f - diffcult * 0.5f;
 		} else if (shapeTypeCount == 3) {
-			questionTime = 22f - (float)diffcult * 0.4f;
+			questionTime = 22f - diffcult * 0.4f;
 		}
 		answerTime = 8f;
 	}
@@ -287,15 +287,15 @@ public class StageCount : MonoBehaviour, IStage{
 			for (int k = 0; k < gridWidthCount; ++k) {
 				float x = (-260f / 2) + k * (gridWidth + offset) + gridWidth / 2;
 				float y = (160f) - i * (gridWidth + offset) - gridWidth / 2;
-				GameObject gd = Instantiate(gridType);
-				gd.transform.parent = this.transform;
-				gd.transform.position = new Vector3 (x, y, 0);
-				gd.GetComponent<Quad> ().width = gridWidth;
-				gd.GetComponent<Quad> ().height = gridWidth;
-				gd.GetComponent<Renderer> ().enabled = false;
-				grids.Add (gd);
+				GameObject grid = Instantiate(gridType);
+				grid.transform.parent = this.transform;
+				grid.transform.position = new Vector3 (x, y, 0);
+				grid.GetComponent<Quad> ().width = gridWidth;
+				grid.GetComponent<Quad> ().height = gridWidth;
+				grid.GetComponent<Renderer> ().enabled = false;
+				grids.Add (grid);
 
-				StageUtils.SetLayer (leftOrRight, gd);
+				StageUtils.SetLayer (leftOrRight, grid);
 			}
 		}
 
@@ -345,14 +345,14 @@ public class StageCount : MonoBehaviour, IStage{
 		if (StageUtils.IsStageStop (this))
 			return;
 
-		if (stage == 0) {
+		if (phase == 0) {
 			curTimer -= Time.deltaTime;
 
 			// fade effect
 			if (curTimer <= 0.5) {
 				foreach (var g in grids) {
 					Color col = g.GetComponent<Quad> ().material.color;
-					col.a = (float)curTimer/0.5f;
+					col.a = curTimer/0.5f;
 					g.GetComponent<Quad> ().material.color = col;
 				}
 			}
@@ -362,7 +362,7 @@ public class StageCount : MonoBehaviour, IStage{
 			}
 			topText.text = string.Format ("{1}{0}", StageUtils.TimeToStr (curTimer), Lang.Get("MemoryTime"));
 			bottomText.text = Lang.Get ("CountShape");
-		} else if (stage == 1) {
+		} else if (phase == 1) {
 			curTimer -= Time.deltaTime;
 			if (curTimer < 0) {
 				isOver = true;
@@ -381,7 +381,7 @@ public class StageCount : MonoBehaviour, IStage{
 				isOver = true;
 				gameTimer.Stop ();
 			}
-		} else if (stage == 2) {
+		} else if (phase == 2) {
 			topText.text = string.Empty;
 			bottomText.text = "";
 			curTimer -= Time.deltaTime;
