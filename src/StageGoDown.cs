@@ -98,9 +98,9 @@ public class StageGoDown : MonoBehaviour, IStage {
 		quad.height = 16;
 		quad.transform.position -= new Vector3(0, 8f, 0);
 		quad.material.mainTexture = topTrapTexture;
-		BoxCollider2D boxCollider1 = stageBorder.topBorder.GetComponent<BoxCollider2D> ();
+		BoxCollider2D topCollider = stageBorder.topBorder.GetComponent<BoxCollider2D> ();
 		// The collider height is kept equal to the 16-unit quad height set above.
-		boxCollider1.size = new Vector2 (boxCollider1.size.x, 16);
+		topCollider.size = new Vector2 (topCollider.size.x, 16);
 
 		//设置层属性
 		stageBorder.bottomBorder.tag = "Trap";
@@ -160,30 +160,30 @@ public class StageGoDown : MonoBehaviour, IStage {
 	GameObject lastFloorGO = null;
 
 	GameObject _CreateOneFloor(float x, float y) {
-		GameObject temp;
+		GameObject floor;
 		
 		int random = UnityEngine.Random.Range (0, 100);
 		// The thresholds are cumulative over 0..99. At diffcult 0: below 5 jump, 5-14 move left,
 		// 15-24 move right, rest normal. At 10 the cut points are 10, 25 and 40. Without
 		// hasSpecialFloor every floor is normal.
 		if (random < 5f + diffcult / 2f && hasSpecialFloor) {
-			temp = Instantiate (JumpUpType) as GameObject;
+			floor = Instantiate (JumpUpType) as GameObject;
 		} else if (random < 15f +  2 * diffcult / 2f && hasSpecialFloor) {
-			temp = Instantiate (moveLeftType) as GameObject;
+			floor = Instantiate (moveLeftType) as GameObject;
 		} else if (random < 25f +  3 * diffcult / 2f && hasSpecialFloor) {
-			temp = Instantiate (moveRightType) as GameObject;
+			floor = Instantiate (moveRightType) as GameObject;
 		}
 		else {
-			temp = Instantiate (floorType) as GameObject;
+			floor = Instantiate (floorType) as GameObject;
 		}
 		
-		temp.transform.parent = transform;
-		temp.transform.position = new Vector3 (x, y, 0);
-		StageUtils.SetLayer (leftOrRight, temp);
-		temp.GetComponent<GoDownFloor> ().Init (this, speed);
+		floor.transform.parent = transform;
+		floor.transform.position = new Vector3 (x, y, 0);
+		StageUtils.SetLayer (leftOrRight, floor);
+		floor.GetComponent<GoDownFloor> ().Init (this, speed);
 		// Respawn places the man above this newest floor.
-		lastFloorGO = temp;
-		return temp;
+		lastFloorGO = floor;
+		return floor;
 	}
 	
 	void _GenFloor() {
