@@ -183,10 +183,10 @@ public class GoDownMan : MonoBehaviour {
         SoundCtrl.instance.PlayDie();
         animPlayer.Play("die", 1, true);
         die = true;
-		GameObject g = (GameObject)Object.Instantiate(bloodEffect);
-        StageUtils.SetLayer(this.leftOrRight, g);
-		g.transform.parent = this.transform;
-		g.transform.localPosition = new Vector3(0, 10f, -0.1f);
+		GameObject blood = (GameObject)Object.Instantiate(bloodEffect);
+        StageUtils.SetLayer(this.leftOrRight, blood);
+		blood.transform.parent = this.transform;
+		blood.transform.localPosition = new Vector3(0, 10f, -0.1f);
         // The collider is squashed to 1 high at offset 0.5, so the body lies flat at its base.
         this.GetComponent<BoxCollider2D>().size = new Vector2(GetComponent<BoxCollider2D>().size.x, 1f);
         this.GetComponent<BoxCollider2D>().offset = new Vector2(GetComponent<BoxCollider2D>().offset.x, 0.5f);
