@@ -115,11 +115,11 @@ public class StageGravityMan : MonoBehaviour, IStage, ISetLose {
 		}
 
 		bottomText.text = "";
-		GameObject man_ = Instantiate(manType) as GameObject;
-		StageUtils.SetLayerUntouch (leftOrRight, man_);
-		man_.transform.parent = transform;
-		man_.transform.position = new Vector3 (0, bottom, 0);
-		man = man_.GetComponent<GravityMan>();
+		GameObject manObject = Instantiate(manType) as GameObject;
+		StageUtils.SetLayerUntouch (leftOrRight, manObject);
+		manObject.transform.parent = transform;
+		manObject.transform.position = new Vector3 (0, bottom, 0);
+		man = manObject.GetComponent<GravityMan>();
 		man.Init (this, leftOrRight, top, bottom, toRightOrLeft);
 
 		return this; 
@@ -138,95 +138,95 @@ public class StageGravityMan : MonoBehaviour, IStage, ISetLose {
 		// The index comes from blocksSetDown but is used on both arrays, so blocksSetUp needs at
 		// least as many entries. An empty array throws here.
 		int random = Random.Range (0, blocksSetDown.Length);
-		var temp1 = Instantiate (blocksSetDown[random]) as GameObject;
-		var temp2 = Instantiate (blocksSetUp[random]) as GameObject;
-		temp1.name = "TrapBlock";
-		temp2.name = "TrapBlock";
-		temp1.transform.parent = transform;
-		temp2.transform.parent = transform;
-		temp1.GetComponent<GravityBlock> ().Init (this, speed, leftOrRight, toRightOrLeft);
-		temp2.GetComponent<GravityBlock> ().Init (this, speed, leftOrRight, toRightOrLeft);
+		var downBlock = Instantiate (blocksSetDown[random]) as GameObject;
+		var upBlock = Instantiate (blocksSetUp[random]) as GameObject;
+		downBlock.name = "TrapBlock";
+		upBlock.name = "TrapBlock";
+		downBlock.transform.parent = transform;
+		upBlock.transform.parent = transform;
+		downBlock.GetComponent<GravityBlock> ().Init (this, speed, leftOrRight, toRightOrLeft);
+		upBlock.GetComponent<GravityBlock> ().Init (this, speed, leftOrRight, toRightOrLeft);
 
 		float scale = 1.15f;
 		// Left-moving blocks enter at the right border. Either the down set is at the bottom and
 		// the up set at the top, or both are mirrored vertically and swapped.
 		if (!toRightOrLeft) {
 			if (Random.Range(0, 2) == 0) {
-				temp1.transform.position = new Vector3 (right, bottom, 0);
-				temp2.transform.position = new Vector3 (right, top, 0);
-				temp1.transform.localScale = new Vector3(scale, scale, 1);
-				temp2.transform.localScale = new Vector3(scale, scale, 1);
+				downBlock.transform.position = new Vector3 (right, bottom, 0);
+				upBlock.transform.position = new Vector3 (right, top, 0);
+				downBlock.transform.localScale = new Vector3(scale, scale, 1);
+				upBlock.transform.localScale = new Vector3(scale, scale, 1);
 			} else {
-				temp1.transform.position = new Vector3 (right, top, 0);
-				temp2.transform.position = new Vector3 (right, bottom, 0);
-				temp1.transform.localScale = new Vector3(scale, -scale, 1);
-				temp2.transform.localScale = new Vector3(scale, -scale, 1);
+				downBlock.transform.position = new Vector3 (right, top, 0);
+				upBlock.transform.position = new Vector3 (right, bottom, 0);
+				downBlock.transform.localScale = new Vector3(scale, -scale, 1);
+				upBlock.transform.localScale = new Vector3(scale, -scale, 1);
 			}
 		} else {
 			if (Random.Range(0, 2) == 0) {
-				temp1.transform.position = new Vector3 (left, bottom, 0);
-				temp2.transform.position = new Vector3 (left, top, 0);
-				temp1.transform.localScale = new Vector3(-scale, scale, 1);
-				temp2.transform.localScale = new Vector3(-scale, scale, 1);
+				downBlock.transform.position = new Vector3 (left, bottom, 0);
+				upBlock.transform.position = new Vector3 (left, top, 0);
+				downBlock.transform.localScale = new Vector3(-scale, scale, 1);
+				upBlock.transform.localScale = new Vector3(-scale, scale, 1);
 			} else {
-				temp1.transform.position = new Vector3 (left, top, 0);
-				temp2.transform.position = new Vector3 (left, bottom, 0);
-				temp1.transform.localScale = new Vector3(-scale, -scale, 1);
-				temp2.transform.localScale = new Vector3(-scale, -scale, 1);
+				downBlock.transform.position = new Vector3 (left, top, 0);
+				upBlock.transform.position = new Vector3 (left, bottom, 0);
+				downBlock.transform.localScale = new Vector3(-scale, -scale, 1);
+				upBlock.transform.localScale = new Vector3(-scale, -scale, 1);
 			}
 		}
-		StageUtils.SetLayer (leftOrRight, temp1);
-		StageUtils.SetLayer (leftOrRight, temp2);
+		StageUtils.SetLayer (leftOrRight, downBlock);
+		StageUtils.SetLayer (leftOrRight, upBlock);
 		// The scaled block length becomes the distance to travel before the next spawn, so pairs
 		// follow back to back.
-		return temp1.GetComponent<GravityBlock> ().length * scale;
+		return downBlock.GetComponent<GravityBlock> ().length * scale;
 	}
 
 	int curType = 0;
 
 	float _CreateBlockEasy() {
 		int random = Random.Range (0, easyBlocksSetDown.Length);
-		var temp1 = Instantiate (easyBlocksSetDown[random]) as GameObject;
-		var temp2 = Instantiate (easyBlocksSetUp[random]) as GameObject;
-		temp1.name = "TrapBlock";
-		temp2.name = "TrapBlock";
-		temp1.transform.parent = transform;
-		temp2.transform.parent = transform;
-		temp1.GetComponent<GravityBlock> ().Init (this, speed, leftOrRight, toRightOrLeft);
-		temp2.GetComponent<GravityBlock> ().Init (this, speed, leftOrRight, toRightOrLeft);
+		var downBlock = Instantiate (easyBlocksSetDown[random]) as GameObject;
+		var upBlock = Instantiate (easyBlocksSetUp[random]) as GameObject;
+		downBlock.name = "TrapBlock";
+		upBlock.name = "TrapBlock";
+		downBlock.transform.parent = transform;
+		upBlock.transform.parent = transform;
+		downBlock.GetComponent<GravityBlock> ().Init (this, speed, leftOrRight, toRightOrLeft);
+		upBlock.GetComponent<GravityBlock> ().Init (this, speed, leftOrRight, toRightOrLeft);
 		
 		float scale = 1;
 		if (!toRightOrLeft) {
 			// Orientation alternates strictly only for left-moving blocks; right-moving ones are
 			// still random.
 			if (curType == 0) {
-				temp1.transform.position = new Vector3 (right, bottom, 0);
-				temp2.transform.position = new Vector3 (right, top, 0);
-				temp1.transform.localScale = new Vector3(scale, scale, 1);
-				temp2.transform.localScale = new Vector3(scale, scale, 1);
+				downBlock.transform.position = new Vector3 (right, bottom, 0);
+				upBlock.transform.position = new Vector3 (right, top, 0);
+				downBlock.transform.localScale = new Vector3(scale, scale, 1);
+				upBlock.transform.localScale = new Vector3(scale, scale, 1);
 			} else {
-				temp1.transform.position = new Vector3 (right, top, 0);
-				temp2.transform.position = new Vector3 (right, bottom, 0);
-				temp1.transform.localScale = new Vector3(scale, -scale, 1);
-				temp2.transform.localScale = new Vector3(scale, -scale, 1);
+				downBlock.transform.position = new Vector3 (right, top, 0);
+				upBlock.transform.position = new Vector3 (right, bottom, 0);
+				downBlock.transform.localScale = new Vector3(scale, -scale, 1);
+				upBlock.transform.localScale = new Vector3(scale, -scale, 1);
 			}
 			curType = 1 - curType;
 		} else {
 			if (Random.Range(0, 2) == 0) {
-				temp1.transform.position = new Vector3 (left, bottom, 0);
-				temp2.transform.position = new Vector3 (left, top, 0);
-				temp1.transform.localScale = new Vector3(-scale, scale, 1);
-				temp2.transform.localScale = new Vector3(-scale, scale, 1);
+				downBlock.transform.position = new Vector3 (left, bottom, 0);
+				upBlock.transform.position = new Vector3 (left, top, 0);
+				downBlock.transform.localScale = new Vector3(-scale, scale, 1);
+				upBlock.transform.localScale = new Vector3(-scale, scale, 1);
 			} else {
-				temp1.transform.position = new Vector3 (left, top, 0);
-				temp2.transform.position = new Vector3 (left, bottom, 0);
-				temp1.transform.localScale = new Vector3(-scale, -scale, 1);
-				temp2.transform.localScale = new Vector3(-scale, -scale, 1);
+				downBlock.transform.position = new Vector3 (left, top, 0);
+				upBlock.transform.position = new Vector3 (left, bottom, 0);
+				downBlock.transform.localScale = new Vector3(-scale, -scale, 1);
+				upBlock.transform.localScale = new Vector3(-scale, -scale, 1);
 			}
 		}
-		StageUtils.SetLayer (leftOrRight, temp1);
-		StageUtils.SetLayer (leftOrRight, temp2);
-		return temp1.GetComponent<GravityBlock> ().length * scale;
+		StageUtils.SetLayer (leftOrRight, downBlock);
+		StageUtils.SetLayer (leftOrRight, upBlock);
+		return downBlock.GetComponent<GravityBlock> ().length * scale;
 	}
 
 
