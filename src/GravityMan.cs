@@ -31,10 +31,10 @@ public class GravityMan : MonoBehaviour {
 	bool toRightOrLeft;
 	float height;
 
-	public void Init(ISetLose s, bool leftOrRight, float t, float b, bool toRightOrLeft) {
+	public void Init(ISetLose s, bool leftOrRight, float top, float bottom, bool toRightOrLeft) {
 		stage = s;
-		this.top = t;
-		this.bottom = b;
+		this.top = top;
+		this.bottom = bottom;
 		this.leftOrRight = leftOrRight;
 		this.toRightOrLeft = toRightOrLeft;
 
@@ -148,10 +148,10 @@ public class GravityMan : MonoBehaviour {
 		SoundCtrl.instance.PlayDie ();
 		animPlayer.Play ("die", 1, true);
 		die = true;
-		var effect_ = Instantiate (bloodEffect) as GameObject;
-		StageUtils.SetLayer (leftOrRight, effect_);
-		effect_.transform.parent = transform;
-		effect_.transform.localPosition = new Vector3 (0, 10, -0.1f);
+		var blood = Instantiate (bloodEffect) as GameObject;
+		StageUtils.SetLayer (leftOrRight, blood);
+		blood.transform.parent = transform;
+		blood.transform.localPosition = new Vector3 (0, 10, -0.1f);
 
 		Rigidbody2D rb = GetComponent<Rigidbody2D> ();
 		GetComponent<Renderer>().enabled = false;
