@@ -137,8 +137,7 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
 
     float retY = 0;
     float retX = 0;
-    int n = 0;
-    GameObject go = GameObject.Instantiate(blocksSet[n]) as GameObject;
+    GameObject go = GameObject.Instantiate(blocksSet[0]) as GameObject;
     go.name = "TrapBlock";
     go.transform.parent = this.transform;
     go.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
@@ -155,8 +154,7 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
 
     newBlock = go.GetComponent<TrapBlock>();
 
-    int n2 = 0;
-    GameObject go2 = GameObject.Instantiate(blocksSet[n2]) as GameObject;
+    GameObject go2 = GameObject.Instantiate(blocksSet[0]) as GameObject;
     go2.name = "TrapBlock";
     go2.transform.parent = this.transform;
     go2.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
@@ -171,8 +169,7 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
     
     start += go2.GetComponent<TrapBlock>().height;
 
-    int n3 = 0;
-    GameObject go3 = GameObject.Instantiate(blocksSet[n3]) as GameObject;
+    GameObject go3 = GameObject.Instantiate(blocksSet[0]) as GameObject;
     go3.name = "TrapBlock";
     go3.transform.parent = this.transform;
     go3.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
