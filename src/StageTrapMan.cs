@@ -111,11 +111,11 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
   /// _FirstCreate reads the borders and speed that Init sets.
   /// </summary>
   void Start () {
-    GameObject token = GameObject.Instantiate(manType) as GameObject;
-    StageUtils.SetLayerUntouch(leftOrRight, token);
-    token.transform.parent = this.transform;
-    token.transform.position = _FirstCreate();
-    man = token.GetComponent<TrapMan>();
+    GameObject manObject = GameObject.Instantiate(manType) as GameObject;
+    StageUtils.SetLayerUntouch(leftOrRight, manObject);
+    manObject.transform.parent = this.transform;
+    manObject.transform.position = _FirstCreate();
+    man = manObject.GetComponent<TrapMan>();
     man.Init(this, leftOrRight);
   }
 
@@ -135,56 +135,56 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
   Vector2 _FirstCreate() {
     float start = bottom;
 
-    float retY = 0;
-    float retX = 0;
-    GameObject go = GameObject.Instantiate(blocksSet[0]) as GameObject;
-    go.name = "TrapBlock";
-    go.transform.parent = this.transform;
-    go.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
+    float spawnY = 0;
+    float spawnX = 0;
+    GameObject firstBlock = GameObject.Instantiate(blocksSet[0]) as GameObject;
+    firstBlock.name = "TrapBlock";
+    firstBlock.transform.parent = this.transform;
+    firstBlock.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
 
     if(curType == 0) {
-      go.transform.position = new Vector3(left, start, 0);
+      firstBlock.transform.position = new Vector3(left, start, 0);
     } else {
-      go.transform.position = new Vector3(right, start, 0);
-      go.transform.localScale = new Vector3(-1, 1, 1);
+      firstBlock.transform.position = new Vector3(right, start, 0);
+      firstBlock.transform.localScale = new Vector3(-1, 1, 1);
     }
     curType = 1 - curType;
-    retY = start + 70;
-    start += go.GetComponent<TrapBlock>().height;
+    spawnY = start + 70;
+    start += firstBlock.GetComponent<TrapBlock>().height;
 
-    newBlock = go.GetComponent<TrapBlock>();
+    newBlock = firstBlock.GetComponent<TrapBlock>();
 
-    GameObject go2 = GameObject.Instantiate(blocksSet[0]) as GameObject;
-    go2.name = "TrapBlock";
-    go2.transform.parent = this.transform;
-    go2.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
+    GameObject secondBlock = GameObject.Instantiate(blocksSet[0]) as GameObject;
+    secondBlock.name = "TrapBlock";
+    secondBlock.transform.parent = this.transform;
+    secondBlock.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
 
     if(curType == 0) {
-      go2.transform.position = new Vector3(left, start, 0);
+      secondBlock.transform.position = new Vector3(left, start, 0);
     } else {
-      go2.transform.position = new Vector3(right, start, 0);
-      go2.transform.localScale = new Vector3(-1, 1, 1);
+      secondBlock.transform.position = new Vector3(right, start, 0);
+      secondBlock.transform.localScale = new Vector3(-1, 1, 1);
     }
     curType = 1 - curType;
     
-    start += go2.GetComponent<TrapBlock>().height;
+    start += secondBlock.GetComponent<TrapBlock>().height;
 
-    GameObject go3 = GameObject.Instantiate(blocksSet[0]) as GameObject;
-    go3.name = "TrapBlock";
-    go3.transform.parent = this.transform;
-    go3.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
+    GameObject thirdBlock = GameObject.Instantiate(blocksSet[0]) as GameObject;
+    thirdBlock.name = "TrapBlock";
+    thirdBlock.transform.parent = this.transform;
+    thirdBlock.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
 
     if(curType == 0) {
-      go3.transform.position = new Vector3(left, start, 0);
-      retX = left + 20;
+      thirdBlock.transform.position = new Vector3(left, start, 0);
+      spawnX = left + 20;
     } else {
-      go3.transform.position = new Vector3(right, start, 0);
-      go3.transform.localScale = new Vector3(-1, 1, 1);
-      retX = right - 20;
+      thirdBlock.transform.position = new Vector3(right, start, 0);
+      thirdBlock.transform.localScale = new Vector3(-1, 1, 1);
+      spawnX = right - 20;
     }
     curType = 1 - curType;
 
-    return new Vector2(retX, retY);
+    return new Vector2(spawnX, spawnY);
   }
 
   /// <summary>
