@@ -170,21 +170,21 @@ public class StageProtectUncle : MonoBehaviour, IStage, ISetLose
     {
         // The int overload of Random.Range excludes its upper bound, so each wave holds 1 or 2
         // enemies.
-        int num = Random.Range(1, 3);
-        for (int i = 0; i < num; i++)
+        int count = Random.Range(1, 3);
+        for (int i = 0; i < count; i++)
         {
-            GameObject geme = Instantiate(enemyType) as GameObject;
-            geme.transform.parent = transform;
+            GameObject enemy = Instantiate(enemyType) as GameObject;
+            enemy.transform.parent = transform;
             // Respawn finds enemies by this exact name, so a rename would leave old enemies alive
             // after a respawn.
-            geme.name = "Enemy";
+            enemy.name = "Enemy";
 
             // 0 to 3 picks the top, bottom, left or right edge, each 8 units outside the border.
-            int lor = Random.Range(0, 4);
+            int edge = Random.Range(0, 4);
 
             float x = 0;
             float y = 0;
-            switch (lor)
+            switch (edge)
             {
                 case 0:
                     x = Random.Range(left, right);
@@ -203,10 +203,10 @@ public class StageProtectUncle : MonoBehaviour, IStage, ISetLose
                     x = right + 8;
                     break;
             }
-            geme.transform.position = new Vector3(x, y, 0);
-            StageUtils.SetLayer2(leftOrRight, geme);
+            enemy.transform.position = new Vector3(x, y, 0);
+            StageUtils.SetLayer2(leftOrRight, enemy);
             // The last argument is 3 or 2, each with even odds.
-            geme.GetComponent<ProtectEnemy>().Init(this, speed, leftOrRight, Random.Range(0, 100) < 50 ? 3 : 2);
+            enemy.GetComponent<ProtectEnemy>().Init(this, speed, leftOrRight, Random.Range(0, 100) < 50 ? 3 : 2);
 
         }
     }
@@ -221,10 +221,10 @@ public class StageProtectUncle : MonoBehaviour, IStage, ISetLose
         // Only children named Enemy are destroyed, so the figure and the border objects stay.
         for (int i = 0; i < transform.childCount; ++i)
 		{
-			 GameObject geme = transform.GetChild(i).gameObject;
-			if (geme.name == "Enemy")
+			 GameObject child = transform.GetChild(i).gameObject;
+			if (child.name == "Enemy")
 			{
-                DestroyObject(geme);
+                DestroyObject(child);
             }
         }
 	}
