@@ -104,13 +104,13 @@ public class Snake : MonoBehaviour
 		int loopLimit = 1000;
 		while(true)
 		{
-			int X = Random.Range(0, gridWidth);
-			int Y = Random.Range(0, gridHeight);
+			int x = Random.Range(0, gridWidth);
+			int y = Random.Range(0, gridHeight);
 			
 			bool isSnake = false;
 			for(var it = nodes.First;it != null;it = it.Next)
 			{
-				if(X == it.Value.x && Y == it.Value.y)
+				if(x == it.Value.x && y == it.Value.y)
 				{
 					isSnake = true;
 					break;
@@ -118,8 +118,8 @@ public class Snake : MonoBehaviour
 			}
 			if(!isSnake)
 			{
-				appleNode.x = X;
-				appleNode.y = Y;
+				appleNode.x = x;
+				appleNode.y = y;
 				appleNode.SetPosition();
 				appleNode.spriteRenderer.sprite = appleSprite[0];
 				break;
@@ -185,10 +185,10 @@ public class Snake : MonoBehaviour
 			
 			// The apple sprite shows the whole seconds left, 1 to 10. Sprite 0 is used at 0 or at
 			// 11 s and above, so appleSprite needs at least 11 entries.
-			int t = Mathf.CeilToInt(appleTimer);
-			if(t <= 0 || t >= 11)
-				t = 0;
-			appleNode.spriteRenderer.sprite = appleSprite[t];
+			int secondsLeft = Mathf.CeilToInt(appleTimer);
+			if(secondsLeft <= 0 || secondsLeft >= 11)
+				secondsLeft = 0;
+			appleNode.spriteRenderer.sprite = appleSprite[secondsLeft];
 		}
 	}
 
@@ -217,13 +217,13 @@ public class Snake : MonoBehaviour
 		live = true;
 		this.tickTime = tickTime;
 		_NewSnake(10);
-		GameObject go2 = new GameObject();
-		appleNode.spriteRenderer = go2.AddComponent<SpriteRenderer>();
-		go2.GetComponent<SpriteRenderer>().color = new Color(1f, 0.6666667f, 0f);
-		StageUtils.SetLayer(leftOrRight, go2);
+		GameObject appleObject = new GameObject();
+		appleNode.spriteRenderer = appleObject.AddComponent<SpriteRenderer>();
+		appleObject.GetComponent<SpriteRenderer>().color = new Color(1f, 0.6666667f, 0f);
+		StageUtils.SetLayer(leftOrRight, appleObject);
 
-		go2.transform.parent = transform;
-		go2.transform.name = "Apple";
+		appleObject.transform.parent = transform;
+		appleObject.transform.name = "Apple";
 		CreateApple();
 		
 		StageUtils.SetLayer(leftOrRight, buttonUp.gameObject);
