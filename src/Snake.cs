@@ -15,7 +15,7 @@ public class Snake : MonoBehaviour
 		public void SetPosition()
 		{
 			// Cell centre in local units: x = 2 maps to 4 + 16 = 20.
-			spriteRenderer.transform.localPosition = new Vector3(4 + 8 * x, 4 + 8 * y, 0);
+			spriteRenderer.transform.localPosition = new Vector3(4 + gridSize * x, 4 + gridSize * y, 0);
 		}
 	}
 	
