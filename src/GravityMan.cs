@@ -153,7 +153,6 @@ public class GravityMan : MonoBehaviour {
 		blood.transform.parent = transform;
 		blood.transform.localPosition = new Vector3 (0, 10, -0.1f);
 
-		Rigidbody2D rb = GetComponent<Rigidbody2D> ();
 		GetComponent<Renderer>().enabled = false;
 
 		Achivement.AddManDieCount ();

@@ -65,7 +65,6 @@ public class StageGoDown : MonoBehaviour, IStage {
 		if(diffcult > 10)
 			diffcult = 10;
 
-		float lastSpeed = speed;
 		speed = (float)(25.0 + diffcult * 3.5);
 		
 		float totalDis = 85;

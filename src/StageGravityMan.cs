@@ -58,7 +58,6 @@ public class StageGravityMan : MonoBehaviour, IStage, ISetLose {
 		if(diffcult > 10)
 			diffcult = 10;
 		
-		float lastSpeed = speed;
 		// Speed is 50 + 5 * diffcult, from 50 at 0 to 100 at the cap of 10.
 		speed = 50 + diffcult * 5;
 		

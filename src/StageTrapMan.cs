@@ -72,7 +72,6 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
     if (diffcult > 10) {
       diffcult = 10; 
     }
-    float oldSpeed = speed;
     speed = 20 + diffcult * 1.2f;
     BroadcastMessage("MB_UpgradeDiffcult", speed, SendMessageOptions.DontRequireReceiver);
   }
