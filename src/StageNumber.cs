@@ -159,7 +159,7 @@ public class StageNumber : MonoBehaviour, IStage
 				int a = Random.Range(6, 15);
 				int b = Random.Range(6, 15);
 				answer = a + b;
-				numberQuestion.Create(a, b, 10, leftOrRight);
+				numberQuestion.Create(a, b, NumberShow.ADD, leftOrRight);
 			}
 			else if (opType == 1)
 			{
@@ -167,7 +167,7 @@ public class StageNumber : MonoBehaviour, IStage
 				int a = Random.Range(3, 10);
 				int b = Random.Range(3, 10);
 				answer = a * b;
-				numberQuestion.Create(a, b, 12, leftOrRight);
+				numberQuestion.Create(a, b, NumberShow.MUL, leftOrRight);
 			}
 		}
 		else if (level == 1)
@@ -181,7 +181,7 @@ public class StageNumber : MonoBehaviour, IStage
 				int a = Random.Range(11, 20);
 				int b = Random.Range(8, 15);
 				answer = a + b;
-				numberQuestion.Create(a, b, 10, leftOrRight);
+				numberQuestion.Create(a, b, NumberShow.ADD, leftOrRight);
 			}
 			else if (opType == 1)
 			{
@@ -189,7 +189,7 @@ public class StageNumber : MonoBehaviour, IStage
 				int a = Random.Range(15, 31);
 				int b = Random.Range(6, 12);
 				answer = a - b;
-				numberQuestion.Create(a, b, 11, leftOrRight);
+				numberQuestion.Create(a, b, NumberShow.SUB, leftOrRight);
 			}
 			else if (opType == 2)
 			{
@@ -197,7 +197,7 @@ public class StageNumber : MonoBehaviour, IStage
 				int a = Random.Range(6, 10);
 				int b = Random.Range(5, 15);
 				answer = a * b;
-				numberQuestion.Create(a, b, 12, leftOrRight);
+				numberQuestion.Create(a, b, NumberShow.MUL, leftOrRight);
 			}
 		}
 		else
@@ -223,7 +223,7 @@ public class StageNumber : MonoBehaviour, IStage
 				if (b % 10 == 0)
 					b += Random.Range(0, 2) == 0 ? 1 : -1;
 				answer = a + b;
-				numberQuestion.Create(a, b, 10, leftOrRight);
+				numberQuestion.Create(a, b, NumberShow.ADD, leftOrRight);
 			}
 			else if (opType == 1)
 			{
@@ -234,14 +234,14 @@ public class StageNumber : MonoBehaviour, IStage
 				if (b % 10 == 0)
 					b += Random.Range(0, 2) == 0 ? 1 : -1;
 				answer = a - b;
-				numberQuestion.Create(a, b, 11, leftOrRight);
+				numberQuestion.Create(a, b, NumberShow.SUB, leftOrRight);
 			}
 			else if (opType == 2)
 			{
 				int a = Random.Range(12, 30);
 				int b = Random.Range(3, 10);
 				answer = a * b;
-				numberQuestion.Create(a, b, 12, leftOrRight);
+				numberQuestion.Create(a, b, NumberShow.MUL, leftOrRight);
 			}
 			else
 			{
@@ -250,7 +250,7 @@ public class StageNumber : MonoBehaviour, IStage
 				int a = Random.Range(12, 30);
 				int b = Random.Range(4, 10);
 				answer = a;
-				numberQuestion.Create(a * b, b, 13, leftOrRight);
+				numberQuestion.Create(a * b, b, NumberShow.DIV, leftOrRight);
 			}
 		}
 		answerInput = 0;
