@@ -45,8 +45,7 @@ public class StageNumber : MonoBehaviour, IStage
 
 	public InputCtrlMode GetInputCtrlMode()
 	{
-		InputCtrlMode ret = new InputCtrlMode();
-		return ret;
+		return new InputCtrlMode();
 	}
 	
 	public void Input(int number)
