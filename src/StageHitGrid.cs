@@ -80,9 +80,9 @@ public class StageHitGrid : MonoBehaviour, IStage, ISetLose {
         float len = (halfWidth * 2 /count - gap);
 
         // Rows are as many as fit the height: 340/60 gives 5 rows with count 5.
-        int aCount = (int)((halfHeight * 2) /(len + gap));
+        int rowCount = (int)((halfHeight * 2) /(len + gap));
 
-        for(int i=0;i<aCount;i++){
+        for(int i=0;i<rowCount;i++){
             for(int j=0;j<count;j++){
                 float x = -halfWidth + j * (len + gap) + len/2;
                 float y = halfHeight - i * (len + gap) - len/2;
@@ -135,27 +135,27 @@ public class StageHitGrid : MonoBehaviour, IStage, ISetLose {
     }
 
     void _SelectGrid(){
-        int count = 0;
+        int batchSize = 0;
         if(mode == 0){
             // Every 9th batch, counter 0 included, lights 3 to 4 tiles; every 6th lights 2 to 3;
             // the rest 1 to 2. The upper bound of the int Range is exclusive.
             if(genCounter % 9 == 0){
-                count = Random.Range(3,5);
+                batchSize = Random.Range(3,5);
             }else if(genCounter == 0 || genCounter % 6 == 0){
-                count = Random.Range(2,4);
+                batchSize = Random.Range(2,4);
             }else{
-                count = Random.Range(1,3);
+                batchSize = Random.Range(1,3);
             }
         }else{
             if(genCounter != 0 && (genCounter % (4) == 0 )){
-                count = Random.Range(3,6);           
+                batchSize = Random.Range(3,6);           
             }else{
-                count = Random.Range(2,4);
+                batchSize = Random.Range(2,4);
             }
         }
         genCounter++;
 
-        for(int i=0;i<count;i++){
+        for(int i=0;i<batchSize;i++){
             // Up to four random tries for a free tile; if all land on shown tiles, this batch has
             // one tile fewer.
             int index = Random.Range(0, grids.Count);
