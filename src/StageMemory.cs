@@ -97,9 +97,9 @@ public class StageMemory : MonoBehaviour, IStage {
         float len = (halfWidth * 2 / gridCount - gap);
         // The same array marks taken cells across both passes below, so decoys never land on
         // numbered cells.
-        bool[] array = new bool[gridCount * gridCount];
+        bool[] taken = new bool[gridCount * gridCount];
         for (int i = 0; i < numberCount; i++) {
-            int pick = StageUtils.RandomPick(array);
+            int pick = StageUtils.RandomPick(taken);
             int x1 = pick % gridCount;
             int y1 = pick / gridCount;
             float x = -halfWidth + x1 * (len + gap) + len / 2;
@@ -128,7 +128,7 @@ public class StageMemory : MonoBehaviour, IStage {
 
                 while (createInterfereCount > 0) {
                     createInterfereCount--;
-                    int pick = StageUtils.RandomPick(array);
+                    int pick = StageUtils.RandomPick(taken);
                     int x1 = pick % gridCount;
                     int y1 = pick / gridCount;
                     float x = -halfWidth + x1 * (len + gap) + len / 2;
@@ -151,7 +151,7 @@ public class StageMemory : MonoBehaviour, IStage {
 
             int count = gridCount * gridCount;
             for (int i = 0; i < count; i++) {
-                if (array[i]) {
+                if (taken[i]) {
                     continue;
                 }
                 int x1 = i % gridCount;
