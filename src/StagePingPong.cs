@@ -246,10 +246,10 @@ public class StagePingPong : MonoBehaviour, IStage
 					slowDownBallCount ++;
 			}
 		}
-		bool ss = slowDownBallCount >= 2;
+		bool slowDownFalling = slowDownBallCount >= 2;
 		for (int i = 0; i < balls.Count; i ++)
 		{
-			if (ss)
+			if (slowDownFalling)
 			{
 				if (balls[i].GetComponent<Rigidbody2D>().velocity.y < 0)
 				{
