@@ -95,13 +95,13 @@ public class StageWhereIsDog : MonoBehaviour,IStage {
 
 		Invoke("_Next", waitTime);
 
-		foreach (var gameObject in grids)
+		foreach (var grid in grids)
 		{
-			if (key[0].gameObject != gameObject
-				&& key[1].gameObject != gameObject
-				&& key[2].gameObject != gameObject)
+			if (key[0].gameObject != grid
+				&& key[1].gameObject != grid
+				&& key[2].gameObject != grid)
 			{
-				gameObject.SetActive(false);
+				grid.SetActive(false);
 			}
 		}
 	}
