@@ -210,20 +210,20 @@ public class StageWhereIsDog : MonoBehaviour,IStage {
 				}
 				else
 				{
-					int tempIndex = Random.Range(0, 3);
+					int letterIndex = Random.Range(0, 3);
 				
 					// A filler G never follows D,O in placement order, so the key is the only
 					// D-O-G sequence. Range(0, 2) picks D or O instead.
-					if (tempIndex == 2 && _Last2IsDO())
+					if (letterIndex == 2 && _Last2IsDO())
 					{
-						tempIndex = Random.Range(0, 2);
-						obj.GetComponent<DogGrid>().Init(this, false, "DOG"[tempIndex]);
-						obj.GetComponent<Quad>().material.mainTexture = tex[tempIndex];
+						letterIndex = Random.Range(0, 2);
+						obj.GetComponent<DogGrid>().Init(this, false, "DOG"[letterIndex]);
+						obj.GetComponent<Quad>().material.mainTexture = tex[letterIndex];
 					}
 					else
 					{
-						obj.GetComponent<DogGrid>().Init(this, false, "DOG"[tempIndex]);
-						obj.GetComponent<Quad>().material.mainTexture = tex[tempIndex];
+						obj.GetComponent<DogGrid>().Init(this, false, "DOG"[letterIndex]);
+						obj.GetComponent<Quad>().material.mainTexture = tex[letterIndex];
 					}
 
 				}
