@@ -14,11 +14,11 @@ public class DogGrid : MonoBehaviour , IPointerDownHandler,IPointerUpHandler{
 	/// <summary>
 	/// Must run before any tap, since OnPointerDown calls stage without a null check.
 	/// </summary>
-	public void Init (StageWhereIsDog s,bool right,char l)
+	public void Init (StageWhereIsDog s,bool right,char letter)
 	{
 		this.stage = s;
 		this.right = right;
-		this.letter = l;
+		this.letter = letter;
 	}
 
 	public void  ShowColor ()
