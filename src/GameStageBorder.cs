@@ -238,9 +238,9 @@ public class GameStageBorder {
         t.width = right - left + this.borderSize;
         t.height = this.borderSize;
 
-        var box = this.topBorder.AddComponent<BoxCollider2D>();
-        box.offset = Vector2.zero;
-        box.size = new Vector2(right - left + this.borderSize, this.borderSize);
+        var boxT = this.topBorder.AddComponent<BoxCollider2D>();
+        boxT.offset = Vector2.zero;
+        boxT.size = new Vector2(right - left + this.borderSize, this.borderSize);
          
         // The layer is set before parenting. Positions are world positions given before the parent
         // is set, so they stay put when the parent changes.
@@ -259,9 +259,9 @@ public class GameStageBorder {
         b.width = right - left + this.borderSize;
         b.height = this.borderSize;
 
-        var box2 = this.bottomBorder.AddComponent<BoxCollider2D>();
-        box2.offset = Vector2.zero;
-        box2.size = new Vector2(right - left + this.borderSize, this.borderSize);
+        var boxB = this.bottomBorder.AddComponent<BoxCollider2D>();
+        boxB.offset = Vector2.zero;
+        boxB.size = new Vector2(right - left + this.borderSize, this.borderSize);
 
         this.bottomBorder.layer = layer;
         this.bottomBorder.transform.parent = stage;
@@ -278,9 +278,9 @@ public class GameStageBorder {
         l.width = this.borderSize;
         l.height = top - bottom;
 
-        var box3 = this.leftBorder.AddComponent<BoxCollider2D>();
-        box3.offset = Vector2.zero;
-        box3.size = new Vector2(this.borderSize, top - bottom);
+        var boxL = this.leftBorder.AddComponent<BoxCollider2D>();
+        boxL.offset = Vector2.zero;
+        boxL.size = new Vector2(this.borderSize, top - bottom);
 
         this.leftBorder.layer = layer;
         this.leftBorder.transform.parent = stage;
@@ -296,9 +296,9 @@ public class GameStageBorder {
         r.width = this.borderSize;
         r.height = top - bottom;
 
-        var box4 = this.rightBorder.AddComponent<BoxCollider2D>();
-        box4.offset = Vector2.zero;
-        box4.size = new Vector2(this.borderSize, top - bottom);
+        var boxR = this.rightBorder.AddComponent<BoxCollider2D>();
+        boxR.offset = Vector2.zero;
+        boxR.size = new Vector2(this.borderSize, top - bottom);
 
         this.rightBorder.layer = layer;
         this.rightBorder.transform.parent = stage;
@@ -428,9 +428,9 @@ public class GameStageBorder {
         t.width = right - left + this.borderSize;
         t.height = this.borderSize;
 
-        var box = this.topBorder.AddComponent<BoxCollider2D>();
-        box.offset = Vector2.zero;
-        box.size = new Vector2(right - left + this.borderSize, this.borderSize);
+        var boxT = this.topBorder.AddComponent<BoxCollider2D>();
+        boxT.offset = Vector2.zero;
+        boxT.size = new Vector2(right - left + this.borderSize, this.borderSize);
          
         this.topBorder.layer = layer;
         this.topBorder.transform.parent = stage;
@@ -447,9 +447,9 @@ public class GameStageBorder {
         b.width = right - left + this.borderSize;
         b.height = this.borderSize;
 
-        var box2 = this.bottomBorder.AddComponent<BoxCollider2D>();
-        box2.offset = Vector2.zero;
-        box2.size = new Vector2(right - left + this.borderSize, this.borderSize);
+        var boxB = this.bottomBorder.AddComponent<BoxCollider2D>();
+        boxB.offset = Vector2.zero;
+        boxB.size = new Vector2(right - left + this.borderSize, this.borderSize);
 
         this.bottomBorder.layer = layer;
         this.bottomBorder.transform.parent = stage;
@@ -465,9 +465,9 @@ public class GameStageBorder {
         l.width = this.borderSize;
         l.height = top - bottom;
 
-        var box3 = this.leftBorder.AddComponent<BoxCollider2D>();
-        box3.offset = Vector2.zero;
-        box3.size = new Vector2(this.borderSize, top - bottom);
+        var boxL = this.leftBorder.AddComponent<BoxCollider2D>();
+        boxL.offset = Vector2.zero;
+        boxL.size = new Vector2(this.borderSize, top - bottom);
 
         this.leftBorder.layer = layer;
         this.leftBorder.transform.parent = stage;
@@ -483,9 +483,9 @@ public class GameStageBorder {
         r.width = this.borderSize;
         r.height = top - bottom;
 
-        var box4 = this.rightBorder.AddComponent<BoxCollider2D>();
-        box4.offset = Vector2.zero;
-        box4.size = new Vector2(this.borderSize, top - bottom);
+        var boxR = this.rightBorder.AddComponent<BoxCollider2D>();
+        boxR.offset = Vector2.zero;
+        boxR.size = new Vector2(this.borderSize, top - bottom);
 
         this.rightBorder.layer = layer;
         this.rightBorder.transform.parent = stage;
