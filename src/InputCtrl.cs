@@ -458,7 +458,7 @@ public class InputCtrl
 			go.GetComponent<InputCtrlButton>().soundType = mode.soundType;
 			go.GetComponent<Image>().sprite = GameMain.inst.ButtonImage[mode.button0ImageIdx];
 			if (setPos)
-				go.GetComponent<RectTransform>().anchoredPosition = (Vector2)buttonPos[0];
+				go.GetComponent<RectTransform>().anchoredPosition = buttonPos[0];
 		}
 		else if (idx == 1)
 		{
@@ -467,7 +467,7 @@ public class InputCtrl
 			go.GetComponent<InputCtrlButton>().onUp = mode.onButton1Up;
 			go.GetComponent<Image>().sprite = GameMain.inst.ButtonImage[mode.button1ImageIdx];
 			if (setPos)
-				go.GetComponent<RectTransform>().anchoredPosition = (Vector2)buttonPos[1];
+				go.GetComponent<RectTransform>().anchoredPosition = buttonPos[1];
 		}
 		else if (idx == 2)
 		{
@@ -476,7 +476,7 @@ public class InputCtrl
 			go.GetComponent<InputCtrlButton>().onUp = mode.onButton2Up;
 			go.GetComponent<Image>().sprite = GameMain.inst.ButtonImage[mode.button2ImageIdx];
 			if (setPos)
-				go.GetComponent<RectTransform>().anchoredPosition = (Vector2)buttonPos[2];
+				go.GetComponent<RectTransform>().anchoredPosition = buttonPos[2];
 		}
 		return go;
 	}
