@@ -171,11 +171,11 @@ public class StateMachine<T, E>
 		StateInfo info = m_StateDict[m_CurState];
 		
 		//执行状态
-		T lastState = m_CurState;
+		T requestedState = m_CurState;
 		if (info.onState!=null){
 			// The state function returns the state it wants next; returning the current state
 			// means stay.
-			lastState = info.onState();
+			requestedState = info.onState();
 		}
 		//看是否需要自动跳转
 		if (info.autoNextByTime == AutoNext.Always || info.autoNextByTime == AutoNext.Once){
@@ -201,7 +201,7 @@ public class StateMachine<T, E>
 		}
 		
 		//检查状态是否发生变化
-		if (!lastState.Equals(m_CurState))
+		if (!requestedState.Equals(m_CurState))
 		{
 			info.timeLeft = info.duration;
 			if (info.autoNextByTime == AutoNext.Once) {
@@ -209,9 +209,9 @@ public class StateMachine<T, E>
 				info.autoNextByTime = AutoNext.No;
 			}
 
-			if (m_StateDict[lastState].enterState != null)
-				m_StateDict[lastState].enterState(m_CurState, lastState, default(E));
-			m_CurState = lastState;
+			if (m_StateDict[requestedState].enterState != null)
+				m_StateDict[requestedState].enterState(m_CurState, requestedState, default(E));
+			m_CurState = requestedState;
 		}
 	}
 }
