@@ -57,15 +57,14 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
-        public bool visible { get; private set; }
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         public BannerView(string adUnitId, AdSize size, AdPosition position) { }
-        public void LoadAd(AdRequest request) { visible = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }
-        public void Show() { visible = true; }
-        public void Hide() { visible = false; }
-        public void Destroy() { visible = false; }
+        public void LoadAd(AdRequest request) { OnAdLoaded?.Invoke(this, EventArgs.Empty); }
+        public void Show() { }
+        public void Hide() { }
+        public void Destroy() { }
     }
 
     public class RewardBasedVideoAd

@@ -41,12 +41,11 @@ namespace InMobiAds.Api
 
     public class BannerAd
     {
-        public bool visible { get; private set; }
         public event EventHandler<AdLoadFailedEventArgs> OnAdLoadFailed;
 
         public BannerAd(string placementId, int width, int height, int position) { }
-        public void LoadAd() { visible = true; }
-        public void DestroyAd() { visible = false; }
+        public void LoadAd() { }
+        public void DestroyAd() { }
     }
 
     public class RewardedVideoAd

@@ -46,7 +46,6 @@ namespace Vectrosity
         public Joins joins;
         public string endCap;
         public float capLength;
-        public int drawCount;
 
         public VectorLine(string name, List<Vector2> points, Material material, float width, LineType lineType, Joins joins)
         {
@@ -81,7 +80,7 @@ namespace Vectrosity
                 points2.Add(Vector2.zero);
         }
 
-        public void Draw() { drawCount++; }
+        public void Draw() { }
 
         public static void SetEndCap(string name, EndCap capType, Material material, float offset, Texture2D front, Texture2D back)
         {
