@@ -55,8 +55,6 @@ namespace UnityEngine
 
     public class PhysicsMaterial2D : Object
     {
-        public float friction = 0.4f;
-        public float bounciness;
     }
 
     public class Mesh : Object

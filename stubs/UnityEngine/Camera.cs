@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public Rect rect = new Rect(0, 0, 1, 1);
         public Color backgroundColor = Color.black;
 

@@ -28,7 +28,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public bool CompareTag(string t) { return gameObjectRef.tag == t; }
 
         public void BroadcastMessage(string method, object value, SendMessageOptions options)
         {

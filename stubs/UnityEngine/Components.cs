@@ -22,7 +22,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh = new Mesh();
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public enum RigidbodyConstraints2D

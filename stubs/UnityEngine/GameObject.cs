@@ -55,8 +55,6 @@ namespace UnityEngine
                 Engine.ActiveChanged(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
