@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public Material material;
     }
 
     public class Text : Graphic

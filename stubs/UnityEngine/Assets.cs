@@ -14,8 +14,6 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width = 64;
-        public int height = 64;
     }
 
     public class Texture2D : Texture
@@ -26,7 +24,6 @@ namespace UnityEngine
     {
         public Rect rect = new Rect(0, 0, 64, 64);
         public float pixelsPerUnit = 100;
-        public Texture2D texture;
     }
 
     public class Shader : Object

@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
         public T GetComponentInChildren<T>()
         {
             T own = gameObjectRef.GetComponents<T>() is T[] a && a.Length > 0 ? a[0] : default(T);
@@ -37,6 +36,5 @@ namespace UnityEngine
             foreach (Transform child in transform.children.ToArray())
                 child.BroadcastMessage(method, value, options);
         }
-        public void SendMessage(string method, object value) { gameObjectRef.SendMessage(method, value); }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -47,9 +46,6 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size;
-        public Vector3 extents { get { return size / 2; } }
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
     }
 
     public class Collider2D : Component
@@ -84,7 +80,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public Collider2D collider;
         public Transform transform { get { return gameObject.transform; } }
-        public Rigidbody2D rigidbody { get { return gameObject.GetComponent<Rigidbody2D>(); } }
 
         public ContactPoint2D[] contacts;
 
@@ -100,11 +95,9 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
         public bool mute;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
@@ -113,6 +106,5 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
     }
 }

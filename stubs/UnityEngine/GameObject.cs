@@ -85,17 +85,12 @@ namespace UnityEngine
         }
         public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
 
-        public void BroadcastMessage(string method, object value, SendMessageOptions options)
-        {
-            transform.BroadcastMessage(method, value, options);
-        }
         public void SendMessage(string method, object value, SendMessageOptions options)
         {
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb)
                     Messages.Send(mb, method, value);
         }
-        public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
 
         /// <summary>The active scene object of that name, or null.</summary>
         public static GameObject Find(string name)

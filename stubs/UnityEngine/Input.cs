@@ -30,7 +30,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount { get { return current.Length; } }
         public static Touch GetTouch(int index) { return current[index]; }
-        public static Touch[] touches { get { return (Touch[])current.Clone(); } }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }

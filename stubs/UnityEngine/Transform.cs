@@ -81,10 +81,6 @@ namespace UnityEngine
             get { float a = eulerAngles.z * Mathf.Deg2Rad; return new Vector3(-Mathf.Sin(a), Mathf.Cos(a), 0); }
             set { Vector3 e = eulerAngles; e.z = Mathf.Atan2(-value.x, value.y) * Mathf.Rad2Deg; eulerAngles = Wrap(e); }
         }
-        public Vector3 right
-        {
-            get { float a = eulerAngles.z * Mathf.Deg2Rad; return new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0); }
-        }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -122,6 +118,5 @@ namespace UnityEngine
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
     }
 }

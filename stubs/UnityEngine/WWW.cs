@@ -10,11 +10,8 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<byte[]> task;
 
-        public string url { get; private set; }
-
         public WWW(string url)
         {
-            this.url = url;
             task = client.GetByteArrayAsync(url);
         }
 
