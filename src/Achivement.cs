@@ -87,9 +87,9 @@ public class Achivement
         }
         else if (type == AchivementType.Fail)
         {
-            int nWinCount, nFailCount, nTotalCount;
-            Stat.GetTotal(out nWinCount, out nFailCount, out nTotalCount);
-            return nTotalCount + "/" + failCount;
+            int nPlayCount, nWinCount, nFailCount;
+            Stat.GetTotal(out nPlayCount, out nWinCount, out nFailCount);
+            return nFailCount + "/" + failCount;
         }
         else if (type == AchivementType.SameFail)
         {
@@ -182,9 +182,9 @@ public class Achivement
         }
         if (!IsUnlock(AchivementType.Fail.ToString()))
         {
-            int nWinCount, nFailCount, nTotalCount;
-            Stat.GetTotal(out nWinCount, out nFailCount, out nTotalCount);
-            if (nTotalCount >= failCount)
+            int nPlayCount, nWinCount, nFailCount;
+            Stat.GetTotal(out nPlayCount, out nWinCount, out nFailCount);
+            if (nFailCount >= failCount)
                 Unlock(AchivementType.Fail);
         }
         if (!IsUnlock(AchivementType.SameFail.ToString()))
