@@ -11,7 +11,7 @@ public class Achivement
     private const int sameFailCount = 30;
     private const int star3Count = 40;
     private const int testScore = 300;
-    private const int slotDownUseCount = 30;
+    private const int slowDownUseCount = 30;
     private const int challengeScore = 300;
 
     private static XmlDocument doc = null;
@@ -116,7 +116,7 @@ public class Achivement
         else if (type == AchivementType.SlowDown)
         {
             int slowdown = PlayerPrefs.GetInt("SlowDownUse", 0);
-            return slowdown + "/" + slotDownUseCount;
+            return slowdown + "/" + slowDownUseCount;
         }
         else if (type == AchivementType.Challenge)
         {
@@ -216,7 +216,7 @@ public class Achivement
         if (!IsUnlock(AchivementType.SlowDown.ToString()))
         {
             int slowdown = PlayerPrefs.GetInt("SlowDownUse", 0);
-            if (slowdown >= slotDownUseCount)
+            if (slowdown >= slowDownUseCount)
                 Unlock(AchivementType.SlowDown);
         }
         if (!IsUnlock(AchivementType.Challenge.ToString()))
