@@ -89,7 +89,7 @@ public class FreeLevelSelectMenu : MonoBehaviour {
 		}
 
 		// Stored in PlayerPrefs so the mode survives the scene change.
-		PlayerPrefs.SetInt( "LevelMode", 4 ) ;
+		PlayerPrefs.SetInt( "LevelMode", (int)LevelMode.Free ) ;
 
 		SoundCtrl.instance.PlayButtonClick() ;
 
