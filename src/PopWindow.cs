@@ -4,13 +4,13 @@ using DG.Tweening;
 public class PopWindow : MonoBehaviour {
 
 	Vector3 startPos;
-	Vector2 p;
+	Vector2 hiddenPos;
 	
 	void Awake()
 	{
 		startPos = transform.localPosition;
 		// The hidden start point is 800 UI units below the resting anchored position.
-		p = GetComponent<RectTransform>().anchoredPosition - new Vector2(0, 800);
+		hiddenPos = GetComponent<RectTransform>().anchoredPosition - new Vector2(0, 800);
 	}
 	
 	void OnEnable()
@@ -18,7 +18,7 @@ public class PopWindow : MonoBehaviour {
 		// right is always false, so the spring ease is always used.
 		bool right = false;
 		iTween.EaseType type = right ? iTween.EaseType.easeInOutBack : iTween.EaseType.spring;
-		GetComponent<RectTransform>().anchoredPosition = p;
+		GetComponent<RectTransform>().anchoredPosition = hiddenPos;
 		iTween.Stop(gameObject);
 		// ignoretimescale lets the panel slide in even while the game is paused.
 		iTween.MoveTo(gameObject, iTween.Hash("position", startPos, "time", 0.35f, "isLocal", true, "ignoretimescale", true, "easetype", type));
