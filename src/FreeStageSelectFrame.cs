@@ -64,10 +64,10 @@ public class FreeStageSelectFrame : MonoBehaviour {
 			// named, is also unlocked.
 			bool unlock = FreeLevelRecord.levelUnlock [level];
 			List<FreeStage> stageList = LevelDefine.freeStageList [level];
-			foreach (var i in stageList) {
+			foreach (var stage in stageList) {
 				bool stageUnlock = unlock;
-				if (unlock && i.unlockAchivement != string.Empty) {
-					if (!Achivement.IsUnlock (i.unlockAchivement))
+				if (unlock && stage.unlockAchivement != string.Empty) {
+					if (!Achivement.IsUnlock (stage.unlockAchivement))
 						stageUnlock = false;
 				}
 				
@@ -76,7 +76,7 @@ public class FreeStageSelectFrame : MonoBehaviour {
 				// Scale is reset to 1 after reparenting, since SetParent keeps world scale by
 				// default.
 				btn.transform.localScale = new Vector3 (1f, 1f, 1f);
-				btn.GetComponent<FreeStageButton> ().Init (this, i.stageName, i.icon, i.unlockAchivement, level, stageUnlock);
+				btn.GetComponent<FreeStageButton> ().Init (this, stage.stageName, stage.icon, stage.unlockAchivement, level, stageUnlock);
 			}
 		}
 		// No button is highlighted until SetCurrent picks one.
