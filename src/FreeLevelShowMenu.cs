@@ -42,7 +42,7 @@ public class FreeLevelShowMenu : MonoBehaviour {
 
 	void Start () {
 		// Starts at the last level, so if every quest is complete the last level is shown.
-		int firstUnlockLevel = 4;
+		int firstIncompleteLevel = 4;
 		for(int i=0; i<5; i++){
 			if (FreeLevelRecord.levelUnlock [i]) {
 				levelQuests[i*3].Unlock();
@@ -54,8 +54,8 @@ public class FreeLevelShowMenu : MonoBehaviour {
 			// The first level with any incomplete quest becomes the one shown, even if it is still
 			// locked.
 			if (!FreeLevelRecord.levelQuestComplete[i * 3] || !FreeLevelRecord.levelQuestComplete[i * 3 + 1] || !FreeLevelRecord.levelQuestComplete[i * 3 + 2]) {
-				if (i < firstUnlockLevel)
-					firstUnlockLevel = i;
+				if (i < firstIncompleteLevel)
+					firstIncompleteLevel = i;
 			}
 		}
 		for (int i = 0; i < 15; i++) {
@@ -66,10 +66,10 @@ public class FreeLevelShowMenu : MonoBehaviour {
 			}
 		}
 
-		levelSelectButtons [firstUnlockLevel].Select ();
-		curBtn = levelSelectButtons [firstUnlockLevel];
+		levelSelectButtons [firstIncompleteLevel].Select ();
+		curBtn = levelSelectButtons [firstIncompleteLevel];
 		for (int i = 0; i < 5; i++) {
-			if (i == firstUnlockLevel) {
+			if (i == firstIncompleteLevel) {
 				Levels [i].gameObject.SetActive (true);
 			} else {
 				Levels [i].gameObject.SetActive(false);
