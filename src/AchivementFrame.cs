@@ -39,12 +39,12 @@ public class AchivementFrame : MonoBehaviour {
 				continue;
 			}
 
-			bool get;
-			int record;
-			int recordExtra;
-			Achivement.GetInfo(child.name, out get, out record, out recordExtra);
+			bool unlocked;
+			int star;
+			int score;
+			Achivement.GetInfo(child.name, out unlocked, out star, out score);
 
-			if (get)
+			if (unlocked)
 			{
 				child.GetChild(0).GetChild(0).gameObject.SetActive(true);
 				child.GetChild(0).GetChild(1).gameObject.SetActive(false);
@@ -90,11 +90,11 @@ public class AchivementFrame : MonoBehaviour {
 
 	public void SetCurAchivement(string name,Transform who)
 	{
-		bool get;
-		int record;
-		int recordExtra;
+		bool unlocked;
+		int star;
+		int score;
 		string date;
-		Achivement.GetInfo(name, out get, out record, out recordExtra, out date);
+		Achivement.GetInfo(name, out unlocked, out star, out score, out date);
 
 		// The ad-removal achievement has no stage icon, only text.
 		if (name=="NoAd")
@@ -125,7 +125,7 @@ public class AchivementFrame : MonoBehaviour {
 		}
 		
 		descText.text = Lang.Get("Acd_" + name.ToString());
-		if (get)
+		if (unlocked)
 		{
 			dateText.text = date;
 		}
