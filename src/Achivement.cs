@@ -11,7 +11,7 @@ public class Achivement
     private const int sameFailCount = 30;
     private const int star3Count = 40;
     private const int testScore = 300;
-    private const int slotDownUseCount = 30;
+    private const int slowDownUseCount = 30;
     private const int challengeScore = 300;
 
     private static XmlDocument doc = null;
@@ -87,9 +87,9 @@ public class Achivement
         }
         else if (type == AchivementType.Fail)
         {
-            int nWinCount, nFailCount, nTotalCount;
-            Stat.GetTotal(out nWinCount, out nFailCount, out nTotalCount);
-            return nTotalCount + "/" + failCount;
+            int nPlayCount, nWinCount, nFailCount;
+            Stat.GetTotal(out nPlayCount, out nWinCount, out nFailCount);
+            return nFailCount + "/" + failCount;
         }
         else if (type == AchivementType.SameFail)
         {
@@ -116,7 +116,7 @@ public class Achivement
         else if (type == AchivementType.SlowDown)
         {
             int slowdown = PlayerPrefs.GetInt("SlowDownUse", 0);
-            return slowdown + "/" + slotDownUseCount;
+            return slowdown + "/" + slowDownUseCount;
         }
         else if (type == AchivementType.Challenge)
         {
@@ -182,9 +182,9 @@ public class Achivement
         }
         if (!IsUnlock(AchivementType.Fail.ToString()))
         {
-            int nWinCount, nFailCount, nTotalCount;
-            Stat.GetTotal(out nWinCount, out nFailCount, out nTotalCount);
-            if (nTotalCount >= failCount)
+            int nPlayCount, nWinCount, nFailCount;
+            Stat.GetTotal(out nPlayCount, out nWinCount, out nFailCount);
+            if (nFailCount >= failCount)
                 Unlock(AchivementType.Fail);
         }
         if (!IsUnlock(AchivementType.SameFail.ToString()))
@@ -216,7 +216,7 @@ public class Achivement
         if (!IsUnlock(AchivementType.SlowDown.ToString()))
         {
             int slowdown = PlayerPrefs.GetInt("SlowDownUse", 0);
-            if (slowdown >= slotDownUseCount)
+            if (slowdown >= slowDownUseCount)
                 Unlock(AchivementType.SlowDown);
         }
         if (!IsUnlock(AchivementType.Challenge.ToString()))
