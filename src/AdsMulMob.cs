@@ -3,7 +3,7 @@ public class AdsMulMob : AlralioAdsBase
      AdsGoogleMobileAds adMob = new AdsGoogleMobileAds();
      AdsInMob inMob = new AdsInMob();
 
-     bool playWhich = true;
+     bool useInMob = true;
     public AdsMulMob()
 	{
     }
@@ -16,8 +16,8 @@ public class AdsMulMob : AlralioAdsBase
     }
     public override void PrepareInterstitial()
     {
-        playWhich = !playWhich;
-        if (playWhich)
+        useInMob = !useInMob;
+        if (useInMob)
         {
             inMob.PrepareInterstitial();
         }
@@ -28,7 +28,7 @@ public class AdsMulMob : AlralioAdsBase
     }
     public override void ShowInterstitial() 
     {
-        if (playWhich)
+        if (useInMob)
         {
             inMob.ShowInterstitial();
         }
@@ -39,7 +39,7 @@ public class AdsMulMob : AlralioAdsBase
     }
     public override void DestroyInterstitial()
     {
-        if (playWhich)
+        if (useInMob)
         {
             inMob.DestroyInterstitial();
         }
