@@ -19,8 +19,8 @@ public class SystemUtils3Wang : SystemUtilsAndroid
     {
         try
         {
-            AndroidJavaClass _androidJavaClass = new AndroidJavaClass(_javaClassname);
-            _androidJavaClass.CallStatic("exitGame");
+            AndroidJavaClass androidJavaClass = new AndroidJavaClass(_javaClassname);
+            androidJavaClass.CallStatic("exitGame");
 
             AlralioDebug.Log("SystemUtils3Wang - CallExitUI ok ");
         }
