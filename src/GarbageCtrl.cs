@@ -57,15 +57,15 @@ class GarbageCtrl
 	} 
 	private static void _Save(string text)
 	{
-		FileStream  fle = new FileStream(Application.persistentDataPath + "/gctrl.txt", FileMode.Create, FileAccess.Write) ;
-		using (fle)
+		FileStream  file = new FileStream(Application.persistentDataPath + "/gctrl.txt", FileMode.Create, FileAccess.Write) ;
+		using (file)
 		{
-			StreamWriter stm = new StreamWriter(fle) ;
-			stm.Write(text) ;
-			stm.Flush();
-			stm.Close();
+			StreamWriter writer = new StreamWriter(file) ;
+			writer.Write(text) ;
+			writer.Flush();
+			writer.Close();
 
-			fle.Close();
+			file.Close();
 		}
 	}
 	
@@ -78,22 +78,22 @@ class GarbageCtrl
 #else
 			AlralioAppTool.cfg.chlName + "_and.txt";
 #endif
-		string http = confUrl + filename;
-		AlralioDebug.Log("Http Get " + http);
-		WWW ret = new WWW(http);
-		yield return ret;
-		if(ret.error != null)
+		string url = confUrl + filename;
+		AlralioDebug.Log("Http Get " + url);
+		WWW www = new WWW(url);
+		yield return www;
+		if(www.error != null)
 		{
 			AlralioDebug.Log("Http Get Fail");
 			yield break ;
 		}
-		if(string.IsNullOrEmpty(ret.text))
+		if(string.IsNullOrEmpty(www.text))
 		{
 			AlralioDebug.Log("Http Get Fail");
 			yield break ;
 		}
 		AlralioDebug.Log("Http Get OK :");
-		if(_ReadJson(ret.text))
+		if(_ReadJson(www.text))
 		{
 		}
 	}
