@@ -183,7 +183,7 @@ public class GoDownMan : MonoBehaviour {
         SoundCtrl.instance.PlayDie();
         animPlayer.Play("die", 1, true);
         die = true;
-		GameObject blood = (GameObject)Object.Instantiate(bloodEffect);
+		GameObject blood = Object.Instantiate(bloodEffect);
         StageUtils.SetLayer(this.leftOrRight, blood);
 		blood.transform.parent = this.transform;
 		blood.transform.localPosition = new Vector3(0, 10f, -0.1f);

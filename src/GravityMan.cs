@@ -148,7 +148,7 @@ public class GravityMan : MonoBehaviour {
 		SoundCtrl.instance.PlayDie ();
 		animPlayer.Play ("die", 1, true);
 		die = true;
-		var blood = Instantiate (bloodEffect) as GameObject;
+		var blood = Instantiate (bloodEffect);
 		StageUtils.SetLayer (leftOrRight, blood);
 		blood.transform.parent = transform;
 		blood.transform.localPosition = new Vector3 (0, 10, -0.1f);

@@ -70,7 +70,7 @@ public class HitGrid : MonoBehaviour, IPointerDownHandler  {
                     // stays under this tile.
                     Object.DestroyImmediate(effectGO);
                 }
-                effectGO = (GameObject)Object.Instantiate(mode == 0 ? timesUpEffect: timesUpYellowEffect);
+                effectGO = Object.Instantiate(mode == 0 ? timesUpEffect: timesUpYellowEffect);
                 effectGO.transform.parent = transform;
                 effectGO.transform.localPosition = new Vector3(0,0,-0.1f);
                 effectGO.layer = gameObject.layer;

@@ -107,7 +107,7 @@ public class ProtectEnemy : MonoBehaviour, UnityEngine.EventSystems.IPointerDown
 	public void Hit()
 	{
 		life--;
-		GameObject effect = Instantiate(bloodEffect) as GameObject;
+		GameObject effect = Instantiate(bloodEffect);
 		StageUtils.SetLayer(leftOrRight, effect);
 		effect.transform.parent = transform.parent;
 		effect.transform.position = transform.position + new Vector3(0, 0, -0.05f);

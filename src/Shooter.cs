@@ -72,7 +72,7 @@ public class Shooter : MonoBehaviour
 
         cdTimer = cd;
 
-        GameObject bullet = Instantiate(bulletType) as GameObject;
+        GameObject bullet = Instantiate(bulletType);
         bullet.transform.parent = bulletsNode;
         bullet.transform.name = "Bullet";
         bullet.transform.position = transform.position + transform.up * 16;

@@ -70,7 +70,7 @@ public class ShooterEnemy : MonoBehaviour
     {
         life--;
 
-        GameObject go = GameObject.Instantiate(bloodEffect) as GameObject;
+        GameObject go = GameObject.Instantiate(bloodEffect);
         StageUtils.SetLayer(leftOrRight, go);
         go.transform.parent = transform.parent;
         go.transform.position = transform.position + new Vector3(0, 0, -0.1f);

@@ -201,7 +201,7 @@ public class Snake : MonoBehaviour
 		
 		Vector3 realPos = new Vector3(4 + gridSize * pos.x, 4 + gridSize * pos.y, -1);
 		
-		effect = Instantiate(stage.dieEffect) as GameObject;
+		effect = Instantiate(stage.dieEffect);
 		StageUtils.SetLayer(leftOrRight, effect);
 		effect.transform.parent = transform;
 		effect.transform.localPosition = realPos;

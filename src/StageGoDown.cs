@@ -112,13 +112,13 @@ public class StageGoDown : MonoBehaviour, IStage {
 		
 		GameStageBorder.SetCameraSize (ca);
 
-		man = Instantiate (manType) as GameObject;
+		man = Instantiate (manType);
 		StageUtils.SetLayer (leftOrRight, man);
 		man.transform.parent = transform;
 		// The man starts 15 units above the first floor at bottom + 15.
 		man.transform.position = new Vector3 (0, stageBorder.bottom + 30, 0);
 		
-		GameObject floor = Instantiate (floorType) as GameObject;
+		GameObject floor = Instantiate (floorType);
 		floor.transform.parent = transform;
 		floor.transform.position = new Vector3 (0, stageBorder.bottom + 15, 0);
 		StageUtils.SetLayer (leftOrRight, floor);
@@ -166,14 +166,14 @@ public class StageGoDown : MonoBehaviour, IStage {
 		// 15-24 move right, rest normal. At 10 the cut points are 10, 25 and 40. Without
 		// hasSpecialFloor every floor is normal.
 		if (random < 5f + diffcult / 2f && hasSpecialFloor) {
-			floor = Instantiate (JumpUpType) as GameObject;
+			floor = Instantiate (JumpUpType);
 		} else if (random < 15f +  2 * diffcult / 2f && hasSpecialFloor) {
-			floor = Instantiate (moveLeftType) as GameObject;
+			floor = Instantiate (moveLeftType);
 		} else if (random < 25f +  3 * diffcult / 2f && hasSpecialFloor) {
-			floor = Instantiate (moveRightType) as GameObject;
+			floor = Instantiate (moveRightType);
 		}
 		else {
-			floor = Instantiate (floorType) as GameObject;
+			floor = Instantiate (floorType);
 		}
 		
 		floor.transform.parent = transform;

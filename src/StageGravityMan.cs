@@ -114,7 +114,7 @@ public class StageGravityMan : MonoBehaviour, IStage, ISetLose {
 		}
 
 		bottomText.text = "";
-		GameObject manObject = Instantiate(manType) as GameObject;
+		GameObject manObject = Instantiate(manType);
 		StageUtils.SetLayerUntouch (leftOrRight, manObject);
 		manObject.transform.parent = transform;
 		manObject.transform.position = new Vector3 (0, bottom, 0);
@@ -137,8 +137,8 @@ public class StageGravityMan : MonoBehaviour, IStage, ISetLose {
 		// The index comes from blocksSetDown but is used on both arrays, so blocksSetUp needs at
 		// least as many entries. An empty array throws here.
 		int random = Random.Range (0, blocksSetDown.Length);
-		var downBlock = Instantiate (blocksSetDown[random]) as GameObject;
-		var upBlock = Instantiate (blocksSetUp[random]) as GameObject;
+		var downBlock = Instantiate (blocksSetDown[random]);
+		var upBlock = Instantiate (blocksSetUp[random]);
 		downBlock.name = "TrapBlock";
 		upBlock.name = "TrapBlock";
 		downBlock.transform.parent = transform;
@@ -185,8 +185,8 @@ public class StageGravityMan : MonoBehaviour, IStage, ISetLose {
 
 	float _CreateBlockEasy() {
 		int random = Random.Range (0, easyBlocksSetDown.Length);
-		var downBlock = Instantiate (easyBlocksSetDown[random]) as GameObject;
-		var upBlock = Instantiate (easyBlocksSetUp[random]) as GameObject;
+		var downBlock = Instantiate (easyBlocksSetDown[random]);
+		var upBlock = Instantiate (easyBlocksSetUp[random]);
 		downBlock.name = "TrapBlock";
 		upBlock.name = "TrapBlock";
 		downBlock.transform.parent = transform;

@@ -87,7 +87,7 @@ public class StageHitGrid : MonoBehaviour, IStage, ISetLose {
                 float x = -halfWidth + j * (len + gap) + len/2;
                 float y = halfHeight - i * (len + gap) - len/2;
 
-                GameObject c = (GameObject)Instantiate(gridType);
+                GameObject c = Instantiate(gridType);
                 c.transform.parent = transform;
                 c.transform.position = new Vector3(x, y, 0);
                 c.GetComponent<Quad>().width=len;

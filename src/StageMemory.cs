@@ -105,7 +105,7 @@ public class StageMemory : MonoBehaviour, IStage {
             float x = -halfWidth + x1 * (len + gap) + len / 2;
             float y = halfHeight - y1 * (len + gap) - len / 2;
 
-            GameObject c = (GameObject)Instantiate(gridType);
+            GameObject c = Instantiate(gridType);
             c.transform.parent = transform;
             c.transform.position = new Vector3(x, y, 0);
             c.GetComponent<Quad>().width = len;
@@ -134,7 +134,7 @@ public class StageMemory : MonoBehaviour, IStage {
                     float x = -halfWidth + x1 * (len + gap) + len / 2;
                     float y = halfHeight - y1 * (len + gap) - len / 2;
 
-                    GameObject c = (GameObject)Instantiate(gridType);
+                    GameObject c = Instantiate(gridType);
                     c.transform.parent = transform;
                     c.transform.position = new Vector3(x, y, 0);
                     c.GetComponent<Quad>().width = len;
@@ -160,7 +160,7 @@ public class StageMemory : MonoBehaviour, IStage {
                 float x = -halfWidth + x1 * (len + gap) + len / 2;
                 float y = halfHeight - y1 * (len + gap) - len / 2;
 
-                GameObject c = (GameObject)Instantiate(gridType);
+                GameObject c = Instantiate(gridType);
                 c.transform.parent = transform;
                 c.transform.position = new Vector3(x, y, 0);
                 c.GetComponent<Quad>().width = len;

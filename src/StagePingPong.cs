@@ -72,7 +72,7 @@ public class StagePingPong : MonoBehaviour, IStage
 	
 	void _CreateBall()
 	{
-		GameObject go = Instantiate(ballType) as GameObject;
+		GameObject go = Instantiate(ballType);
 		go.transform.parent = transform;
 		// The ball spawns just above the bat: half the bat's height plus half the ball's width,
 		// since the ball is round.
@@ -97,7 +97,7 @@ public class StagePingPong : MonoBehaviour, IStage
 	{
 		int rand = Random.Range(0, blockArrays.Length);
 		
-		GameObject blockObj = Instantiate(blockArrays[rand]) as GameObject;
+		GameObject blockObj = Instantiate(blockArrays[rand]);
 		blockObj.transform.parent = transform;
 		
 		for (int j = 0; j < blockObj.transform.childCount; j++)
@@ -110,7 +110,7 @@ public class StagePingPong : MonoBehaviour, IStage
 	{
 		int rand = Random.Range(0, blocks.Length);
 		
-		GameObject go = Instantiate(blocks[rand]) as GameObject;
+		GameObject go = Instantiate(blocks[rand]);
 		go.transform.parent = transform;
 		StageUtils.SetLayer(leftOrRight, go);
 	}
@@ -151,7 +151,7 @@ public class StagePingPong : MonoBehaviour, IStage
 		
 		GameStageBorder.SetCameraSize(ca);
 		
-		bat = Instantiate(batType) as GameObject;
+		bat = Instantiate(batType);
 		var pos = new Vector3();
 		pos.x = 0;
 		pos.y = stageBorder.bottom + bat.GetComponent<Quad>().height/2 + 2;
@@ -166,7 +166,7 @@ public class StagePingPong : MonoBehaviour, IStage
 		
 		if (uncleMode)
 		{
-			uncleBat = Instantiate(uncleBatType) as GameObject;
+			uncleBat = Instantiate(uncleBatType);
 			var pos2 = new Vector3();
 			pos2.x = 0;
 			pos2.y = stageBorder.top - uncleBat.GetComponent<BoxCollider2D>().size.y/2 - 1;

@@ -173,7 +173,7 @@ public class StageProtectUncle : MonoBehaviour, IStage, ISetLose
         int count = Random.Range(1, 3);
         for (int i = 0; i < count; i++)
         {
-            GameObject enemy = Instantiate(enemyType) as GameObject;
+            GameObject enemy = Instantiate(enemyType);
             enemy.transform.parent = transform;
             // Respawn finds enemies by this exact name, so a rename would leave old enemies alive
             // after a respawn.

@@ -258,7 +258,7 @@ public class StageShipFly : MonoBehaviour, IStage {
         }
         lastState = new int[gridCount];
 
-        playerShip = (GameObject)Instantiate(playerType);
+        playerShip = Instantiate(playerType);
         curGrid = gridCount / 2;
         dstGrid = -1;
         var pos = new Vector3();
@@ -402,7 +402,7 @@ public class StageShipFly : MonoBehaviour, IStage {
         gameTimer.Resume();
 
         lastState = new int[gridCount];
-        playerShip = (GameObject)Instantiate(playerType);
+        playerShip = Instantiate(playerType);
         curGrid = gridCount / 2;
         dstGrid = -1;
         var pos = new Vector3();

@@ -166,7 +166,7 @@ public class StageShootDispel : MonoBehaviour, IStage
     
     public void CreateExplode(Vector2 position)
     {
-        GameObject go = GameObject.Instantiate(explodeEffect) as GameObject;
+        GameObject go = GameObject.Instantiate(explodeEffect);
         StageUtils.SetLayer(leftOrRight, go);
         go.transform.parent = this.transform;
         go.transform.position = new Vector3(position.x, position.y, -0.01f);
@@ -192,7 +192,7 @@ public class StageShootDispel : MonoBehaviour, IStage
     {
         int antiType = UnityEngine.Random.Range(0, 2);
 
-        GameObject go = GameObject.Instantiate(stoneType[UnityEngine.Random.Range(0, stoneType.Length)]) as GameObject;
+        GameObject go = GameObject.Instantiate(stoneType[UnityEngine.Random.Range(0, stoneType.Length)]);
         go.transform.parent = container.transform;
         go.transform.name = "Stone";
         go.GetComponent<Quad>().width = gridSize;
@@ -288,7 +288,7 @@ public class StageShootDispel : MonoBehaviour, IStage
 		// 30/600 + 0.1 = 0.15 s.
 		pressMoveCD = gridSize / myShipSpeed + 0.1f;
 
-        playerShip = GameObject.Instantiate(playerType) as GameObject;
+        playerShip = GameObject.Instantiate(playerType);
         int initPos = 6;
         curGrid = 6;
         dstGrid = -1;
@@ -563,7 +563,7 @@ public class StageShootDispel : MonoBehaviour, IStage
 
         if (playerShip != null)
         {
-            GameObject go = GameObject.Instantiate(bombType) as GameObject;
+            GameObject go = GameObject.Instantiate(bombType);
             go.transform.parent = this.transform;
             go.transform.name = "Bomb";
             go.GetComponent<Quad>().width = gridSize;
@@ -631,7 +631,7 @@ public class StageShootDispel : MonoBehaviour, IStage
         gameTimer.Resume();
         
         // recreate player
-        playerShip = GameObject.Instantiate(playerType) as GameObject;
+        playerShip = GameObject.Instantiate(playerType);
         int initPos = 6;
         curGrid = 6;
         dstGrid = -1;

@@ -141,7 +141,7 @@ public class StageShooter : MonoBehaviour, IStage, ISetLose
 		
 		shooter.transform.position = new Vector3(0, bottom, 0);
 		
-		GameObject aimLine = Instantiate(aimLineType) as GameObject;
+		GameObject aimLine = Instantiate(aimLineType);
 		aimLine.transform.name = "AimLine";
 		aimLine.transform.parent = shooter.transform;
 		StageUtils.SetLayerUntouch(leftOrRight, aimLine);
@@ -229,7 +229,7 @@ public class StageShooter : MonoBehaviour, IStage, ISetLose
 		// right of x = 30, so the two never overlap.
 		if(Random.Range(0, 100) < 85)
 		{
-			GameObject enemy = Instantiate(enemyType) as GameObject;
+			GameObject enemy = Instantiate(enemyType);
 			enemy.transform.parent = transform;
 			enemy.transform.name = "Enemy";
 	
@@ -242,7 +242,7 @@ public class StageShooter : MonoBehaviour, IStage, ISetLose
 		}
 		else
 		{
-			GameObject enemyL = Instantiate(enemyType) as GameObject;
+			GameObject enemyL = Instantiate(enemyType);
 			enemyL.transform.parent = transform;
 			enemyL.transform.name = "Enemy";
 			
@@ -251,7 +251,7 @@ public class StageShooter : MonoBehaviour, IStage, ISetLose
 			StageUtils.SetLayer2(leftOrRight, enemyL);
 			enemyL.GetComponent<ShooterEnemy>().Init(this, speed, leftOrRight, Random.Range(0,100) < 70 ? 1 : 2, line.transform.position.y + 8);
 			
-			GameObject enemyR = Instantiate(enemyType) as GameObject;
+			GameObject enemyR = Instantiate(enemyType);
 			enemyR.transform.parent = transform;
 			enemyR.transform.name = "Enemy";
 			
@@ -298,7 +298,7 @@ public class StageShooter : MonoBehaviour, IStage, ISetLose
 		}
 		shooter.bulletCount += addCount;
 		
-		GameObject text = Instantiate(bulletAddTextType) as GameObject;
+		GameObject text = Instantiate(bulletAddTextType);
 		StageUtils.SetLayer(leftOrRight, text);
 		text.name = "AddText";
 		text.transform.parent = transform;

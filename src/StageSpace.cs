@@ -33,7 +33,7 @@ public class StageSpace : MonoBehaviour, IStage {
   /// The effect is set just off the z 0 plane that spawned sprites use.
   /// </summary>
   public void CreateExplode(Vector2 position) {
-    GameObject go = GameObject.Instantiate(explodeEffect) as GameObject;
+    GameObject go = GameObject.Instantiate(explodeEffect);
     StageUtils.SetLayer(leftOrRight, go);
     go.transform.parent = this.transform;
     go.transform.position = new Vector3(position.x, position.y, -0.01f);
@@ -111,7 +111,7 @@ public class StageSpace : MonoBehaviour, IStage {
       if (indexLine[index] == true) {
         continue;
       }
-      GameObject go = GameObject.Instantiate(enemyType) as GameObject;
+      GameObject go = GameObject.Instantiate(enemyType);
       go.transform.parent = this.transform;
       go.name = "EnemyShip";
       // Objects are placed 20 above the top border so they slide into view.
@@ -148,7 +148,7 @@ public class StageSpace : MonoBehaviour, IStage {
         continue;
       }
       // stoneType needs at least one prefab.
-      GameObject go = GameObject.Instantiate(stoneType[Random.Range(0, stoneType.Length)]) as GameObject;
+      GameObject go = GameObject.Instantiate(stoneType[Random.Range(0, stoneType.Length)]);
       go.transform.parent = this.transform;
       go.name = "Stone";
       go.transform.localScale *= 1.2f;
@@ -170,7 +170,7 @@ public class StageSpace : MonoBehaviour, IStage {
     if (playerShip == null) {
       return;
     }
-    GameObject go = GameObject.Instantiate(bulletType) as GameObject;
+    GameObject go = GameObject.Instantiate(bulletType);
     go.transform.parent = this.transform;
     go.name = "Bullet"; 
     go.transform.position = playerShip.transform.position + new Vector3(0, 16, 0);
@@ -218,7 +218,7 @@ public class StageSpace : MonoBehaviour, IStage {
     // The timer later passes increments, the same way as the initial call.
     timer.onUpgrade = this.UpgradeDiffcult;
 
-    this.playerShip = GameObject.Instantiate(playerType) as GameObject;
+    this.playerShip = GameObject.Instantiate(playerType);
     Vector3 v = new Vector3();
     v.x = 0;
     // The ship starts at x 0, 16 above the bottom border.
@@ -353,7 +353,7 @@ public class StageSpace : MonoBehaviour, IStage {
     CancelInvoke();
     gameTimer.Resume();
 
-    this.playerShip = GameObject.Instantiate(playerType) as GameObject;
+    this.playerShip = GameObject.Instantiate(playerType);
     Vector3 v = new Vector3();
     v.x = 0;
     v.y = stageBorder.bottom + 16;

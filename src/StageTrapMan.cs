@@ -110,7 +110,7 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
   /// _FirstCreate reads the borders and speed that Init sets.
   /// </summary>
   void Start () {
-    GameObject manObject = GameObject.Instantiate(manType) as GameObject;
+    GameObject manObject = GameObject.Instantiate(manType);
     StageUtils.SetLayerUntouch(leftOrRight, manObject);
     manObject.transform.parent = this.transform;
     manObject.transform.position = _FirstCreate();
@@ -136,7 +136,7 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
 
     float spawnY = 0;
     float spawnX = 0;
-    GameObject firstBlock = GameObject.Instantiate(blocksSet[0]) as GameObject;
+    GameObject firstBlock = GameObject.Instantiate(blocksSet[0]);
     firstBlock.name = "TrapBlock";
     firstBlock.transform.parent = this.transform;
     firstBlock.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
@@ -153,7 +153,7 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
 
     newBlock = firstBlock.GetComponent<TrapBlock>();
 
-    GameObject secondBlock = GameObject.Instantiate(blocksSet[0]) as GameObject;
+    GameObject secondBlock = GameObject.Instantiate(blocksSet[0]);
     secondBlock.name = "TrapBlock";
     secondBlock.transform.parent = this.transform;
     secondBlock.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
@@ -168,7 +168,7 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
     
     start += secondBlock.GetComponent<TrapBlock>().height;
 
-    GameObject thirdBlock = GameObject.Instantiate(blocksSet[0]) as GameObject;
+    GameObject thirdBlock = GameObject.Instantiate(blocksSet[0]);
     thirdBlock.name = "TrapBlock";
     thirdBlock.transform.parent = this.transform;
     thirdBlock.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);
@@ -192,7 +192,7 @@ public class StageTrapMan : MonoBehaviour, IStage, ISetLose {
   /// </summary>
   float _CreateBlock() {
     int n = Random.Range(0, blocksSet.Length);
-    GameObject go = GameObject.Instantiate(blocksSet[n]) as GameObject;
+    GameObject go = GameObject.Instantiate(blocksSet[n]);
     go.name = "TrapBlock";
     go.transform.parent = this.transform;
     go.GetComponent<TrapBlock>().Init(this, speed, leftOrRight);

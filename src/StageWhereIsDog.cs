@@ -184,7 +184,7 @@ public class StageWhereIsDog : MonoBehaviour,IStage {
 				float x = -halfWidth + j * (realwidth + frameBorder) + realwidth/2;
 				float y = halfHeight - i * (realwidth + frameBorder) - realwidth / 2;
 				int index = j + i * curGridCount;
-				GameObject obj = (GameObject)Instantiate(gridType);
+				GameObject obj = Instantiate(gridType);
 				obj.transform.parent = transform;
 				obj.transform.position = new Vector3(x, y, 0);
 				obj.GetComponent<Quad>().width = realwidth;

@@ -126,7 +126,7 @@ public class TrapMan : MonoBehaviour {
     animPlayer.Play("die", 1, true);
     die = true;
 
-    GameObject go = GameObject.Instantiate(bloodEffect) as GameObject;
+    GameObject go = GameObject.Instantiate(bloodEffect);
     StageUtils.SetLayer(leftOrRight, go);
     go.transform.parent = this.transform;
     go.transform.localPosition = new Vector3(0, 10, -0.1f);
