@@ -121,7 +121,7 @@ public class StageDodgeBall : MonoBehaviour, IStage
 		int l = UnityEngine.Random.Range(0, 2);
 		int t = UnityEngine.Random.Range(0, 2);
 		ball.transform.position = new Vector3(l==1?left + ball.GetComponent<Quad>().width:right - ball.GetComponent<Quad>().width, 
-		                                   t==1?top - ball.GetComponent<Quad>().width:bottom + ball.GetComponent<Quad>().width, 0);
+		                                      t==1?top - ball.GetComponent<Quad>().width:bottom + ball.GetComponent<Quad>().width, 0);
 
 		Rigidbody2D r = ball.GetComponent<Rigidbody2D>();
 		Vector3	dir = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0);
